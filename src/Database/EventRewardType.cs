@@ -1,0 +1,12 @@
+namespace Database
+{
+    /// <summary>
+    /// Kinds of event reward.
+    /// </summary>
+    internal enum EventRewardType
+    {
+        GOLD,
+        CASH,
+        ENERGY,
+    };
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members or state.
+/// </summary>
+public class FireController
+{
+}

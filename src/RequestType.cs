@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of pending request.
+/// </summary>
+public enum RequestType
+{
+    LOADSCENE, //场景加载中
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+
+//针对多个parcticle,只是简单的调整size的比例
+public class ScaleParticle : MonoBehaviour
+
+{
+    public float ScaleSize = 1.0f;
+    /// <summary>
+    /// This is a flat list with startSize per system, then lengthScale and velocityScale when a
+    /// renderer exists. Start reads it in the same order.
+    /// </summary>
+    private List<float> initialSizes = new List<float>();
+
+
+
+
+    void Start()
+
+    {
+
+
+
+        gameObject.transform.localScale = new Vector3(ScaleSize, ScaleSize, ScaleSize);
+
+        int i = 0;
+        var particals = gameObject.GetComponentsInChildren<ParticleSystem>();
+        foreach (var item in particals)
+        {
+            // Magnitude of uniform scale s is s·√3, so ScaleSize 1 multiplies sizes by about
+            // 1.732.
+            item.startSize = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+            var render = item.GetComponent<ParticleSystemRenderer>();
+            if (render)
+            {
+                render.lengthScale = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+                render.velocityScale = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+            }
+        }
+
+    }
+
+
+    /// <summary>
+    /// Originals are recorded here, before Start rescales.
+    /// </summary>
+    void Awake()
+    {
+        var particals = gameObject.GetComponentsInChildren<ParticleSystem>();
+        foreach (var item in particals)
+        {
+            initialSizes.Add(item.startSize);
+            var render = item.GetComponent<ParticleSystemRenderer>();
+            if (render)
+            {
+                initialSizes.Add(render.lengthScale);
+                initialSizes.Add(render.velocityScale);
+            }
+        }
+    }
+
+    void Update()
+    {
+
+    }
+}

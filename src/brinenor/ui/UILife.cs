@@ -1,0 +1,11 @@
+namespace brinenor.ui
+{
+    /// <summary>
+    /// Whether a UI lives globally or only locally.
+    /// </summary>
+    public enum UILife
+    {
+        Global,
+        Local
+    }
+}
