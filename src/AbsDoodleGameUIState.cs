@@ -122,6 +122,12 @@ public abstract class AbsDoodleGameUIState : AbsCoroutineUIState
 		return null;
     }
 
+    // Some screens pass a fourth argument, always null; the button is made as with three.
+    protected UIButton InitButton(string path, EventDelegate.Callback callback, GameObjectHelper.BtnType type, object extra)
+    {
+        return InitButton(path, callback, type);
+    }
+
     protected virtual bool OnTutorial()
     {
         // Outside the playing scene the main UI tutorial is tried. The result is kept in

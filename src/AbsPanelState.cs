@@ -1,7 +1,6 @@
 using System.Collections;
 using jalriNor.UI;
 using UnityEngine;
-using jalriNor.Purchase;
 
 public abstract class AbsPanelState : AbsDoodleGameUIState
 { 

@@ -1,16 +1,11 @@
 using System;
 using System.Text;
 using UnityEngine;
-using jalriNor.Debugs;
 using jalriNor.Devs;
 using jalriNor.Unity;
-using jalriNor.IO;
 using Database;
 using jalriNor.Cs;
-using jalriNor.Ml;
 using jalriNor.Unity.Scenes;
-using jalriNor.Java;
-using jalriNor.Unity.Animations;
 using Logger = jalriNor.Devs.Logger;
 
 public class BFController : GlobalSingleton<BFController> {

@@ -241,7 +241,7 @@ public class BallisticController : SingletonScript<BallisticController>
                 if(!recv.IsDead()){
                     recv.Damage(damage, new HitParam(hit));
 
-                    if(recv.organ == OrganType.Head){
+                    if(recv.organ == GlobalConfig.BodyOrgan.Head){
                         // The headshot sounds play only on good phones, but the head hit is
                         // counted on every device. The voice line follows the effect by 0.3 s.
                         if (DoodlePlatform.IsGoodPhone())
@@ -310,7 +310,7 @@ public class BallisticController : SingletonScript<BallisticController>
                 // this shot.
                 if(targetRecv != null && !targetRecv.IsDead){
                     
-                    if (targetRecv.organ == OrganType.Head) {          
+                    if (targetRecv.organ == GlobalConfig.BodyOrgan.Head) {          
                         SingletonMonoBehaviour<LevelMissionManager>.Instance.HeadHitNum ++;
                         SingletonMonoBehaviour<UIManager>.Instance.PopScore(targetRecv.transform, PMConfigReader.Instance.exGlobal.HeadshotScore, Color.yellow);
                         Handler.Instance.ExecDelay(0.2f, delegate()

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using GameConfig;
 
 /// <summary>
 /// 角色动画组件

@@ -1,9 +1,6 @@
 using UnityEngine;
 using jalriNor.Unity;
-using jalriNor.Unity.GameActors;
-using jalriNor.Unity.Geometry;
 using jalriNor.Unity.GameObjects;
-using jalriNor.Num;
 
 public class EnemyColliderManager : MonoBehaviour {
 

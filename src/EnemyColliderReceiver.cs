@@ -1,6 +1,5 @@
 using UnityEngine;
 using jalriNor.Unity;
-using GameConfig;
 
 /// <summary>
 /// 接收身体部位的伤害

@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using Assets.Scripts.UI.WorldObj;
 using System;
-using yX;
 using jalriNor.Unity;
-using jalriNor.Unity.Util;
 using System.Collections.Generic;
-using yX.Common;
-using yX.GameObjects;
 
 /// <summary>
 /// Health for soldier-type units, allies included: hit reaction, blood, sound and blood bar.

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Sprites;
 using jalriNor.Unity;
 
 using jalriNor.FSM;
@@ -219,7 +218,7 @@ public class FreeAI : MonoBehaviour
 
     private class IdleState : AIState
     {
-        private TimeAcc acc = new TimeAcc(2f);          //空闲时间累计
+        private TimeAcc acc = new TimeAcc(2f, false);          //空闲时间累计
 
 
         public IdleState(FreeAI target, State enumValue, CrFSMMachine<FreeAI, State> machine) : base(target, enumValue, machine) { }
@@ -275,7 +274,7 @@ public class FreeAI : MonoBehaviour
 
     private class AttackState : AIState
     {
-        private TimeAcc moveAcc = new TimeAcc(5f);         //攻击时间累计
+        private TimeAcc moveAcc = new TimeAcc(5f, false);         //攻击时间累计
 
         public AttackState(FreeAI target, State enumValue, CrFSMMachine<FreeAI, State> machine) : base(target, enumValue, machine) { }
 

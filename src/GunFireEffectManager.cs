@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using yX;
 using Util;
 using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;

@@ -140,7 +140,7 @@ public class GunParm : MonoBehaviour
 
 	public bool IsAmmoFull()
 	{
-		return currentAmmo == clipSize;
+		return currentAmmo == ClipSize;
 	}
 
 	public bool IsOutAmmo()

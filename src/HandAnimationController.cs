@@ -1,17 +1,14 @@
 using UnityEngine;
-using yX.AnimManager;
+using jalriNor.Unity;
 using System.Collections;
 using System.Collections.Generic;
-using yX;
-using Timer = yX.Timer;
 using Random = UnityEngine.Random;
-using EventDelegate = yX.EventDelegate;
 
 /// <summary>
 /// Instance is set in Awake and cleared in OnDestroy. The state flags decide which requests are
 /// honoured, and isDead is never reset here.
 /// </summary>
-public class HandAnimationController : yX.AnimManager.AnimationHelper<AnimGroup>
+public class HandAnimationController : AnimationHelper<AnimGroup>
 {
 	TimeScaleIndependentAnimation timeScaleIndependentAnimation;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UniRx;
 
 /// <summary>
 /// Hands out cover points. Each point is held by at most one soldier, tracked in cacheIdx.
@@ -35,14 +34,14 @@ public class HidePoints : SingletonMonoBehaviour<HidePoints>
     {
         float maxValue = float.MaxValue;
         // Squared distance keeps the same order as real distance without a square root.
-        List<Tuple<int, float>> cand = new List<Tuple<int, float>>();
+        List<System.Tuple<int, float>> cand = new List<System.Tuple<int, float>>();
         for (var idx = 0; idx < points.Length; idx++)
         {
             if (isOccupied[idx])
                 continue;
 
             float d = SqrDistance(soldier.position, points[idx].position);
-            cand.Add(new Tuple<int, float>(idx, d));
+            cand.Add(new System.Tuple<int, float>(idx, d));
         }
         cand.Sort((a, b) =>
         {

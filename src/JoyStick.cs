@@ -1,4 +1,5 @@
 using UnityEngine;
+using jalriNor.Unity;
 
 /// <summary>
 /// Virtual stick plus WASD keys that drive PlayerMotor. Touch input takes priority over keys.

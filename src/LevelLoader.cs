@@ -588,19 +588,19 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
 
     
 
-    public IProcess LoadSceneMap()
+    public brinenor.scene.IProcess LoadSceneMap()
     {
-        ResourcesLoadProcess load = new ResourcesLoadProcess(20, SceneName, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(20, SceneName, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             UnityEngine.Object.Instantiate(o);
         });
 
         return load;
     }
-    public IProcess LoadSceneMap(int idx)
+    public brinenor.scene.IProcess LoadSceneMap(int idx)
     {
         // The index is appended to the scene name: "Scene_city" with 2 gives "Scene_city2".
-        ResourcesLoadProcess load = new ResourcesLoadProcess(20, SceneName + idx, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(20, SceneName + idx, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             UnityEngine.Object.Instantiate(o);
         });
@@ -608,10 +608,10 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
         return load;
     }
 
-    public IProcess LoadLightMap()
+    public brinenor.scene.IProcess LoadLightMap()
     {
         string path = "Scene/LightingMap/" + SceneName;
-        ResourcesLoadProcess load = new ResourcesLoadProcess(10, path, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(10, path, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             LightmapData data = new LightmapData();
             Texture2D tex = o as Texture2D;

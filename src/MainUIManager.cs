@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using jalriNor.Unity;
-using AppLovinMax.ThirdParty.MiniJson;
-using jalriNor.AssetBundle;
 using UI;
 using jalriNor.UI;
 using Game;

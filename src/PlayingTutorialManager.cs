@@ -2,14 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using jalriNor;
-using jalriNor.Utility.Handlers;
 using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;
-using jalriNor.Unity.Attributes;
-using jalriNor.Unity.Datas;
 using jalriNor.Unity.Scenes;
-using jalriNor.Unity.Psm;
-using jalriNor.Utility.Loggers;
 
 /// <summary>
 /// Runs per-level tutorial steps. Each step's bean, looked up by level order and step index, lists

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using v1;
 using jalriNor.Devs;
 using jalriNor.Unity;
 

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using jalriNor.Unity;
+using jalriNor.Unity.GameObjects;
 
 /// <summary>
 /// Keeps one SdPool per prefab path, created on first request and reused after that.

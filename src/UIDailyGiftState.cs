@@ -2,10 +2,7 @@ using UnityEngine;
 using jalriNor.UI;
 using jalriNor.Unity.GameObjects;
 using jalriNor.Unity;
-using jalriNor.DataStructure;
-using jalriNor.Unity.Scenes.Ads;
 using jalriNor.Cs;
-using jalriNor.Cs.Math;
 using jalriNor.Unity.Scenes;
 
 public class UIDailyGiftState : AbsDialogState {

@@ -1,11 +1,9 @@
 using UnityEngine;
 using jalriNor.Cs;
 using jalriNor.Unity.Scenes;
-using jalriNor.Unity.Scenes.Ads;
 using jalriNor.UI;
 using jalriNor.Unity.GameObjects;
 using jalriNor.Unity;
-using jalriNor.Cs.Generic;
 
 public class UIFreeTrainState : AbsDialogState {
 	const  string strClose = "energy_closepanel/energy_closebutton";

@@ -5,6 +5,7 @@ using jalriNor.Devs;
 using jalriNor.UI;
 using UnityEngine;
 
+using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;
 using jalriNor.Unity.Scenes;
 

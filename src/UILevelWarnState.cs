@@ -2,7 +2,7 @@ using jalriNor.Cs;
 using jalriNor.Devs;
 using UnityEngine;
 using jalriNor.UI;
-
+using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;
 using jalriNor.Unity.Scenes;
 

@@ -1,6 +1,7 @@
 using jalriNor.Cs;
 using jalriNor.UI;
 using UnityEngine;
+using jalriNor.Unity;
 using jalriNor.Unity.Scenes;
 using jalriNor.Unity.GameObjects;
 

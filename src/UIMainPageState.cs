@@ -1,11 +1,7 @@
-using com.google.firebase;
-using com.pad.withoutcore;
 using UnityEngine;
-using jalriNor.Cs.Lib;
 using jalriNor.Devs;
 using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;
-using jalriNor.Unity.SDK;
 using jalriNor.UI;
 
 /// <summary>

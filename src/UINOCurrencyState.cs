@@ -1,5 +1,3 @@
-using com.google.firebase;
-using com.pad.withoutcore;
 using UnityEngine;
 using jalriNor.Unity;
 

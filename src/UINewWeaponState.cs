@@ -3,7 +3,6 @@ using UnityEngine;
 using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;
 using jalriNor.UI;
-using jalriNor.NGUI;
 
 public class UINewWeaponState : AbsDialogState {
 	WeaponBean bean;

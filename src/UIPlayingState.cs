@@ -1,7 +1,5 @@
 using Assets.Scripts.LevelEditor;
 using Game;
-using jalriNor.Unity.Debugging;
-using jalriNor.Unity.UI.State;
 using jalriNor.UI;
 using jalriNor.Unity;
 using UnityEngine;

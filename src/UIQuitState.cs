@@ -1,9 +1,5 @@
-using com.google.firebase;
-using com.pad.withoutcore;
 using UnityEngine;
-using jalriNor.Cs.Lib;
 using jalriNor.Unity;
-using jalriNor.Unity.SDK;
 using jalriNor.UI;
 
 /// <summary>

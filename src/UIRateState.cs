@@ -3,7 +3,6 @@ using UnityEngine;
 using jalriNor.Unity;
 using jalriNor.Unity.Scenes;
 using jalriNor.UI;
-using jalriNor.NGUI;
 
 public class UIRateState : AbsDialogState {
 	public UIRateState(string key, bool hasTopBar) : base(key, hasTopBar) {		

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using com.pad.withoutcore;
-using jalriNor.Cs.Lib;
 using jalriNor.Devs;
 using jalriNor.Unity;
 using jalriNor.Unity.GameObjects;

@@ -1,10 +1,7 @@
-using com.pad.withoutcore;
 using System;
 using UnityEngine;
-using jalriNor.Cs.Lib;
 using jalriNor.Devs;
 using jalriNor.Unity;
-using jalriNor.Unity.AssetBundle;
 using jalriNor.Unity.GameObjects;
 using jalriNor.UI;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using jalriNor.Unity;
-using jalriNor.Unity.Animations;
-using jalriNor.Unity.Audio;
 using jalriNor.Unity.GameObjects;
 using jalriNor.UI;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using Database;
 using Game;
 using UnityEngine;
-using yX;
 using jalriNor.Async;
 using jalriNor.Cs;
 using jalriNor.UI;

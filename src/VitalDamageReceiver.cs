@@ -1,5 +1,3 @@
-using Assets.Scripts.Logic.Damage;
-using Assets.Scripts.Utils.Singleton;
 
 public class VitalDamageReceiver : CommonColliderReceiver {
     public override void Damage(int damage, HitParam parm)

@@ -133,13 +133,13 @@ public class WinTopBar : SdWindow
     private void BtnCash()
     {
         if (!canPress) return;
-        SingletonScript<MainUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, "cash");
+        (Singleton<SceneManager>.Instance.IsPlayingScene() ? (jalriNor.UI.IUIManager)SingletonScript<PlayingUIManager>.Instance : SingletonScript<MainUIManager>.Instance).Next(MainUIManager.UI_CURRENCY, "cash");
     }
 
     private void BtnGold()
     {
         if (!canPress) return;
-        SingletonScript<MainUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, "gold");
+        (Singleton<SceneManager>.Instance.IsPlayingScene() ? (jalriNor.UI.IUIManager)SingletonScript<PlayingUIManager>.Instance : SingletonScript<MainUIManager>.Instance).Next(MainUIManager.UI_CURRENCY, "gold");
     }
 
     private void PressEnergy()

@@ -147,6 +147,7 @@ namespace Database
                 codeSet.Add(rnd);
                 codes[i] = rnd;
             }
+            UnityEngine.Random.seed = System.Environment.TickCount;
         }
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using brinenor.scene;
 using brinenor.ui;
-using yX;
 using jalriNor.Unity.Scenes;
 
 namespace Game
@@ -39,7 +38,7 @@ namespace Game
 			// Only stronger phones preload the menu interface prefab, trading memory for a faster
 			// first open.
 			if(DoodlePlatform.IsGoodPhone()) {
-				AddProcess(new ResourcesLoadProcess(10, "Scene/Main_interface", Vector3.zero, null));
+				AddProcess(new brinenor.scene.ResourcesLoadProcess(10, "Scene/Main_interface", Vector3.zero, null));
 			}
 
 			// Eight 0.1 second waits add about 0.8 seconds at the end of the queue.
@@ -59,7 +58,7 @@ namespace Game
 			DoodlePlatform.FlushMainPageAdTime();
 			SDUIManager.Instance.CloseAll();
 			SoundManager.Instance.TurnBgMusic(true);
-			Manager.MySceneParm mySceneParam = Cs.Singleton<SceneManager>.Instance.GetSceneParam("Main") as Manager.MySceneParm;
+			Manager.MySceneParm mySceneParam = jalriNor.Cs.Singleton<SceneManager>.Instance.GetSceneParam("Main") as Manager.MySceneParm;
 			UILevelModeState.lockStart = false;
 			WinTopBar.Instance.Refresh();
 			int numRLoginDay = BFController.Instance.model.DailyBonus.NumConsecutiveLoginDay;

@@ -2,7 +2,6 @@ using brinenor.scene;
 using brinenor.ui;
 using System.Collections;
 using UnityEngine;
-using yX;
 
 namespace Game
 {
@@ -128,8 +127,8 @@ namespace Game
 			int num = BFController.Instance.model.GetStarOfLevel(LevelLoader.Instance.LevelBean.Order - 1);
 			if (num == -2)
 			{
-				Cs.Singleton<FlurryLogger>.Instance.Level_Play_First(LevelLoader.Instance.LevelBean.Order.ToString());
-				Cs.Singleton<FlurryLogger>.Instance.Level_Play_First_istar(LevelLoader.Instance.LevelBean.Order.ToString());
+				jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Play_First(LevelLoader.Instance.LevelBean.Order.ToString());
+				jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Play_First_istar(LevelLoader.Instance.LevelBean.Order.ToString());
 				// Setting -1 makes the first-play log fire only once per level. Other values are
 				// reset to 0 on each play.
 				BFController.Instance.model.SetStarOfLevel(LevelLoader.Instance.LevelBean.Order - 1, -1);

@@ -1,5 +1,4 @@
 using brinenor.ui;
-using sd.widgets;
 using System;
 using System.Collections;
 using System.Collections.Generic;

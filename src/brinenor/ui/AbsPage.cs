@@ -1,4 +1,3 @@
-using sd.widgets;
 using System.Collections.Generic;
 using UnityEngine;
 using jalriNor.Unity;

@@ -1,7 +1,4 @@
-using sd.common;
-using sd.common.ConstConfig;
 using brinenor.scene;
-using sd.widgets;
 using System;
 using UnityEngine;
 using jalriNor.Cs;

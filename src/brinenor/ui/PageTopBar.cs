@@ -7,10 +7,7 @@ using jalriNor.Unity.Scenes;
 
 using Manager;
 
-using sd.common.ConstConfig;
-using sd.common;
 using brinenor.ui;
-using sd.widgets;
 
 namespace brinenor.ui{
 	public class PageTopBar:AbsAnchorPage{

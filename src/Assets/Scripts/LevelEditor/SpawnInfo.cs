@@ -1,8 +1,3 @@
-using Assets.Scripts.Feature.Battle;
-using Assets.Scripts.Feature.Battle.IndestructableStuff;
-using Assets.Scripts.Feature.Battle.StateMachines.Enemy;
-using MissionCommand;
-
 namespace Assets.Scripts.LevelEditor
 {
     /// <summary>

@@ -1,0 +1,203 @@
+// The start: does the Unity player's part. It creates the boot script, runs frames of 1/30 s and
+// passes typed commands (taps, keys, waits) to the game; see README.md for the commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+static class Program
+{
+    const float Frame = 1f / 30f;
+
+    static int Main(string[] args)
+    {
+        EngineLoop.Reset();
+        Screen.SetResolution(1280, 720, false);
+        Type launch = Assembly.Load("Game").GetType("Game.GameLaunch");
+        if (launch == null)
+            Console.WriteLine("Game.GameLaunch is not in the build yet: the commands run on an empty scene.");
+        else
+            new GameObject("GameLaunch").AddComponent(launch);
+        EngineLoop.Step(Frame);
+
+        TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+        string line;
+        while (!Application.quitRequested && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+                continue;
+            int space = line.IndexOf(' ');
+            string command = space < 0 ? line : line.Substring(0, space);
+            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            try
+            {
+                if (!Run(command, rest))
+                    break;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+        }
+        return 0;
+    }
+
+    static bool Run(string command, string rest)
+    {
+        switch (command)
+        {
+            case "quit":
+                return false;
+            case "wait":
+                EngineLoop.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                EngineLoop.Step(Frame);
+                EngineLoop.Step(Frame);
+                break;
+            case "tap":
+                Touch(rest, true, true);
+                break;
+            case "press":
+                Touch(rest, true, false);
+                break;
+            case "release":
+                Touch(rest, false, true);
+                break;
+            case "drag":
+                Drag(rest);
+                break;
+            case "show":
+                Show(rest);
+                break;
+            default:
+                Console.WriteLine("unknown command: " + command + " (wait, tap, press, release, drag, key, show, quit)");
+                break;
+        }
+        return true;
+    }
+
+    static GameObject Target(string path)
+    {
+        GameObject go = EngineLoop.FindByPath(path);
+        if (go == null || !go.activeInHierarchy)
+        {
+            Console.WriteLine("no active object at " + path);
+            return null;
+        }
+        return go;
+    }
+
+    static void Touch(string path, bool down, bool up)
+    {
+        GameObject go = Target(path);
+        if (go == null)
+            return;
+        Begin(go);
+        if (down)
+            UICamera.Notify(go, "OnPress", true);
+        if (up)
+        {
+            UICamera.Notify(go, "OnPress", false);
+            UICamera.Notify(go, "OnClick", null);
+        }
+        EngineLoop.Step(Frame);
+    }
+
+    // A touch starts at the middle of the screen, on the object the host names.
+    static void Begin(GameObject go)
+    {
+        UICamera.currentTouchID = 0;
+        UICamera.currentTouch = new UICamera.MouseOrTouch();
+        UICamera.currentTouch.pressed = go;
+        UICamera.hoveredObject = go;
+        UICamera.lastTouchPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
+    }
+
+    // drag PATH DX DY: the last two words are the drag in screen pixels.
+    static void Drag(string rest)
+    {
+        string[] words = rest.Split(' ');
+        if (words.Length < 3)
+        {
+            Console.WriteLine("drag PATH DX DY");
+            return;
+        }
+        var culture = System.Globalization.CultureInfo.InvariantCulture;
+        Vector2 delta = new Vector2(float.Parse(words[words.Length - 2], culture), float.Parse(words[words.Length - 1], culture));
+        GameObject go = Target(string.Join(" ", words, 0, words.Length - 2));
+        if (go == null)
+            return;
+        Begin(go);
+        UICamera.Notify(go, "OnPress", true);
+        UICamera.Notify(go, "OnDragStart", null);
+        UICamera.currentTouch.delta = delta;
+        UICamera.currentTouch.totalDelta = delta;
+        UICamera.lastTouchPosition += delta;
+        UICamera.Notify(go, "OnDrag", delta);
+        EngineLoop.Step(Frame);
+        UICamera.Notify(go, "OnDragEnd", null);
+        UICamera.Notify(go, "OnPress", false);
+        EngineLoop.Step(Frame);
+    }
+
+    static void Show(string path)
+    {
+        var roots = new List<GameObject>();
+        if (path.Length == 0)
+            roots.AddRange(EngineLoop.Roots());
+        else
+        {
+            GameObject go = Target(path);
+            if (go == null)
+                return;
+            roots.Add(go);
+        }
+        foreach (GameObject root in roots)
+            Show(root.transform, FullPath(root));
+    }
+
+    static void Show(Transform t, string path)
+    {
+        if (!t.gameObject.activeInHierarchy)
+            return;
+        var seen = new StringBuilder(path);
+        UILabel label = Get<UILabel>(t);
+        if (label != null && label.enabled)
+            seen.Append("  label \"").Append(label.text).Append('"');
+        UISprite sprite = Get<UISprite>(t);
+        if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
+            seen.Append("  sprite ").Append(sprite.spriteName);
+        UIProgressBar bar = Get<UIProgressBar>(t);
+        if (bar != null)
+            seen.Append("  value ").Append(bar.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+        UIToggle toggle = Get<UIToggle>(t);
+        if (toggle != null)
+            seen.Append(toggle.value ? "  on" : "  off");
+        UIButton button = Get<UIButton>(t);
+        if (button != null && !button.isEnabled)
+            seen.Append("  disabled");
+        Console.WriteLine(seen.ToString());
+        foreach (Transform child in t)
+            Show(child, path + "/" + child.name);
+    }
+
+    // GetComponents, not GetComponent: on a placeholder GetComponent would add the widget.
+    static T Get<T>(Transform t) where T : Component
+    {
+        T[] all = t.GetComponents<T>();
+        return all.Length > 0 ? all[0] : null;
+    }
+
+    static string FullPath(GameObject go)
+    {
+        string path = go.name;
+        for (Transform t = go.transform.parent; t != null; t = t.parent)
+            path = t.name + "/" + path;
+        return path;
+    }
+}

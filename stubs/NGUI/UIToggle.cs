@@ -1,0 +1,49 @@
+// Stand-in for NGUI's UIToggle: a checkbox that flips on click and runs onChange with current set.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIToggle : MonoBehaviour
+{
+    public static UIToggle current;
+
+    public bool startsActive = false;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+
+    bool mIsActive = true;
+    bool mStarted = false;
+
+    public bool value
+    {
+        get { return mStarted ? mIsActive : startsActive; }
+        set
+        {
+            if (!mStarted) startsActive = value;
+            else Set(value);
+        }
+    }
+
+    void Start()
+    {
+        if (mStarted) return;
+        mIsActive = !startsActive;
+        mStarted = true;
+        Set(startsActive);
+    }
+
+    void OnClick()
+    {
+        if (enabled) value = !value;
+    }
+
+    void Set(bool state)
+    {
+        if (mIsActive == state) return;
+        mIsActive = state;
+        if (current == null)
+        {
+            current = this;
+            try { EventDelegate.Execute(onChange); }
+            finally { current = null; }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for Unity's UnityEngine.AnimationClip: a length, a wrap mode and events; a clip no art gives has length 0.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class AnimationClip : Object
+    {
+        internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        float m_Length;
+
+        public AnimationClip() { }
+
+        public float length { get { return m_Length; } }
+        public float frameRate { get; set; } = 30f;
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; } = true;
+        public Bounds localBounds { get; set; }
+
+        public AnimationEvent[] events
+        {
+            get { return m_Events.ToArray(); }
+            set
+            {
+                m_Events.Clear();
+                m_Events.AddRange(value);
+                m_Events.Sort((a, b) => a.time.CompareTo(b.time));
+            }
+        }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            m_Events.Add(evt);
+            m_Events.Sort((a, b) => a.time.CompareTo(b.time));
+            if (evt.time > m_Length) m_Length = evt.time;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for Unity's UnityEngine.CharacterController: Move moves the transform; it always stands on ground.
+namespace UnityEngine
+{
+    public class CharacterController : Collider
+    {
+        public float height { get; set; } = 2f;
+        public float radius { get; set; } = 0.5f;
+        public Vector3 center { get; set; }
+        public float slopeLimit { get; set; } = 45f;
+        public float stepOffset { get; set; } = 0.3f;
+        public bool detectCollisions { get; set; } = true;
+        public Vector3 velocity { get; private set; }
+        public bool isGrounded { get { return true; } }
+
+        public override Bounds bounds
+        {
+            get
+            {
+                float d = radius * 2f;
+                return BoxBounds(center, new Vector3(d, Mathf.Max(height, d), d));
+            }
+        }
+
+        public CollisionFlags Move(Vector3 motion)
+        {
+            transform.position += motion;
+            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+            return CollisionFlags.Below;
+        }
+
+        public bool SimpleMove(Vector3 speed)
+        {
+            speed.y = 0f;
+            Move(speed * Time.deltaTime);
+            return true;
+        }
+    }
+}

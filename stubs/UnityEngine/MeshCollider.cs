@@ -1,0 +1,9 @@
+// Stand-in for Unity's UnityEngine.MeshCollider: a unit box scaled by its transform.
+namespace UnityEngine
+{
+    public sealed class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for Unity 4's UnityEngine.NavMeshAgent: moves its object straight toward the destination at its speed.
+namespace UnityEngine
+{
+    public sealed class NavMeshAgent : Behaviour
+    {
+        Vector3 m_Destination;
+        bool m_HasPath;
+        bool m_Stopped;
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public float baseOffset { get; set; }
+        public bool updatePosition { get; set; } = true;
+        public bool updateRotation { get; set; } = true;
+        public bool autoBraking { get; set; } = true;
+        public int walkableMask { get; set; } = -1;
+        public Vector3 velocity { get; set; }
+        public bool hasPath { get { return m_HasPath; } }
+        public bool pathPending { get { return false; } }
+        public bool isStopped { get { return m_Stopped; } set { m_Stopped = value; } }
+        public Vector3 nextPosition { get { return transform.position; } }
+        public Vector3 steeringTarget { get { return m_Destination; } }
+
+        public Vector3 destination
+        {
+            get { return m_HasPath ? m_Destination : transform.position; }
+            set { SetDestination(value); }
+        }
+
+        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
+
+        public bool SetDestination(Vector3 target)
+        {
+            m_Destination = target;
+            m_HasPath = true;
+            return true;
+        }
+
+        public void Stop() { Stop(false); }
+
+        public void Stop(bool stopUpdates)
+        {
+            m_Stopped = true;
+            velocity = Vector3.zero;
+        }
+
+        public void Resume() { m_Stopped = false; }
+
+        public void ResetPath()
+        {
+            m_HasPath = false;
+            velocity = Vector3.zero;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            return true;
+        }
+
+        public void Move(Vector3 offset) { transform.position += offset; }
+
+        void Update()
+        {
+            velocity = Vector3.zero;
+            if (!m_HasPath || m_Stopped || !updatePosition) return;
+            Vector3 pos = transform.position;
+            Vector3 to = m_Destination - pos;
+            float dist = to.magnitude;
+            if (dist <= stoppingDistance || dist < 1E-04f) return;
+            float step = Mathf.Min(speed * Time.deltaTime, dist - stoppingDistance);
+            Vector3 dir = to / dist;
+            transform.position = pos + dir * step;
+            if (Time.deltaTime > 0f) velocity = dir * (step / Time.deltaTime);
+            Vector3 flat = new Vector3(dir.x, 0f, dir.z);
+            if (updateRotation && flat.sqrMagnitude > 1E-06f) transform.rotation = Quaternion.LookRotation(flat);
+        }
+    }
+}

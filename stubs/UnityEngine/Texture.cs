@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.Texture: holds its size.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 64;
+        public virtual int height { get; set; } = 64;
+        public int anisoLevel { get; set; } = 1;
+    }
+}

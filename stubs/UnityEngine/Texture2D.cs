@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.Texture2D: a blank texture of its size.
+namespace UnityEngine
+{
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        internal Texture2D() { }
+
+        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+
+        public void Apply() { }
+    }
+}

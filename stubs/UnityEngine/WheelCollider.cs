@@ -1,0 +1,38 @@
+// Stand-in for Unity's UnityEngine.WheelCollider: holds its values; the ground is found with a ray down the suspension.
+namespace UnityEngine
+{
+    public sealed class WheelCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        public float suspensionDistance { get; set; } = 0.3f;
+        public float mass { get; set; } = 1f;
+        public float motorTorque { get; set; }
+        public float brakeTorque { get; set; }
+        public float steerAngle { get; set; }
+        public float rpm { get; private set; }
+        public bool isGrounded { get { WheelHit h; return GetGroundHit(out h); } }
+
+        public override Bounds bounds
+        {
+            get { float d = radius * 2f; return BoxBounds(center, new Vector3(d, d, d)); }
+        }
+
+        public bool GetGroundHit(out WheelHit hit)
+        {
+            hit = new WheelHit();
+            Vector3 origin = transform.TransformPoint(center);
+            foreach (RaycastHit h in Physics.RaycastAll(new Ray(origin, -transform.up), radius + suspensionDistance, Physics.DefaultRaycastLayers))
+            {
+                if (h.collider == this || h.collider.transform.IsChildOf(transform.root) && h.collider.attachedRigidbody == attachedRigidbody && attachedRigidbody != null) continue;
+                hit.collider = h.collider;
+                hit.point = h.point;
+                hit.normal = h.normal;
+                hit.forwardDir = transform.forward;
+                hit.sidewaysDir = transform.right;
+                return true;
+            }
+            return false;
+        }
+    }
+}
