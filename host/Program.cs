@@ -7,34 +7,20 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
     const float Frame = 1f / 30f;
 
     static int Main(string[] args)
     {
-        EngineLoop.Reset();
-        Screen.SetResolution(1280, 720, false);
-        Type launch = Assembly.Load("Game").GetType("Game.GameLaunch");
-        if (launch == null)
-            Console.WriteLine("Game.GameLaunch is not in the build yet: the commands run on an empty scene.");
-        else
-            new GameObject("GameLaunch").AddComponent(launch);
-        EngineLoop.Step(Frame);
-
+        Start();
         TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
         string line;
         while (!Application.quitRequested && (line = input.ReadLine()) != null)
         {
-            line = line.Trim();
-            if (line.Length == 0 || line.StartsWith("#"))
-                continue;
-            int space = line.IndexOf(' ');
-            string command = space < 0 ? line : line.Substring(0, space);
-            string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
             try
             {
-                if (!Run(command, rest))
+                if (!Execute(line))
                     break;
             }
             catch (Exception e)
@@ -45,8 +31,28 @@ static class Program
         return 0;
     }
 
-    static bool Run(string command, string rest)
+    // What Unity's player does at launch: the screen, then the first scene's boot script.
+    public static void Start()
     {
+        EngineLoop.Reset();
+        Screen.SetResolution(1280, 720, false);
+        Type launch = Assembly.Load("Game").GetType("Game.GameLaunch");
+        if (launch == null)
+            Console.WriteLine("Game.GameLaunch is not in the build yet: the commands run on an empty scene.");
+        else
+            new GameObject("GameLaunch").AddComponent(launch);
+        EngineLoop.Step(Frame);
+    }
+
+    // One command line; false for quit.
+    public static bool Execute(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#"))
+            return true;
+        int space = line.IndexOf(' ');
+        string command = space < 0 ? line : line.Substring(0, space);
+        string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
         switch (command)
         {
             case "quit":

@@ -147,7 +147,6 @@ namespace Database
                 codeSet.Add(rnd);
                 codes[i] = rnd;
             }
-            UnityEngine.Random.seed = System.Environment.TickCount;
         }
 
 

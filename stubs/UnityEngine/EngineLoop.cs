@@ -31,7 +31,7 @@ namespace UnityEngine
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Destruction> destroys = new List<Destruction>();
         static readonly List<Component> startQueue = new List<Component>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Dictionary<Type, List<FieldInfo>> serializedFields = new Dictionary<Type, List<FieldInfo>>();
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         static bool inEndOfFrame;
@@ -56,6 +56,9 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Resources.Reset();
             Random.InitState(0);
+            AudioListener.volume = 1f;
+            AudioListener.pause = false;
+            LightmapSettings.lightmaps = new LightmapData[0];
         }
 
         public static void Step(float dt)
@@ -261,7 +264,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int argCount)
         {
-            string key = type.FullName + "|" + type.Assembly.GetName().Name + "|" + name + "|" + argCount;
+            (Type, string, int) key = (type, name, argCount);
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(object) && found == null; t = t.BaseType)
@@ -570,9 +573,9 @@ namespace UnityEngine
             {
                 c = (Component)Activator.CreateInstance(type, true);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogException(e.InnerException ?? e);
+                Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
                 return null;
             }
             c.m_GameObject = go;

@@ -63,8 +63,6 @@ namespace UnityEngine
             set { SetActive(value); }
         }
 
-        public bool isStatic { get; set; }
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;

@@ -9,8 +9,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, KeyValuePair<char, string>> prefs;
-
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+        static string filePath;
+        static bool dirty;
 
         static Dictionary<string, KeyValuePair<char, string>> Prefs
         {
@@ -18,8 +18,9 @@ namespace UnityEngine
             {
                 if (prefs != null) return prefs;
                 prefs = new Dictionary<string, KeyValuePair<char, string>>();
-                if (File.Exists(FilePath))
-                    foreach (string line in File.ReadAllLines(FilePath, Encoding.UTF8))
+                filePath = Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+                if (File.Exists(filePath))
+                    foreach (string line in File.ReadAllLines(filePath, Encoding.UTF8))
                     {
                         string[] parts = line.Split('\t');
                         if (parts.Length == 3 && parts[0].Length == 1) prefs[Unescape(parts[1])] = new KeyValuePair<char, string>(parts[0][0], Unescape(parts[2]));
@@ -42,7 +43,19 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        internal static void Reset() { prefs = null; }
+        // Like the player at quit, writes what is unsaved, then forgets the cache.
+        internal static void Reset()
+        {
+            if (prefs != null && dirty) Save();
+            prefs = null;
+            dirty = false;
+        }
+
+        static void Set(string key, char kind, string value)
+        {
+            Prefs[key] = new KeyValuePair<char, string>(kind, value);
+            dirty = true;
+        }
 
         static bool TryGet(string key, char kind, out string value)
         {
@@ -56,9 +69,9 @@ namespace UnityEngine
             return false;
         }
 
-        public static void SetInt(string key, int value) { Prefs[key] = new KeyValuePair<char, string>('i', value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Prefs[key] = new KeyValuePair<char, string>('f', value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Prefs[key] = new KeyValuePair<char, string>('s', value ?? ""); }
+        public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
+        public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture)); }
+        public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
 
@@ -86,16 +99,22 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
-        public static void DeleteKey(string key) { Prefs.Remove(key); }
+        public static void DeleteKey(string key) { dirty |= Prefs.Remove(key); }
 
-        public static void DeleteAll() { Prefs.Clear(); }
+        public static void DeleteAll()
+        {
+            Prefs.Clear();
+            dirty = true;
+        }
 
         public static void Save()
         {
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, KeyValuePair<char, string>> p in Prefs)
                 sb.Append(p.Value.Key).Append('\t').Append(Escape(p.Key)).Append('\t').Append(Escape(p.Value.Value)).Append('\n');
-            File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
+            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+            File.WriteAllText(filePath, sb.ToString(), Encoding.UTF8);
+            dirty = false;
         }
     }
 }

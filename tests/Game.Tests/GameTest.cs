@@ -21,4 +21,28 @@ public static class GameTest
         Screen.SetResolution(1280, 720, false);
         return dir;
     }
+
+    /// <summary>
+    /// Starts the game as a player does (the host's start), in a fresh save folder.
+    /// </summary>
+    public static string Start()
+    {
+        string dir = Boot();
+        Program.Start();
+        return dir;
+    }
+
+    /// <summary>
+    /// One host command, as a player types it: "tap PATH", "wait 2", "key Escape"...
+    /// </summary>
+    public static void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+            Program.Execute(command);
+    }
+
+    public static GameObject Find(string path)
+    {
+        return EngineLoop.FindByPath(path);
+    }
 }
