@@ -69,7 +69,7 @@ public static class Program
                 Touch(rest, true, true);
                 break;
             case "press":
-                Touch(rest, true, false);
+                Press(rest);
                 break;
             case "release":
                 Touch(rest, false, true);
@@ -98,12 +98,34 @@ public static class Program
         return go;
     }
 
+    // The object a press holds until its release; a drag on it moves that touch.
+    static GameObject held;
+    static Vector2? touchAt;
+
+    // press PATH [X Y]: a held touch on PATH, at the screen point X, Y when given (else the middle).
+    static void Press(string rest)
+    {
+        string[] words = rest.Split(' ');
+        var culture = System.Globalization.CultureInfo.InvariantCulture;
+        float x, y;
+        if (words.Length >= 3 && EngineLoop.FindByPath(rest) == null
+            && float.TryParse(words[words.Length - 2], System.Globalization.NumberStyles.Float, culture, out x)
+            && float.TryParse(words[words.Length - 1], System.Globalization.NumberStyles.Float, culture, out y))
+        {
+            touchAt = new Vector2(x, y);
+            rest = string.Join(" ", words, 0, words.Length - 2);
+        }
+        Touch(rest, true, false);
+        touchAt = null;
+    }
+
     static void Touch(string path, bool down, bool up)
     {
         GameObject go = Target(path);
         if (go == null)
             return;
         Begin(go);
+        held = up ? null : go;
         if (down)
             UICamera.Notify(go, "OnPress", true);
         if (up)
@@ -121,7 +143,7 @@ public static class Program
         UICamera.currentTouch = new UICamera.MouseOrTouch();
         UICamera.currentTouch.pressed = go;
         UICamera.hoveredObject = go;
-        UICamera.lastTouchPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        UICamera.lastTouchPosition = touchAt ?? new Vector2(Screen.width / 2f, Screen.height / 2f);
     }
 
     // drag PATH DX DY: the last two words are the drag in screen pixels.
@@ -138,14 +160,21 @@ public static class Program
         GameObject go = Target(string.Join(" ", words, 0, words.Length - 2));
         if (go == null)
             return;
-        Begin(go);
-        UICamera.Notify(go, "OnPress", true);
-        UICamera.Notify(go, "OnDragStart", null);
+        // A drag on a held touch moves it and keeps it held.
+        bool isHeld = go == held;
+        if (!isHeld)
+        {
+            Begin(go);
+            UICamera.Notify(go, "OnPress", true);
+            UICamera.Notify(go, "OnDragStart", null);
+        }
         UICamera.currentTouch.delta = delta;
         UICamera.currentTouch.totalDelta = delta;
         UICamera.lastTouchPosition += delta;
         UICamera.Notify(go, "OnDrag", delta);
         EngineLoop.Step(Frame);
+        if (isHeld)
+            return;
         UICamera.Notify(go, "OnDragEnd", null);
         UICamera.Notify(go, "OnPress", false);
         EngineLoop.Step(Frame);

@@ -9,7 +9,8 @@ public class SpinRotation : MonoBehaviour
 	}
 
     private const float duration = 5f;
-    public AnimationCurve animationCurve;
+    // The curve the scene's wheel carried (no scene file here): eases from 0 to 1 over the spin.
+    public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 
     private bool spinning = false;
 

@@ -14,6 +14,7 @@ public class TweenRotation : UITweener
 
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = Quaternion.Euler(new Vector3(Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
+        // The NGUI 3 of this game's era slerps, so a turn takes the short way (e.g. 0.2 to 359 degrees).
+        value = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), factor);
     }
 }

@@ -89,7 +89,6 @@ namespace UnityEngine
             if (s == null) return false;
             foreach (AnimationState o in m_States)
                 if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) StopState(o);
-            if (!s.enabled) s.time = 0f;
             s.enabled = true;
             s.weight = 1f;
             s.fadeTarget = -1f;
@@ -108,7 +107,6 @@ namespace UnityEngine
                 if (o != s && o.enabled && (mode == PlayMode.StopAll || o.layer == s.layer)) Fade(o, 0f, fadeLength, true);
             if (!s.enabled)
             {
-                s.time = 0f;
                 s.weight = 0f;
                 s.enabled = true;
             }
@@ -125,7 +123,6 @@ namespace UnityEngine
             if (s == null) return;
             if (!s.enabled)
             {
-                s.time = 0f;
                 s.weight = 0f;
                 s.enabled = true;
             }

@@ -11,10 +11,7 @@ namespace UnityEngine
         public AnimationClip() { }
 
         public float length { get { return m_Length; } }
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
-        public Bounds localBounds { get; set; }
 
         public AnimationEvent[] events
         {

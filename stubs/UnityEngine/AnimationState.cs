@@ -37,20 +37,12 @@ namespace UnityEngine
 
         public float normalizedTime
         {
-            get { return length > 0f ? time / length : 0f; }
+            get { return length > 0f ? time / length : enabled && !fresh ? 1f : 0f; }
             set { time = value * length; }
-        }
-
-        public float normalizedSpeed
-        {
-            get { return length > 0f ? speed / length : 0f; }
-            set { speed = value * length; }
         }
 
         public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 
         public void AddMixingTransform(Transform mix, bool recursive) { if (!mixing.Contains(mix)) mixing.Add(mix); }
-
-        public void RemoveMixingTransform(Transform mix) { mixing.Remove(mix); }
     }
 }

@@ -10,14 +10,9 @@ namespace UnityEngine
         internal static int m_LoadedLevel = -1;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "4.7.2f1"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static bool isPlaying { get { return true; } }
 
         // Stand-in extra: set by Quit, read by the host.
         public static bool quitRequested { get; private set; }
@@ -33,18 +28,7 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath
-        {
-            get
-            {
-                string dir = Path.Combine(persistentDataPath, "cache");
-                Directory.CreateDirectory(dir);
-                return dir;
-            }
-        }
-
         public static string dataPath { get { return Path.GetDirectoryName(Path.GetFullPath(EngineLoop.ResourcesRoot).TrimEnd(Path.DirectorySeparatorChar)); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
@@ -62,8 +46,6 @@ namespace UnityEngine
             quitRequested = true;
             PlayerPrefs.Save();
         }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
         internal static void Reset()
         {

@@ -4,9 +4,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; internal set; }
-        public int frequency { get { return 44100; } }
-        public int channels { get { return 2; } }
-        public int samples { get { return (int)(length * frequency); } }
 
         internal AudioClip() { }
     }

@@ -10,18 +10,8 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
-        public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
-        public float panLevel { get; set; } = 1f;
-        public float spatialBlend { get; set; }
-        public float dopplerLevel { get; set; } = 1f;
-        public int priority { get; set; } = 128;
-        public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool bypassEffects { get; set; }
         public AudioRolloffMode rolloffMode { get; set; }
 
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
@@ -34,10 +24,6 @@ namespace UnityEngine
             time = 0f;
         }
 
-        public void Play(ulong delay) { Play(); }
-
-        public void PlayDelayed(float delay) { Play(); }
-
         public void Stop()
         {
             m_Playing = false;
@@ -46,8 +32,6 @@ namespace UnityEngine
         }
 
         public void Pause() { m_Paused = true; }
-
-        public void UnPause() { m_Paused = false; }
 
         public void PlayOneShot(AudioClip clip) { }
 
@@ -66,7 +50,7 @@ namespace UnityEngine
 
         void Update()
         {
-            if (!m_Playing || m_Paused || AudioListener.pause && !ignoreListenerPause) return;
+            if (!m_Playing || m_Paused || AudioListener.pause) return;
             float length = clip != null ? clip.length : 0f;
             time += Time.deltaTime * pitch;
             if (time < length) return;

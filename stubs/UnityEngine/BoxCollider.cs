@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public Vector3 extents { get { return size * 0.5f; } set { size = value * 2f; } }
 
         public override Bounds bounds { get { return BoxBounds(center, size); } }
     }

@@ -22,16 +22,11 @@ namespace UnityEngine
             set { fieldOfView = value; }
         }
 
-        public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
-        public float far { get { return farClipPlane; } set { farClipPlane = value; } }
-
         public float aspect
         {
             get { Rect p = pixelRect; return m_Aspect > 0f ? m_Aspect : p.height > 0f ? p.width / p.height : 1f; }
             set { m_Aspect = value; }
         }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         public Rect pixelRect
         {
@@ -76,8 +71,6 @@ namespace UnityEngine
                 return all.ToArray();
             }
         }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         // View-space point (camera looks down +z) to normalized device x, y in [-1, 1].
         Vector2 Project(Vector3 v)
@@ -140,7 +133,5 @@ namespace UnityEngine
         }
 
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-
-        public void Render() { }
     }
 }

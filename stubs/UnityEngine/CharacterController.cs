@@ -6,10 +6,6 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; }
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
-        public bool detectCollisions { get; set; } = true;
-        public Vector3 velocity { get; private set; }
         public bool isGrounded { get { return true; } }
 
         public override Bounds bounds
@@ -24,7 +20,6 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
             return CollisionFlags.Below;
         }
 

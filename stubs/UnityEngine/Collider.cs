@@ -19,16 +19,5 @@ namespace UnityEngine
                 b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z)));
             return b;
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            float d;
-            if (!enabled || !bounds.IntersectRay(ray, out d) || d > maxDistance) return false;
-            hitInfo = Physics.MakeHit(this, ray, d);
-            return true;
-        }
     }
 }

@@ -49,6 +49,7 @@ namespace UnityEngine
             destroys.Clear();
             startQueue.Clear();
             fixedAccumulator = 0f;
+            inEndOfFrame = false;
             SceneLoader.Reset();
             Time.Reset();
             Input.Reset();
@@ -223,12 +224,20 @@ namespace UnityEngine
                 startQueue.Clear();
                 foreach (Component c in batch)
                 {
-                    if (c.destroyed || c.started || !c.enableCalled) continue;
+                    if (c.destroyed || c.started || !c.enableCalled || DestroyDue(c)) continue;
                     c.started = true;
                     object r = Call(c, "Start");
                     if (r is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)r, null);
                 }
             }
+        }
+
+        // As in Unity, a component whose Destroy is already due (e.g. one destroyed in Awake) is never started.
+        static bool DestroyDue(Component c)
+        {
+            foreach (Destruction d in destroys)
+                if (d.time <= Time.time && (d.target == (object)c || d.target == (object)c.gameObject)) return true;
+            return false;
         }
 
         static void RunFixedUpdates()
@@ -622,7 +631,7 @@ namespace UnityEngine
             fields = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(AllInstance))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) fields.Add(f);
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) fields.Add(f);
             serializedFields[type] = fields;
             return fields;
         }
@@ -717,15 +726,15 @@ namespace UnityEngine
                 bool stub = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(AllInstance))
                 {
-                    if (!stub && (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) continue;
-                    object v = CloneValue(f.GetValue(src), f.FieldType, stub, map, 0);
+                    if (!stub && (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) continue;
+                    object v = CloneValue(f.GetValue(src), stub, map, 0);
                     if (v != Skip) f.SetValue(dst, v);
                 }
             }
             if (src is Behaviour) ((Behaviour)dst).m_Enabled = ((Behaviour)src).m_Enabled;
         }
 
-        static object CloneValue(object v, Type declared, bool stub, Dictionary<Object, Object> map, int depth)
+        static object CloneValue(object v, bool stub, Dictionary<Object, Object> map, int depth)
         {
             if (v == null) return null;
             Object o = v as Object;
@@ -744,7 +753,8 @@ namespace UnityEngine
                 Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++)
                 {
-                    object e = CloneValue(a.GetValue(i), t.GetElementType(), stub, map, depth + 1);
+                    object e = CloneValue(a.GetValue(i), stub, map, depth + 1);
+                    if (e == Skip && !stub) return Skip;
                     copy.SetValue(e == Skip ? null : e, i);
                 }
                 return copy;
@@ -755,7 +765,8 @@ namespace UnityEngine
                 IList copy = (IList)Activator.CreateInstance(t);
                 foreach (object e in list)
                 {
-                    object ce = CloneValue(e, t.GetGenericArguments()[0], stub, map, depth + 1);
+                    object ce = CloneValue(e, stub, map, depth + 1);
+                    if (ce == Skip && !stub) return Skip;
                     copy.Add(ce == Skip ? null : ce);
                 }
                 return copy;
@@ -766,7 +777,7 @@ namespace UnityEngine
                 IDictionary copy = (IDictionary)Activator.CreateInstance(t);
                 foreach (DictionaryEntry e in dict)
                 {
-                    object ce = CloneValue(e.Value, t.GetGenericArguments()[1], stub, map, depth + 1);
+                    object ce = CloneValue(e.Value, stub, map, depth + 1);
                     copy[e.Key] = ce == Skip ? null : ce;
                 }
                 return copy;
@@ -778,7 +789,7 @@ namespace UnityEngine
                 for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                     foreach (FieldInfo f in bt.GetFields(AllInstance))
                     {
-                        object fv = CloneValue(f.GetValue(v), f.FieldType, stub, map, depth + 1);
+                        object fv = CloneValue(f.GetValue(v), stub, map, depth + 1);
                         if (fv != Skip) f.SetValue(copy, fv);
                     }
                 return copy;

@@ -12,8 +12,6 @@ namespace UnityEngine
         static Vector3 m_MousePosition;
         static bool mouseHeld, mouseWasHeld, mouseHeldNext;
 
-        public static bool multiTouchEnabled { get; set; } = true;
-
         // Stand-in extra: a key goes down for the next frame and up the frame after.
         public static void PressKey(KeyCode key) { queued.Add(key); }
 
@@ -52,24 +50,11 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key) || (key == KeyCode.Mouse0 && mouseHeld && !mouseWasHeld); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key) || (key == KeyCode.Mouse0 && !mouseHeld && mouseWasHeld); }
 
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-        static KeyCode KeyFromName(string name)
-        {
-            KeyCode k;
-            return System.Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
-        }
-
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         public static Vector3 mousePosition { get { return m_MousePosition; } }
-
-        public static bool anyKey { get { return down.Count > 0 || mouseHeld; } }
-        public static bool anyKeyDown { get { return down.Count > 0 || (mouseHeld && !mouseWasHeld); } }
 
         public static int touchCount { get { return m_Touches.Length; } }
         public static Touch[] touches { get { return (Touch[])m_Touches.Clone(); } }
@@ -87,7 +72,5 @@ namespace UnityEngine
                     return 0f;
             }
         }
-
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
     }
 }

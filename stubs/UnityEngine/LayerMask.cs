@@ -30,24 +30,5 @@ namespace UnityEngine
             }
             return layer;
         }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer >= 0 && layer < names.Length && names[layer] != null) return names[layer];
-            foreach (KeyValuePair<string, int> p in layers)
-                if (p.Value == layer) return p.Key;
-            return "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 }

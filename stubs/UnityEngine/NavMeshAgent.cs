@@ -8,22 +8,12 @@ namespace UnityEngine
         bool m_Stopped;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
         public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public float baseOffset { get; set; }
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
-        public bool autoBraking { get; set; } = true;
-        public int walkableMask { get; set; } = -1;
         public Vector3 velocity { get; set; }
-        public bool hasPath { get { return m_HasPath; } }
-        public bool pathPending { get { return false; } }
         public bool isStopped { get { return m_Stopped; } set { m_Stopped = value; } }
-        public Vector3 nextPosition { get { return transform.position; } }
-        public Vector3 steeringTarget { get { return m_Destination; } }
 
         public Vector3 destination
         {
@@ -50,19 +40,11 @@ namespace UnityEngine
 
         public void Resume() { m_Stopped = false; }
 
-        public void ResetPath()
-        {
-            m_HasPath = false;
-            velocity = Vector3.zero;
-        }
-
         public bool Warp(Vector3 newPosition)
         {
             transform.position = newPosition;
             return true;
         }
-
-        public void Move(Vector3 offset) { transform.position += offset; }
 
         void Update()
         {

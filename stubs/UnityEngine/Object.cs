@@ -12,8 +12,6 @@ namespace UnityEngine
         string m_Name = "";
         internal bool destroyed;
 
-        public HideFlags hideFlags;
-
         public virtual string name
         {
             get { return m_Name; }

@@ -6,7 +6,5 @@ namespace UnityEngine
         public Mesh mesh { get; set; }
         public float lengthScale { get; set; } = 2f;
         public float velocityScale { get; set; }
-        public float cameraVelocityScale { get; set; }
-        public float maxParticleSize { get; set; } = 0.5f;
     }
 }

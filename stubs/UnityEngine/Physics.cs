@@ -52,6 +52,8 @@ namespace UnityEngine
             {
                 Bounds b = c.bounds;
                 if (radius > 0f) b.Expand(radius * 2f);
+                // As in Unity, a ray does not meet a collider it starts inside.
+                else if (b.Contains(ray.origin)) continue;
                 float d;
                 if (b.IntersectRay(ray, out d) && d <= maxDistance) hits.Add(MakeHit(c, ray, d));
             }
@@ -81,7 +83,6 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray) { return Cast(ray, 0f, Mathf.Infinity, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return Cast(ray, 0f, maxDistance, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Cast(ray, 0f, maxDistance, layerMask); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Cast(new Ray(origin, direction), 0f, maxDistance, layerMask); }
 
         public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit h; return Linecast(start, end, out h, DefaultRaycastLayers); }
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit h; return Linecast(start, end, out h, layerMask); }
@@ -107,8 +108,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
         }
-
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask) { return Cast(ray, radius, maxDistance, layerMask); }
 
         public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction) { RaycastHit h; return CapsuleCast(point1, point2, radius, direction, out h, Mathf.Infinity, DefaultRaycastLayers); }
         public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance) { RaycastHit h; return CapsuleCast(point1, point2, radius, direction, out h, maxDistance, DefaultRaycastLayers); }

@@ -8,10 +8,6 @@ namespace UnityEngine
         bool m_Instanced;
 
         public bool enabled { get; set; } = true;
-        public bool castShadows { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
-        public int lightmapIndex { get; set; } = -1;
-        public int sortingOrder { get; set; }
 
         public Material sharedMaterial
         {

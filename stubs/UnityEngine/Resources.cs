@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Resources: files under EngineLoop.ResourcesRoot become TextAssets; a path with no file gives a blank placeholder asset of the requested type.
+// Stand-in for Unity's UnityEngine.Resources: files under EngineLoop.ResourcesRoot become TextAssets, a .prefab file (scene list format) a prefab; a path with no file gives a blank placeholder asset of the requested type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,7 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             string file = FindFile(path);
+            if (file != null && file.EndsWith(".prefab")) return LoadPrefab(path, file, systemTypeInstance);
             bool text = file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset));
             string key = path + "|" + (text ? "text" : systemTypeInstance == typeof(Object) ? typeof(GameObject).FullName : systemTypeInstance.FullName);
             Object asset;
@@ -32,19 +33,45 @@ namespace UnityEngine
             return asset;
         }
 
-        static string FindFile(string path)
+        // A .prefab file gives a prefab built from its script list (SceneLoader.BuildPrefab), a placeholder like the blank ones.
+        static Object LoadPrefab(string path, string file, Type type)
         {
-            string full = Path.Combine(EngineLoop.ResourcesRoot, path.Replace('\\', '/'));
-            string dir = Path.GetDirectoryName(full), name = Path.GetFileName(full);
-            if (!Directory.Exists(dir) || name.Length == 0) return null;
-            string[] files = Directory.GetFiles(dir, name + ".*");
-            Array.Sort(files, StringComparer.Ordinal);
-            foreach (string f in files)
-                if (Path.GetFileNameWithoutExtension(f) == name && !f.EndsWith(".meta")) return f;
-            return null;
+            Object asset;
+            if (!cache.TryGetValue(path + "|prefab", out asset) || Object.IsNull(asset))
+            {
+                asset = SceneLoader.BuildPrefab(file);
+                cache[path + "|prefab"] = asset;
+            }
+            GameObject prefab = (GameObject)asset;
+            if (type == typeof(Object) || type == typeof(GameObject)) return prefab;
+            return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : null;
         }
 
-        static Object Placeholder(string path, Type type)
+        // Unity's resource paths ignore case: each part is matched exactly first, then ignoring case.
+        static string FindFile(string path)
+        {
+            string dir = EngineLoop.ResourcesRoot;
+            string[] parts = path.Replace('\\', '/').Split('/');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (!Directory.Exists(dir) || parts[i].Length == 0) return null;
+                string[] entries = i < parts.Length - 1 ? Directory.GetDirectories(dir) : Directory.GetFiles(dir);
+                Array.Sort(entries, StringComparer.Ordinal);
+                string match = null;
+                foreach (string e in entries)
+                {
+                    string name = i < parts.Length - 1 ? Path.GetFileName(e) : Path.GetFileNameWithoutExtension(e);
+                    if (e.EndsWith(".meta")) continue;
+                    if (name == parts[i]) { match = e; break; }
+                    if (match == null && string.Equals(name, parts[i], StringComparison.OrdinalIgnoreCase)) match = e;
+                }
+                if (match == null) return null;
+                dir = match;
+            }
+            return dir;
+        }
+
+        internal static Object Placeholder(string path, Type type)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
             if (type == typeof(TextAsset) || type.IsAbstract) return null;
@@ -89,7 +116,5 @@ namespace UnityEngine
             op.m_IsDone = true;
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

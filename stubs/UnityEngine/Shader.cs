@@ -20,7 +20,5 @@ namespace UnityEngine
             }
             return s;
         }
-
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 }

@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public virtual int width { get; set; } = 64;
         public virtual int height { get; set; } = 64;
-        public int anisoLevel { get; set; } = 1;
     }
 }

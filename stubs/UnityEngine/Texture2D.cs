@@ -10,9 +10,5 @@ namespace UnityEngine
         }
 
         internal Texture2D() { }
-
-        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-
-        public void Apply() { }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float fixedTime { get { return time; } }
-        public static float smoothDeltaTime { get { return m_DeltaTime; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : m_DeltaTime; } }

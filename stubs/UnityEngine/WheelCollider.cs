@@ -6,12 +6,10 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float suspensionDistance { get; set; } = 0.3f;
-        public float mass { get; set; } = 1f;
         public float motorTorque { get; set; }
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
         public float rpm { get; private set; }
-        public bool isGrounded { get { WheelHit h; return GetGroundHit(out h); } }
 
         public override Bounds bounds
         {
@@ -28,8 +26,6 @@ namespace UnityEngine
                 hit.collider = h.collider;
                 hit.point = h.point;
                 hit.normal = h.normal;
-                hit.forwardDir = transform.forward;
-                hit.sidewaysDir = transform.right;
                 return true;
             }
             return false;

@@ -6,10 +6,6 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Vector3 forwardDir { get; set; }
-        public Vector3 sidewaysDir { get; set; }
-        public float force { get; set; }
-        public float forwardSlip { get; set; }
         public float sidewaysSlip { get; set; }
     }
 }

@@ -1,0 +1,284 @@
+using System.Collections.Generic;
+using Assets.Scripts.LevelEditor;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The play scene (issue 5, part B), played through the host's commands: enemies fight back, the
+/// mission's end, after the mission, training, wave levels, the playing tutorial.
+/// </summary>
+public class MissionTests
+{
+    const string Title = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
+    const string LevelStart = "MainUI/levelmodepanel/levelmode_mission_panel/levelmode_mission_play/levelmode_mission_play/levelmode_yellow";
+    const string Hud = "PlayingUI/Camera/Anchor/gameplaypanel/";
+    const string Fire = Hud + "gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
+    const string View = Hud + "bg_cam_drag_controll";
+    const string WinLose = "PlayingUI/Camera/Anchor/winlosepanel/";
+
+    // A new player starts the first level from the level select, as a player taps it.
+    static void PlayFirstLevel()
+    {
+        GameTest.Start();
+        GameTest.Do("wait 8");
+        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
+            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
+            "tap " + LevelStart, "wait 10");
+    }
+
+    static string Text(string path)
+    {
+        return GameTest.Find(path).GetComponent<UILabel>().text;
+    }
+
+    static bool Active(string path)
+    {
+        GameObject go = GameTest.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    // Turns the view onto a point by dragging it, as a player does, then holds fire for a moment.
+    static void ShootAt(Vector3 point)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Transform cam = GlobalReference.Instance.camScene.transform;
+            Vector3 d = point - cam.position;
+            float yaw = Mathf.DeltaAngle(cam.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
+            float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + Mathf.DeltaAngle(0, cam.eulerAngles.x);
+            float factor = PlayerMotor.Instance.rotateSpeed / Screen.height * SettingManager.Instance.sentiveFactor;
+            GameTest.Do("drag " + View + " " + (yaw / factor).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + (pitch / factor).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+        GameTest.Do("press " + Fire, "wait 0.3", "release " + Fire);
+    }
+
+    static Vector3 Head(GameObject enemy)
+    {
+        return enemy.transform.Find("enemy/Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 Head").position;
+    }
+
+    static List<GameObject> Living(EntityType type)
+    {
+        List<GameObject> living = new List<GameObject>();
+        foreach (GameObject e in LevelLoader.Instance.GetEntities(type))
+            if (e != null && !e.GetComponent<EnemyHealth>().IsDead())
+                living.Add(e);
+        return living;
+    }
+
+    // Shoots the living enemy soldiers one after another, at most the given number of shots.
+    static void ShootEnemies(int kills)
+    {
+        int dead = LevelMissionManager.Instance.TotalDeadEnemyNum;
+        for (int n = 0; n < 60 && LevelMissionManager.Instance.TotalDeadEnemyNum < dead + kills; n++)
+            ShootAt(Head(Living(EntityType.EnemySoldier)[0]));
+    }
+
+    static void StartLevel(int levelId)
+    {
+        GameTest.Start();
+        GameTest.Do("wait 8");
+        jalriNor.Cs.Singleton<jalriNor.Unity.Scenes.SceneManager>.Instance.SetSceneParam("Loading", new Manager.MySceneParm(levelId, false));
+        jalriNor.Unity.SingletonScript<brinenor.scene.SceneSwitcher>.Instance.EnterScene("Loading");
+        GameTest.Do("wait 10");
+    }
+
+    [Fact]
+    public void EnemiesFireBackUntilThePlayerDiesAndTheLevelIsLost()
+    {
+        PlayFirstLevel();
+        Random.InitState(3);
+        bool warned = false, overlay = false;
+        for (int i = 0; i < 1200 && !LevelMissionManager.Instance.IsFail(); i++)
+        {
+            GameTest.Do("wait 0.1");
+            foreach (string dir in new[] { "Up", "Down", "Left", "Right", "LeftUp", "LeftDown", "RightUp", "RightDown" })
+                warned |= Active(Hud + "HitWarn" + dir);
+            overlay |= Active("UIDangerWarn/bgBlood") && PlayerHealth.Instance.CurrentHealth <= 30;
+            if (PlayerHealth.Instance.CurrentHealth == 94)
+                Assert.Equal("94/100", Text(Hud + "gameplay_hp_ui/gameplay_hp_num"));
+        }
+        Assert.True(warned);
+        Assert.True(overlay);
+        Assert.Equal(0, PlayerHealth.Instance.CurrentHealth);
+        GameTest.Do("wait 6");
+        Assert.True(Active(WinLose + "winlose_lose_title"));
+        Assert.Equal("You were killed in action.", Text(WinLose + "winlose_lose_reseaon"));
+    }
+
+    [Fact]
+    public void KillingTheEnemiesWinsWithStarsAndTheRewardIsPaidOnce()
+    {
+        PlayFirstLevel();
+        Random.InitState(1);
+        ShootEnemies(3);
+        GameTest.Do("wait 8");
+        Assert.True(Active(WinLose + "winlose_win_title"));
+        for (int i = 1; i <= 3; i++)
+            Assert.Equal(Color.yellow, GameTest.Find(WinLose + "winlose_star/winlose_star" + i + "/winlose_star_big").GetComponent<UISprite>().color);
+        Assert.Equal("[54ee99]3[-]/3", Text(WinLose + "winlose_target1/winlose_target_count"));
+        // Three stars double the level's reward of 250; the first three stars pay 5 gold.
+        Assert.Equal("500", Text(WinLose + "winlose_num_reward"));
+        Assert.Equal("ALL STARS", Text(WinLose + "gp_new_record/icon_medal/lb_name"));
+        Assert.Equal(1000 + 500, BFModel.Cash);
+        Assert.Equal(20 + 5, BFModel.Gold);
+        Assert.Equal(3, BFController.Instance.model.GetStarOfLevel(0));
+        // The first win of level 1 asks for a rating; closing it shows the result again, unpaid.
+        Assert.Equal(PlayingUIManager.UI_RATE, PlayingUIManager.Instance.CurrentStateKey);
+        GameTest.Do("tap PlayingUI/Camera/Anchor/ratepanel/rate_closepanel/rate_closebutton", "wait 2");
+        Assert.Equal(PlayingUIManager.UI_WIN_LOSE, PlayingUIManager.Instance.CurrentStateKey);
+        Assert.Equal(1000 + 500, BFModel.Cash);
+    }
+
+    [Fact]
+    public void TimeRunningOutLosesAndContinueGoesBackToTheLevelSelect()
+    {
+        PlayFirstLevel();
+        // The player is made to outlast the enemies' fire, so that the clock ends the level.
+        PlayerHealth.Instance.TotalHealth = 100000;
+        GameTest.Do("wait 185");
+        Assert.Equal("Time is up!", Text(WinLose + "winlose_lose_reseaon"));
+        // The loss pays the failed ratio of the reward: 250 x 0.2.
+        Assert.Equal("50", Text(WinLose + "winlose_num_reward"));
+        Assert.Equal(1000 + 50, BFModel.Cash);
+        Assert.Equal(0, BFController.Instance.model.GetStarOfLevel(0));
+        GameTest.Do("tap " + WinLose + "winlose_continue/winlose_continue_d0", "wait 10");
+        Assert.Equal("Main", Application.loadedLevelName);
+        Assert.Equal(MainUIManager.UI_CHOOSE_LEVEL, MainUIManager.Instance.CurrentStateKey);
+    }
+
+    [Fact]
+    public void RestartIsFreeOnAFirstLevelWithoutStarsAndEasyModeCostsGold()
+    {
+        PlayFirstLevel();
+        PlayerHealth.Instance.TotalHealth = 100000;
+        GameTest.Do("wait 185");
+        int energy = BFController.Instance.model.Energy;
+        Assert.Equal("-0", Text(WinLose + "winlose_restart/winlose_cost_num"));
+        GameTest.Do("tap " + WinLose + "winlose_restart/winlose_restart_back", "wait 10");
+        Assert.Equal(energy, BFController.Instance.model.Energy);
+        Assert.True(LevelMissionManager.Instance.IsBegin() && !LevelMissionManager.Instance.IsFail());
+        Assert.StartsWith("2:5", Text(Hud + "gameplay_target_ui/gameplay_time"));
+
+        PlayerHealth.Instance.TotalHealth = 100000;
+        GameTest.Do("wait 185");
+        // Easy mode costs the prop's gold times the level's ratio, then plays the easy variant.
+        Assert.Equal("5", Text(WinLose + "winlose_easymode/winlose_cost_num"));
+        GameTest.Do("tap " + WinLose + "winlose_easymode/winlose_restart_back", "wait 10");
+        Assert.Equal(20 - 5, BFModel.Gold);
+        Assert.True(LevelLoader.Instance.IsEasyMode);
+        Assert.True(LevelMissionManager.Instance.IsBegin() && !LevelMissionManager.Instance.IsFail());
+    }
+
+    [Fact]
+    public void FreeTrainingScoresHitsAndRaisesMaxHpAndEnergy()
+    {
+        GameTest.Start();
+        GameTest.Do("wait 8");
+        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
+            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_skinpanel/main_skinbutton", "wait 1",
+            "tap MainUI/storepanel/store_max_hp/store_free_training_button/store_green", "wait 10");
+        Assert.Equal("Bot_FreeTraining", LevelLoader.Instance.LevelBean.MissionType);
+        Random.InitState(1);
+        // The three targets stand up and are shot down.
+        for (int n = 0; n < 30 && LevelMissionManager.Instance.TotalDeadEnemyNum < 3; n++)
+            foreach (TargetHealth t in Object.FindObjectsOfType<TargetHealth>())
+                if (t.name.StartsWith("EnemyStaticTarget") && !t.IsDead() && t.transform.position.z > 0)
+                {
+                    ShootAt(t.transform.Find("EnemyStaticTarget/headcollider").position);
+                    break;
+                }
+        Assert.Equal(3, LevelMissionManager.Instance.TotalDeadEnemyNum);
+        GameTest.Do("wait 60");
+        int score = 100 * LevelMissionManager.Instance.HeadHitNum + 30 * LevelMissionManager.Instance.OneShotKillNum;
+        Assert.Equal("SCORE: " + score, Text(WinLose + "winlose_lose_reseaon"));
+        // Max HP and energy rise by the score within the ExGlobal limits (HP 2..10, energy 1..5).
+        Assert.Equal(110, BFController.Instance.model.HP);
+        Assert.Equal("110", Text(WinLose + "winlose_lb_max_hp"));
+        Assert.Equal(30 + 5, BFController.Instance.model.Energy);
+        Assert.Equal("BEST SCORE:" + score, Text(WinLose + "winlose_best_score"));
+        Assert.Equal("NEW RECORD", Text(WinLose + "gp_new_record/icon_medal/lb_name"));
+        Assert.Equal(20 + 5, BFModel.Gold);
+        GameTest.Do("tap " + WinLose + "winlose_continue/winlose_continue_d0", "wait 10");
+        Assert.Equal(MainUIManager.UI_STORE, MainUIManager.Instance.CurrentStateKey);
+    }
+
+    [Fact]
+    public void ClearingAWaveBringsTheNextWaveWithItsRadarIcons()
+    {
+        StartLevel(1);
+        Assert.Equal("Bot_WaveKill", LevelLoader.Instance.LevelBean.MissionType);
+        Assert.Equal(2, Living(EntityType.EnemySoldier).Count);
+        Assert.Equal(2, Radar());
+        Random.InitState(1);
+        ShootEnemies(2);
+        GameTest.Do("wait 1.5");
+        Assert.Equal("WAVE 2", Text(Hud + "bg_level_tip/lb_tip"));
+        Assert.Equal(2, Living(EntityType.EnemySoldier).Count);
+        Assert.Equal(2, Radar());
+        // The new wave runs to the cover points.
+        Transform cover = GameTest.Find("HidePoints/cover1").transform.parent;
+        int atCover = 0;
+        for (int i = 0; i < 20 && atCover == 0; i++)
+        {
+            GameTest.Do("wait 0.5");
+            foreach (GameObject e in Living(EntityType.EnemySoldier))
+                foreach (Transform point in cover)
+                    if (Vector3.Distance(point.position, e.transform.position) < 0.1f)
+                        atCover++;
+        }
+        Assert.True(atCover > 0);
+    }
+
+    // Radar icons of enemies still tracked (a dead one's icon is pushed off the radar).
+    static int Radar()
+    {
+        int n = 0;
+        foreach (Transform icon in GameTest.Find("MapSystem").transform)
+            if (icon.GetComponent<UIAnchor>().relativeOffset.x > -100)
+                n++;
+        return n;
+    }
+
+    [Fact]
+    public void PlayingTutorialStepsAdvanceOnTheSignals()
+    {
+        const string Tutor = "PlayingUI/Camera/Anchor/tutorialpanel/";
+        PlayFirstLevel();
+        Assert.Equal("Tap the fire button to shoot the terrorist.", Text(Tutor + "dialogue_top/lb_text"));
+        GameTest.Do("press " + Fire, "wait 0.3", "release " + Fire, "wait 0.5");
+        Assert.Equal("Use the joystick to move.", Text(Tutor + "dialogue_top/lb_text"));
+        Assert.True(Active(Tutor + "finger"));
+        GameTest.Do("wait 4");
+        Assert.False(Active(Tutor + "dialogue_top"));
+        GameTest.Do("tap " + Tutor + "gameplay_pause/gameplay_idle", "wait 0.5");
+        Assert.Equal(PlayingUIManager.UI_PAUSE, PlayingUIManager.Instance.CurrentStateKey);
+        Assert.Equal("Move the buttons where you like them.", Text(Tutor + "dialogue_top/lb_text"));
+        GameTest.Do("tap " + Tutor + "pause_setting_customize_hudpanel/pause_setting_customize_hudbutton", "wait 0.5");
+        Assert.Equal(PlayingUIManager.UI_CUSTOMIZE_HUD, PlayingUIManager.Instance.CurrentStateKey);
+        Assert.False(PlayingTutorialManager.Instance.IsTutoring);
+    }
+
+    [Fact]
+    public void AHostageKilledByTheEnemiesLosesTheLevel()
+    {
+        StartLevel(3);
+        Random.InitState(2);
+        // The player shoots the soldiers who fire at him; the one aiming at the hostage is left.
+        for (int n = 0; n < 60 && !LevelMissionManager.Instance.IsFail(); n++)
+        {
+            GameObject shooter = Living(EntityType.EnemySoldier).Find(e => e.GetComponent<SoldierAI>().entityJson.attackTarget == EntityType.Player);
+            if (shooter == null)
+                break;
+            ShootAt(Head(shooter));
+        }
+        Assert.Single(Living(EntityType.EnemySoldier));
+        for (int i = 0; i < 120 && !LevelMissionManager.Instance.IsFail(); i++)
+            GameTest.Do("wait 1");
+        GameTest.Do("wait 6");
+        Assert.True(PlayerHealth.Instance.CurrentHealth > 0);
+        Assert.Equal("The hostage was killed.", Text(WinLose + "winlose_lose_reseaon"));
+    }
+}
