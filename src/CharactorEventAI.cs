@@ -7,7 +7,7 @@ using Assets.Scripts.LevelEditor;
 /// Runs a level entity's events one after another and calls the handler of each event type;
 /// subclasses override the handlers to move, animate and shoot.
 /// </summary>
-public class CharactorEventAI : MonoBehaviour
+public abstract class CharactorEventAI : MonoBehaviour
 {
     [HideInInspector]
     public bool isDead;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,9 +19,36 @@ public static class GameTest
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        ResetStatics();
         EngineLoop.Reset();
         Screen.SetResolution(1280, 720, false);
         return dir;
+    }
+
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    /// <summary>
+    /// Each test is a fresh launch: the game's static fields get back the values they had when its
+    /// types were first loaded, and the scene parameters are forgotten.
+    /// </summary>
+    static void ResetStatics()
+    {
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        if (initialStatics == null)
+        {
+            initialStatics = new Dictionary<FieldInfo, object>();
+            foreach (Type type in typeof(BFController).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters)
+                    continue;
+                foreach (FieldInfo field in type.GetFields(flags))
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                        initialStatics[field] = field.GetValue(null);
+            }
+        }
+        foreach (var pair in initialStatics)
+            pair.Key.SetValue(null, pair.Value);
+        typeof(jalriNor.Cs.Singleton<jalriNor.Unity.Scenes.SceneManager>).GetField("sInstance", flags).SetValue(null, null);
     }
 
     /// <summary>
@@ -30,6 +59,15 @@ public static class GameTest
         string dir = Boot();
         Program.Start();
         return dir;
+    }
+
+    /// <summary>
+    /// The game started again on the same save: a new launch, as a player's next session.
+    /// </summary>
+    public static void Restart()
+    {
+        ResetStatics();
+        Program.Start();
     }
 
     /// <summary>

@@ -381,7 +381,7 @@ public class MenuScreenTests
         long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         PlayerPrefs.SetString("KEY_LAST_LOGIN_TIME_STAMP", (now - 24 * 3600).ToString());
         PlayerPrefs.Save();
-        Program.Start();
+        GameTest.Restart();
         GameTest.Do("wait 8");
         if (!Active(Gift + "dailygift_closepanel/dailygift_closebutton"))
             GameTest.Do("tap MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_dailygift", "wait 1");

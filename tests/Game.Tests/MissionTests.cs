@@ -75,13 +75,14 @@ public class MissionTests
             ShootAt(Head(Living(EntityType.EnemySoldier)[0]));
     }
 
-    static void StartLevel(int levelId)
+    // A level the new player has not unlocked yet, entered as the level select enters it.
+    static void StartLevel(int levelId, float wait = 10)
     {
         GameTest.Start();
         GameTest.Do("wait 8");
         jalriNor.Cs.Singleton<jalriNor.Unity.Scenes.SceneManager>.Instance.SetSceneParam("Loading", new Manager.MySceneParm(levelId, false));
         jalriNor.Unity.SingletonScript<brinenor.scene.SceneSwitcher>.Instance.EnterScene("Loading");
-        GameTest.Do("wait 10");
+        GameTest.Do("wait " + wait);
     }
 
     [Fact]
@@ -248,7 +249,11 @@ public class MissionTests
         const string Tutor = "PlayingUI/Camera/Anchor/tutorialpanel/";
         PlayFirstLevel();
         Assert.Equal("Tap the fire button to shoot the terrorist.", Text(Tutor + "dialogue_top/lb_text"));
+        // The fire button blinks until the shot.
+        GameObject fire = GameTest.Find(Fire);
+        Assert.True(fire.GetComponent<TweenColor>() != null && fire.GetComponent<TweenColor>().enabled);
         GameTest.Do("press " + Fire, "wait 0.3", "release " + Fire, "wait 0.5");
+        Assert.Empty(fire.GetComponents<TweenColor>());
         Assert.Equal("Use the joystick to move.", Text(Tutor + "dialogue_top/lb_text"));
         Assert.True(Active(Tutor + "finger"));
         GameTest.Do("wait 4");
@@ -280,5 +285,66 @@ public class MissionTests
         GameTest.Do("wait 6");
         Assert.True(PlayerHealth.Instance.CurrentHealth > 0);
         Assert.Equal("The hostage was killed.", Text(WinLose + "winlose_lose_reseaon"));
+    }
+
+    [Fact]
+    public void AnRpgSoldierAimsWithAWarningThenHisRocketKillsThePlayer()
+    {
+        StartLevel(5, 4);
+        Assert.True(LevelMissionManager.Instance.IsBegin());
+        // Level 5's RPG soldier aims for 4 s under a warning sign, then fires; the rocket flies 1 s.
+        GameObject warn = GameObject.Find("danger_warn(Clone)");
+        Assert.True(warn != null && warn.activeInHierarchy);
+        Assert.True(PlayerHealth.Instance.CurrentHealth > 50);
+        for (int i = 0; i < 60 && GameObject.Find("RPGRocket_Enemy(Clone)") == null; i++)
+            GameTest.Do("wait 0.1");
+        Assert.NotNull(GameObject.Find("RPGRocket_Enemy(Clone)"));
+        Assert.True(PlayerHealth.Instance.CurrentHealth > 0);
+        GameTest.Do("wait 1.5");
+        Assert.Equal(0, PlayerHealth.Instance.CurrentHealth);
+        GameTest.Do("wait 6");
+        Assert.Equal("You were killed in action.", Text(WinLose + "winlose_lose_reseaon"));
+    }
+
+    [Fact]
+    public void TheDailyEventLevelsWavesWonPayTheEventReward()
+    {
+        GameTest.Start();
+        GameTest.Do("wait 8");
+        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
+            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/daily_event", "wait 1",
+            "tap MainUI/dailyeventpanel/spinreward_go/spinreward_buy_back", "wait 10");
+        Assert.Equal(11111111, LevelLoader.Instance.LevelBean.LevelID);
+        int type = Database.BFDailyEvent.CurrentRewardType, num = Database.BFDailyEvent.CurrentRewardNum;
+        int[] before = { BFModel.Gold, BFModel.Cash, BFController.Instance.model.Energy };
+        Random.InitState(1);
+        int total = LevelMissionManager.Instance.TotalEnemyNum;
+        for (int n = 0; n < 200 && !LevelMissionManager.Instance.IsSucceed(); n++)
+        {
+            if (Living(EntityType.EnemySoldier).Count == 0)
+                GameTest.Do("wait 0.5");
+            else
+                ShootAt(Head(Living(EntityType.EnemySoldier)[0]));
+        }
+        Assert.Equal(total, LevelMissionManager.Instance.TotalDeadEnemyNum);
+        GameTest.Do("wait 8");
+        Assert.Equal("x" + num, Text(WinLose + "gp_dailyevent_rewards/lb_reward_num"));
+        int[] after = { BFModel.Gold, BFModel.Cash, BFController.Instance.model.Energy };
+        Assert.Equal(before[type] + num, after[type]);
+        Assert.True(Database.BFDailyEvent.IsTodayCompleted());
+    }
+
+    [Fact]
+    public void RestartAfterALossOnALaterLevelChargesHalfItsEnergy()
+    {
+        StartLevel(5, 20);
+        Assert.True(LevelMissionManager.Instance.IsFail());
+        int energy = BFController.Instance.model.Energy;
+        // Level 5 (order 6) costs 7 energy; a replay after a loss costs 7 x 0.5, truncated.
+        Assert.Equal("-3", Text(WinLose + "winlose_restart/winlose_cost_num"));
+        GameTest.Do("tap " + WinLose + "winlose_restart/winlose_restart_back", "wait 4");
+        Assert.Equal(energy - 3, BFController.Instance.model.Energy);
+        Assert.True(LevelMissionManager.Instance.IsBegin() && !LevelMissionManager.Instance.IsFail());
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.Scripts.LevelEditor;
 using UnityEngine;
 using jalriNor.Unity.GameObjects;
@@ -15,17 +16,42 @@ public class PlayTests
     const string Hud = "PlayingUI/Camera/Anchor/gameplaypanel/";
     const string Fire = Hud + "gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
     const string View = Hud + "bg_cam_drag_controll";
+    const string Zoom = Hud + "gameplay_edit_ui/gameplay_zoom";
+    const string Stick = Hud + "gameplay_edit_ui/gameplay_joystick/gameplay_joystick_back";
+    const string Ammo = Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_numer";
+    const string Pause = "PlayingUI/Camera/Anchor/pausepanel/";
 
     // A new player starts the first level from the level select, as a player taps it.
     static void PlayFirstLevel()
+    {
+        OpenGame();
+        PlayFromLevelSelect();
+    }
+
+    static void OpenGame()
     {
         GameTest.Start();
         GameTest.Do("wait 8");
         // The daily gift pops up by itself once per run: closed as a player does.
         if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
             GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+    }
+
+    // The level the level select offers.
+    static void PlayFromLevelSelect()
+    {
         GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
             "tap " + LevelStart, "wait 10");
+    }
+
+    // A player who has won level 1 (a star on it and level 2 unlocked, as the win screen saves them) starts
+    // the level the level select offers next, level 2: no tutorial there, so every HUD button shows.
+    static void PlayAfterAWin()
+    {
+        OpenGame();
+        BFController.Instance.model.SetStarOfLevel(0, 1);
+        BFController.Instance.model.UpdateUnlockLevelNum(0);
+        PlayFromLevelSelect();
     }
 
     static string Text(string path)
@@ -42,6 +68,24 @@ public class PlayTests
     static Transform Camera()
     {
         return GlobalReference.Instance.camScene.transform;
+    }
+
+    // Drags the view until the camera looks at point, as a player lines up a target (unzoomed).
+    static void AimAt(Vector3 point)
+    {
+        Vector3 d = point - Camera().position;
+        float yaw = Mathf.DeltaAngle(Camera().eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
+        float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + Mathf.DeltaAngle(0, Camera().eulerAngles.x);
+        float factor = PlayerMotor.Instance.rotateSpeed / Screen.height * SettingManager.Instance.sentiveFactor;
+        GameTest.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", View, yaw / factor, pitch / factor));
+    }
+
+    static Vector3 Head(GameObject enemy)
+    {
+        foreach (EnemyColliderReceiver part in enemy.GetComponentsInChildren<EnemyColliderReceiver>())
+            if (part.organ == GlobalConfig.BodyOrgan.Head)
+                return part.GetComponent<Collider>().bounds.center;
+        return enemy.transform.position;
     }
 
     static List<GameObject> Enemies()
@@ -89,5 +133,144 @@ public class PlayTests
         GameTest.Do("tap PlayingUI/Camera/Anchor/pausepanel/pause_resume/pause_yellow_s", "wait 0.5");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Active(Hud.TrimEnd('/')));
+    }
+
+    [Fact]
+    public void TheZoomSliderNarrowsTheViewAndSnapsBackBelowItsThreshold()
+    {
+        PlayFirstLevel();
+        GameTest.Do("drag " + Zoom + " 0 150", "wait 1");
+        Assert.Equal("0.50x", GameTest.Find(Zoom).GetComponentInChildren<UILabel>().text);
+        Assert.Equal(60 - 0.5f * PrefabSingleton<GlobalConfig>.Instance.aimZoomFovMaxOffset, GlobalReference.Instance.camScene.fov, 1);
+        // Down to 0.17, under the 0.2 threshold: the slider snaps to no zoom.
+        GameTest.Do("drag " + Zoom + " 0 -100", "wait 1");
+        Assert.Equal("0.00x", GameTest.Find(Zoom).GetComponentInChildren<UILabel>().text);
+        Assert.Equal(60f, GlobalReference.Instance.camScene.fov, 1);
+    }
+
+    [Fact]
+    public void TheCrosshairTurnsRedOnAnEnemyAndGrowsWhileFiring()
+    {
+        PlayFirstLevel();
+        UISprite cross = GameTest.Find(Hud + "aim_cross").GetComponent<UISprite>();
+        int width = cross.width;
+        AimAt(Head(Enemies()[0]));
+        Assert.Equal(Color.red, cross.color);
+        GameTest.Do("press " + Fire, "wait 0.1");
+        Assert.True(cross.width > width);
+        GameTest.Do("release " + Fire, "drag " + View + " 400 0", "wait 0.5");
+        Assert.Equal(Color.green, cross.color);
+    }
+
+    [Fact]
+    public void TheJoystickMovesThePlayerAndCrouchAndJumpWork()
+    {
+        PlayFirstLevel();
+        // The tutorial shows the joystick, crouch and jump after the first shot.
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 1");
+        Vector3 start = PlayerMotor.Instance.transform.position;
+        // The dynamic joystick (the default) takes a touch in the left third of the screen only.
+        GameTest.Do("press " + Stick, "drag " + Stick + " 0 100", "wait 1", "release " + Stick);
+        Assert.Equal(start, PlayerMotor.Instance.transform.position);
+        GameTest.Do("press " + Stick + " 200 200", "drag " + Stick + " 0 100", "wait 1", "release " + Stick);
+        Assert.Equal(start.z + PlayerMotor.Instance.moveSpeed, PlayerMotor.Instance.transform.position.z, 0);
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_couch_stand/gameplay_booster_back", "wait 1");
+        Assert.True(PlayerMovementEffect.Instance.IsCrouched);
+        Assert.True(Active(Hud + "gameplay_edit_ui/gameplay_couch_stand/gameplay_stand"));
+        Assert.True(Camera().position.y < start.y);
+        float y = PlayerMotor.Instance.transform.position.y;
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_jump/gameplay_booster_back", "wait 0.3");
+        Assert.True(PlayerMotor.Instance.transform.position.y > y);
+        GameTest.Do("wait 1");
+        Assert.Equal(y, PlayerMotor.Instance.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void HoldingFireShootsAtTheGunsRateSpendsAmmoAndReloadsWhenEmptyOrOnReload()
+    {
+        PlayFirstLevel();
+        GunParm gun = PlayerDecor.Instance.CurrentGunParm;
+        GameTest.Do("press " + Fire, "wait 2", "release " + Fire);
+        int shots = LevelMissionManager.Instance.TotalShotNum;
+        Assert.InRange(shots, (int)(2 / gun.FireSpeed) - 1, (int)(2 / gun.FireSpeed) + 1);
+        Assert.Equal((gun.ClipSize - shots) + "/" + gun.ClipSize, Text(Ammo));
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_back", "wait 1");
+        Assert.Equal(gun.ClipSize + "/" + gun.ClipSize, Text(Ammo));
+        // Shot by shot to the last round: the gun reloads by itself.
+        for (int i = 1; i < gun.ClipSize; i++)
+            GameTest.Do("press " + Fire, "release " + Fire, "wait " + gun.FireSpeed.ToString(CultureInfo.InvariantCulture));
+        Assert.Equal("1/" + gun.ClipSize, Text(Ammo));
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 1");
+        Assert.Equal(shots + gun.ClipSize, LevelMissionManager.Instance.TotalShotNum);
+        Assert.Equal(gun.ClipSize + "/" + gun.ClipSize, Text(Ammo));
+    }
+
+    [Fact]
+    public void AHeadShotDoesTheDamageTimesTheHeadFactorAndKillsTheEnemy()
+    {
+        PlayFirstLevel();
+        GameObject enemy = Enemies()[0];
+        EnemyHealth health = enemy.GetComponent<EnemyHealth>();
+        int misses = 0;
+        while (!health.IsDead() && misses < 10)
+        {
+            AimAt(Head(enemy));
+            GameTest.Do("press " + Fire, "release " + Fire, "wait 0.5");
+            misses++;
+        }
+        Assert.True(health.IsDead());
+        Assert.Equal(1, LevelMissionManager.Instance.HeadHitNum);
+        Assert.Equal(misses, LevelMissionManager.Instance.TotalShotNum);
+        Assert.Equal(1, LevelMissionManager.Instance.TotalDeadEnemyNum);
+    }
+
+    [Fact]
+    public void PauseSettingsAreSavedAndTheStaticJoystickTakesATouchOnItself()
+    {
+        PlayFirstLevel();
+        GameTest.Do("tap " + Hud + "gameplay_pause/gameplay_idle", "wait 0.5");
+        // Level 1 without a star: no Exit.
+        Assert.False(Active(Pause + "pause_exit"));
+        GameTest.Do("tap " + Pause + "pause_music_checkbox/pause_setting_off", "tap " + Pause + "pause_sfx_checkbox/pause_setting_off",
+            "tap " + Pause + "pause_notification_checkbox/pause_setting_off");
+        BFSetting setting = BFController.Instance.model.Setting;
+        Assert.False(setting.ToggleMusic);
+        Assert.False(setting.ToggleSfx);
+        Assert.True(setting.ToggleStaticJoystick);
+        Assert.False(JoyStick.Instance.isDynamic);
+        GameTest.Do("tap " + Pause + "pause_resume/pause_yellow_s", "wait 0.5");
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 1");
+        Vector3 start = PlayerMotor.Instance.transform.position;
+        GameTest.Do("press " + Stick, "drag " + Stick + " 100 0", "wait 1", "release " + Stick);
+        Assert.Equal(start.x + PlayerMotor.Instance.moveSpeed, PlayerMotor.Instance.transform.position.x, 0);
+    }
+
+    [Fact]
+    public void BeingHitShakesTheCameraBackToItsRestPitchSoTheNextShotsRecoilStaysSmall()
+    {
+        PlayFirstLevel();
+        // The enemies have hit the player by now; the hit shake has ended at the rest pitch (-1 degree).
+        Assert.True(PlayerHealth.Instance.CurrentHealth < BFController.Instance.model.HP);
+        GameTest.Do("press " + Fire, "wait 1", "release " + Fire);
+        Assert.InRange(Mathf.DeltaAngle(0, Camera().localEulerAngles.x), -8f, 0f);
+    }
+
+    [Fact]
+    public void TheGrenadeButtonTakesAGrenadeThatFireThrowsAndItsBlastKillsTheEnemyItHits()
+    {
+        PlayAfterAWin();
+        System.Console.WriteLine("scene " + Application.loadedLevelName + " unlock " + BFModel.UnlockLevelNum + " star " + BFController.Instance.model.GetStarOfLevel(0));
+        Assert.Equal(2, LevelLoader.Instance.LevelBean.Order);
+        Assert.Equal("3", Text(Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_num_slow"));
+        GameObject enemy = Enemies()[0];
+        System.Console.WriteLine("enemy at " + enemy.transform.position + " cam " + Camera().position);
+        AimAt(Head(enemy) + Vector3.up * 0.5f);
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_booster_back", "wait 0.5");
+        Assert.Equal(PlayerDecor.EquipGunType.Grenade, PlayerDecor.Instance.GunType);
+        GameTest.Do("press " + Fire, "release " + Fire);
+        for (int i = 0; i < 20; i++) { GameTest.Do("wait 0.1"); System.Console.WriteLine("t" + i + " dead " + enemy.GetComponent<EnemyHealth>().IsDead() + " n " + BFController.Instance.model.Props.NumGrenade); }
+        Assert.True(enemy.GetComponent<EnemyHealth>().IsDead());
+        Assert.Equal("2", Text(Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_num_slow"));
+        Assert.Equal(2, BFController.Instance.model.Props.NumGrenade);
     }
 }

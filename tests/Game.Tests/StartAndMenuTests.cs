@@ -40,8 +40,16 @@ public class StartAndMenuTests
         GameTest.Start();
         GameTest.Do("wait 8");
         Model.TutorialStep = 4;
-        Program.Start();
+        GameTest.Restart();
         GameTest.Do("wait 8");
+        CloseDailyGift();
+    }
+
+    // A returning player's first title visit of a session pops up the daily gift: closed as a player does.
+    static void CloseDailyGift()
+    {
+        if (Active("MainUI/dailygiftpanel"))
+            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
     }
 
     [Fact]
@@ -70,7 +78,7 @@ public class StartAndMenuTests
         GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5", LevelStart, "wait 0.2");
         Assert.Equal("25/30", Label(TopBar + "gems_stbar/gems_st_num"));
 
-        Program.Start();
+        GameTest.Restart();
         GameTest.Do("wait 8");
         Assert.True(Active(Title + "loadingstart_start_startpanel/loadingstart_start_startbutton"));
         Assert.Equal("25/30", Label(TopBar + "gems_stbar/gems_st_num"));
@@ -105,8 +113,10 @@ public class StartAndMenuTests
         string dir = GameTest.Start();
         GameTest.Do("wait 8");
         Model.TutorialStep = 4;
-        Program.Start();
-        GameTest.Do("wait 8", "key Escape", "wait 0.5");
+        GameTest.Restart();
+        GameTest.Do("wait 8");
+        CloseDailyGift();
+        GameTest.Do("key Escape", "wait 0.5");
         string layout = Active("MainUI/quitpanel/quit_exit_with_ad") ? "MainUI/quitpanel/quit_exit_with_ad/" : "MainUI/quitpanel/quit_exit_no_ad/";
         GameTest.Do("tap " + layout + "quit_nopanel/quit_nobutton", "wait 0.5");
         Assert.False(Active("MainUI/quitpanel"));
@@ -114,8 +124,10 @@ public class StartAndMenuTests
         Assert.False(Application.quitRequested);
 
         GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5", LevelStart, "wait 0.1");
-        Program.Start();
-        GameTest.Do("wait 8", "key Escape", "wait 0.5");
+        GameTest.Restart();
+        GameTest.Do("wait 8");
+        CloseDailyGift();
+        GameTest.Do("key Escape", "wait 0.5");
         layout = Active("MainUI/quitpanel/quit_exit_with_ad") ? "MainUI/quitpanel/quit_exit_with_ad/" : "MainUI/quitpanel/quit_exit_no_ad/";
         GameTest.Do("tap " + layout + "quit_yespanel/quit_yesbutton");
         Assert.True(Application.quitRequested);
@@ -280,12 +292,7 @@ public class StartAndMenuTests
         GameTest.Start();
         GameTest.Do("wait 8");
         Model.TutorialStep = 4;
-        // A new process: the title's once-per-run popup flags start over.
-        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-        typeof(UILoadingState).GetField("isFirst", flags).SetValue(null, true);
-        typeof(UILoadingState).GetField("isShowDailyBonus", flags).SetValue(null, false);
-        Singleton<SceneManager>.Instance.SetSceneParam("Main", null);
-        Program.Start();
+        GameTest.Restart();
         GameTest.Do("wait 8");
         Assert.True(Active("MainUI/dailygiftpanel"));
         GameTest.Do("key Escape", "wait 0.5");
