@@ -28,6 +28,8 @@ public static class Program
                 Console.WriteLine("error: " + e.Message);
             }
         }
+        // As Unity's player does when the app closes.
+        PlayerPrefs.Save();
         return 0;
     }
 

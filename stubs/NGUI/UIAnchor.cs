@@ -36,6 +36,8 @@ public class UIAnchor : MonoBehaviour
 
     public void Update()
     {
+        // Only a UI object is placed on the screen: with no container and no UI camera, NGUI leaves a scene object where it is.
+        if (mContainer == null && mCamera == null && NGUITools.FindInParents<UIRect>(gameObject) == null) return;
         Rect rect;
         Transform space = null;
         if (mContainer != null)

@@ -643,6 +643,12 @@ namespace UnityEngine
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
                 Type ft = f.FieldType;
                 bool isGo = ft == typeof(GameObject), isTr = ft == typeof(Transform);
+                // An asset (clip, texture, material...): the blank one Resources gives for a missing path, named after the field.
+                if (!isGo && typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft))
+                {
+                    if (Object.IsNull(f.GetValue(c) as Object)) f.SetValue(c, Resources.Placeholder(f.Name, ft));
+                    continue;
+                }
                 Type add = isGo || isTr ? null : PlaceholderType(ft);
                 if (!isGo && !isTr && add == null) continue;
                 if (!Object.IsNull(f.GetValue(c) as Object)) continue;
@@ -695,6 +701,7 @@ namespace UnityEngine
             go.layer = original.layer;
             go.m_ActiveSelf = original.m_ActiveSelf;
             go.placeholder = original.placeholder;
+            go.written = original.written;
             Transform src = original.transform, dst = go.transform;
             dst.localPosition = src.localPosition;
             dst.localRotation = src.localRotation;

@@ -10,6 +10,8 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool inScene;
         internal bool placeholder;
+        // Built from a .prefab file, which lists all of its components: a lookup of another answers null, as in Unity.
+        internal bool written;
         internal bool keepOnLoad;
         Transform m_Transform;
         int m_Layer;
@@ -91,7 +93,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component c = FindComponent(type);
-            if (c == null && placeholder) c = EngineLoop.AddPlaceholderComponent(this, type);
+            if (c == null && placeholder && !written) c = EngineLoop.AddPlaceholderComponent(this, type);
             return c;
         }
 
@@ -125,7 +127,7 @@ namespace UnityEngine
         {
             Component[] all = GetComponentsInChildren(type, false);
             if (all.Length > 0) return all[0];
-            return placeholder ? EngineLoop.AddPlaceholderComponent(this, type) : null;
+            return placeholder && !written ? EngineLoop.AddPlaceholderComponent(this, type) : null;
         }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

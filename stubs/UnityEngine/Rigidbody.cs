@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Rigidbody: holds its values; forces change velocity, positions move the transform.
+// Stand-in for Unity's UnityEngine.Rigidbody: holds its values; forces change velocity, which moves the transform each physics step.
 namespace UnityEngine
 {
     public class Rigidbody : Component
@@ -46,6 +46,14 @@ namespace UnityEngine
         }
 
         public void MovePosition(Vector3 position) { transform.position = position; }
+
+        // Each physics step it moves by its velocity, slowed by its drag (no gravity or collisions: there is no ground).
+        void FixedUpdate()
+        {
+            if (isKinematic) return;
+            velocity *= Mathf.Clamp01(1f - drag * Time.fixedDeltaTime);
+            transform.position += velocity * Time.fixedDeltaTime;
+        }
 
         public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.WheelCollider: holds its values; the ground is found with a ray down the suspension.
+// Stand-in for Unity's UnityEngine.WheelCollider: holds its values, drives its body plainly; the ground is found with a ray down the suspension.
 namespace UnityEngine
 {
     public sealed class WheelCollider : Collider
@@ -14,6 +14,18 @@ namespace UnityEngine
         public override Bounds bounds
         {
             get { float d = radius * 2f; return BoxBounds(center, new Vector3(d, d, d)); }
+        }
+
+        // A plain drive in place of the tyre physics: the motor torque pushes the body along the wheel's heading
+        // (the body's forward turned by the steer angle), the brake torque slows it.
+        void FixedUpdate()
+        {
+            Rigidbody body = attachedRigidbody;
+            if (body == null || body.isKinematic) return;
+            Vector3 heading = Quaternion.AngleAxis(steerAngle, body.transform.up) * body.transform.forward;
+            Vector3 v = body.velocity + heading * (motorTorque / radius / body.mass * Time.fixedDeltaTime);
+            float brake = brakeTorque / radius / body.mass * Time.fixedDeltaTime;
+            body.velocity = v.magnitude > brake ? v - v.normalized * brake : Vector3.zero;
         }
 
         public bool GetGroundHit(out WheelHit hit)

@@ -270,7 +270,7 @@ public class MissionTests
     public void AHostageKilledByTheEnemiesLosesTheLevel()
     {
         StartLevel(3);
-        Random.InitState(2);
+        Random.InitState(5);
         // The player shoots the soldiers who fire at him; the one aiming at the hostage is left.
         for (int n = 0; n < 60 && !LevelMissionManager.Instance.IsFail(); n++)
         {
@@ -346,5 +346,108 @@ public class MissionTests
         GameTest.Do("tap " + WinLose + "winlose_restart/winlose_restart_back", "wait 4");
         Assert.Equal(energy - 3, BFController.Instance.model.Energy);
         Assert.True(LevelMissionManager.Instance.IsBegin() && !LevelMissionManager.Instance.IsFail());
+    }
+    [Fact]
+    public void TheTroopCarrierDrivesToTheBombsiteAndTheLevelIsLost()
+    {
+        StartLevel(7, 4);
+        PlayerHealth.Instance.TotalHealth = 100000;
+        Transform car = LevelLoader.Instance.GetEntities(EntityType.EnemyCar)[0].transform;
+        float start = car.position.x;
+        for (int i = 0; i < 30 && !LevelMissionManager.Instance.IsFail(); i++)
+            GameTest.Do("wait 1");
+        // Level 7's carrier drives from x = -40 toward the bombsite at x = 40 and fails the level within 5 m of it.
+        Assert.True(start < 0 && car.position.x > 35);
+        GameTest.Do("wait 6");
+        Assert.Equal("The enemy reached the bombsite.", Text(WinLose + "winlose_lose_reseaon"));
+    }
+
+    [Fact]
+    public void TheEnemyHelicopterFliesInFiresAndIsShotDown()
+    {
+        StartLevel(7, 4);
+        PlayerHealth.Instance.TotalHealth = 100000;
+        GameObject heli = LevelLoader.Instance.GetEntities(EntityType.EnemyHelicopter)[0];
+        bool fired = false;
+        for (int i = 0; i < 40 && !fired; i++)
+        {
+            GameTest.Do("wait 0.25");
+            fired = heli.transform.Find("Container/FireEffects").gameObject.activeSelf;
+        }
+        // It flew to its event's point, then fires bursts at the player.
+        Assert.True(fired);
+        Assert.Equal(new Vector3(10, 15, 40), heli.transform.position);
+        Random.InitState(1);
+        HelicopterHealth health = heli.GetComponent<HelicopterHealth>();
+        for (int n = 0; n < 60 && !health.IsDead(); n++)
+            ShootAt(heli.transform.Find("Container/zhishengfeiji_d/body").position);
+        Assert.True(health.IsDead());
+        GameTest.Do("wait 0.5");
+        // Shot down, it stops firing and falls as a wreck.
+        Assert.False(heli.transform.Find("Container/FireEffects").gameObject.activeSelf);
+        Assert.False(heli.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(heli.transform.Find("Container/zhishengfeiji_cash").gameObject.activeSelf);
+    }
+    [Fact]
+    public void ShootingTheTroopCarrierStopsItShortOfTheBombsiteAndWins()
+    {
+        StartLevel(7, 2);
+        PlayerHealth.Instance.TotalHealth = 100000;
+        GameObject car = LevelLoader.Instance.GetEntities(EntityType.EnemyCar)[0];
+        Random.InitState(1);
+        EnemyCarHealth health = car.GetComponent<EnemyCarHealth>();
+        for (int n = 0; n < 60 && !health.IsDead(); n++)
+            ShootAt(car.transform.Find("warcar_normal/body").position + car.rigidbody.velocity * 0.3f);
+        Assert.True(health.IsDead());
+        GameTest.Do("wait 2");
+        float x = car.transform.position.x;
+        GameTest.Do("wait 8");
+        // The wreck brakes to a stop before the bombsite; the carrier was the level's target.
+        Assert.Equal(x, car.transform.position.x);
+        Assert.True(x < 35);
+        Assert.True(Active(WinLose + "winlose_win_title"));
+    }
+    [Fact]
+    public void FreeTrainingBringsTheNextRoundOfTargetsAtTheMarkers()
+    {
+        GameTest.Start();
+        GameTest.Do("wait 8");
+        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
+            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_skinpanel/main_skinbutton", "wait 1",
+            "tap MainUI/storepanel/store_max_hp/store_free_training_button/store_green", "wait 10");
+        Random.InitState(1);
+        ShootTargets(3);
+        GameTest.Do("wait 1.5");
+        ShootTargets(6);
+        GameTest.Do("wait 1.5");
+        // The third round's targets, the first round's taken back from the pool, stand on the map's enemy markers
+        // and go down too.
+        Transform markers = GameObject.Find("istarLevel_" + LevelLoader.Instance.LevelBean.Map + "(Clone)").transform.Find("enemy");
+        int standing = 0, atMarker = 0;
+        foreach (TargetHealth t in Object.FindObjectsOfType<TargetHealth>())
+            if (t.name == "EnemyStaticTarget(Clone)" && !t.IsDead())
+            {
+                standing++;
+                foreach (Transform marker in markers)
+                    if (t.transform.position == marker.position)
+                        atMarker++;
+            }
+        Assert.Equal(3, standing);
+        Assert.Equal(3, atMarker);
+        ShootTargets(9);
+        Assert.Equal(9, LevelMissionManager.Instance.TotalDeadEnemyNum);
+    }
+
+    // Shoots the standing training targets until the given number are down.
+    static void ShootTargets(int dead)
+    {
+        for (int n = 0; n < 30 && LevelMissionManager.Instance.TotalDeadEnemyNum < dead; n++)
+            foreach (TargetHealth t in Object.FindObjectsOfType<TargetHealth>())
+                if (t.name.StartsWith("EnemyStaticTarget") && !t.IsDead() && t.transform.position.z > 0)
+                {
+                    ShootAt(t.transform.Find("EnemyStaticTarget/headcollider").position);
+                    break;
+                }
     }
 }

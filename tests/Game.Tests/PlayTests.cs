@@ -20,6 +20,9 @@ public class PlayTests
     const string Stick = Hud + "gameplay_edit_ui/gameplay_joystick/gameplay_joystick_back";
     const string Ammo = Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_numer";
     const string Pause = "PlayingUI/Camera/Anchor/pausepanel/";
+    const string Grenade = Hud + "gameplay_edit_ui/gameplay_grenade/";
+    const string MedKit = Hud + "gameplay_edit_ui/gameplay_health_kit/";
+    const string BuyBooster = "PlayingUI/Camera/Anchor/buyboosterpanel/";
 
     // A new player starts the first level from the level select, as a player taps it.
     static void PlayFirstLevel()
@@ -46,12 +49,16 @@ public class PlayTests
 
     // A player who has won level 1 (a star on it and level 2 unlocked, as the win screen saves them) starts
     // the level the level select offers next, level 2: no tutorial there, so every HUD button shows.
-    static void PlayAfterAWin()
+    static void PlayAfterAWin(System.Action alsoSaved = null)
     {
         OpenGame();
         BFController.Instance.model.SetStarOfLevel(0, 1);
         BFController.Instance.model.UpdateUnlockLevelNum(0);
-        PlayFromLevelSelect();
+        if (alsoSaved != null)
+            alsoSaved();
+        // The starting guns' power is yellow for level 2: the warning's Start goes on.
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
+            "tap " + LevelStart, "wait 1", "tap MainUI/levelwarningpanel/levelwarning_start/levelwarning_buy_back", "wait 10");
     }
 
     static string Text(string path)
@@ -256,21 +263,81 @@ public class PlayTests
     }
 
     [Fact]
-    public void TheGrenadeButtonTakesAGrenadeThatFireThrowsAndItsBlastKillsTheEnemyItHits()
+    public void TheGrenadeButtonTakesAGrenadeThatFireThrowsAndItsBlastKillsTheEnemiesAroundWhereItHits()
     {
         PlayAfterAWin();
-        System.Console.WriteLine("scene " + Application.loadedLevelName + " unlock " + BFModel.UnlockLevelNum + " star " + BFController.Instance.model.GetStarOfLevel(0));
-        Assert.Equal(2, LevelLoader.Instance.LevelBean.Order);
-        Assert.Equal("3", Text(Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_num_slow"));
+        Assert.Equal("3", Text(Grenade + "gameplay_num_slow"));
         GameObject enemy = Enemies()[0];
-        System.Console.WriteLine("enemy at " + enemy.transform.position + " cam " + Camera().position);
-        AimAt(Head(enemy) + Vector3.up * 0.5f);
-        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_booster_back", "wait 0.5");
+        // At the chest: the grenade flies from the eye and falls a little on the way.
+        AimAt(Head(enemy) + Vector3.down * 0.45f);
+        GameTest.Do("tap " + Grenade + "gameplay_booster_back", "wait 0.5");
         Assert.Equal(PlayerDecor.EquipGunType.Grenade, PlayerDecor.Instance.GunType);
-        GameTest.Do("press " + Fire, "release " + Fire);
-        for (int i = 0; i < 20; i++) { GameTest.Do("wait 0.1"); System.Console.WriteLine("t" + i + " dead " + enemy.GetComponent<EnemyHealth>().IsDead() + " n " + BFController.Instance.model.Props.NumGrenade); }
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 2");
+        // Both enemies of the wave, 3 m apart, are in the blast.
         Assert.True(enemy.GetComponent<EnemyHealth>().IsDead());
-        Assert.Equal("2", Text(Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_num_slow"));
+        Assert.Equal(2, LevelMissionManager.Instance.TotalDeadEnemyNum);
+        Assert.Equal("2", Text(Grenade + "gameplay_num_slow"));
         Assert.Equal(2, BFController.Instance.model.Props.NumGrenade);
+    }
+
+    [Fact]
+    public void TheMedKitHealsHalfTheMaxHpOnceHurtAndSpendsOneKit()
+    {
+        PlayAfterAWin();
+        // An enemy's hit of 60, as SoldierAI lands one: 40 left, healed by half the max, 50.
+        PlayerHealth.Instance.Hit();
+        PlayerHealth.Instance.Damage(60, null);
+        GameTest.Do("tap " + MedKit + "gameplay_booster_back");
+        Assert.Equal("90/100", Text(Hud + "gameplay_hp_ui/gameplay_hp_num"));
+        Assert.Equal("2", Text(MedKit + "gameplay_num_pirece"));
+        Assert.Equal(2, BFController.Instance.model.Props.NumMedKit);
+        // Healing stops at the max; at full HP a tap spends nothing.
+        GameTest.Do("tap " + MedKit + "gameplay_booster_back");
+        Assert.Equal("100/100", Text(Hud + "gameplay_hp_ui/gameplay_hp_num"));
+        GameTest.Do("tap " + MedKit + "gameplay_booster_back");
+        Assert.Equal("1", Text(MedKit + "gameplay_num_pirece"));
+    }
+
+    [Fact]
+    public void WithNoGrenadeLeftTheButtonAndTheFireButtonOpenTheBuyBoosterScreen()
+    {
+        PlayAfterAWin();
+        // The last grenade: taken and thrown; the hand takes up the next one, which is not there.
+        BFController.Instance.model.Props.ChangeGrenade(-2);
+        GameTest.Do("tap " + Grenade + "gameplay_booster_back", "wait 0.5", "press " + Fire, "release " + Fire, "wait 2");
+        Assert.Equal(0, BFController.Instance.model.Props.NumGrenade);
+        Assert.True(Active(Grenade + "gameplay_booster_plus"));
+        Assert.False(Active(Grenade + "gameplay_num_slow"));
+        GameTest.Do("press " + Fire, "wait 0.5");
+        Assert.True(Active(BuyBooster.TrimEnd('/')));
+        Assert.Equal("GRENADE", Text(BuyBooster + "buybooster_title_booster"));
+        Assert.Equal(0f, Time.timeScale);
+        GameTest.Do("release " + Fire, "tap " + BuyBooster + "buybooster_closepanel/buybooster_closebutton", "wait 0.5");
+        Assert.False(Active(BuyBooster.TrimEnd('/')));
+        GameTest.Do("tap " + Grenade + "gameplay_booster_back", "wait 0.5");
+        Assert.True(Active(BuyBooster.TrimEnd('/')));
+    }
+
+    [Fact]
+    public void SwitchGunTakesThePistolWithItsOwnAmmoAndUpgradedClipAndBackTheSniperWithItsAmmo()
+    {
+        // The pistol's clip upgraded twice (the upgrade screen's step): 12 rounds instead of 8.
+        PlayAfterAWin(() =>
+        {
+            BFController.Instance.model.Weapon.UpgradeLevel("Weapon_1", UIWeaponState.GunComponentType.ClipSize);
+            BFController.Instance.model.Weapon.UpgradeLevel("Weapon_1", UIWeaponState.GunComponentType.ClipSize);
+        });
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 0.5");
+        Assert.Equal("9/10", Text(Ammo));
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_switch_gun/gameplay_booster_back", "wait 1");
+        Assert.True(PlayerDecor.Instance.IsPistol);
+        // Held for a second, the pistol fires once.
+        GameTest.Do("press " + Fire, "wait 1", "release " + Fire, "wait 0.5");
+        Assert.Equal("11/12", Text(Ammo));
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_switch_gun/gameplay_booster_back", "wait 1");
+        Assert.Equal(PlayerDecor.EquipGunType.G28, PlayerDecor.Instance.GunType);
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 0.5");
+        Assert.Equal("8/10", Text(Ammo));
+        Assert.Equal(3, LevelMissionManager.Instance.TotalShotNum);
     }
 }
