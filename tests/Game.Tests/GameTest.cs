@@ -79,6 +79,26 @@ public static class GameTest
             Program.Execute(command);
     }
 
+    /// <summary>
+    /// Starts the game and waits for the title screen, closing the daily gift if it pops up.
+    /// </summary>
+    public static void ToTitle()
+    {
+        Start();
+        Do("wait 8");
+        CloseDailyGift();
+    }
+
+    /// <summary>
+    /// The daily gift pops up by itself on a session's first title visit: closed as a player does.
+    /// </summary>
+    public static void CloseDailyGift()
+    {
+        GameObject close = Find("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton");
+        if (close != null && close.activeInHierarchy)
+            Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+    }
+
     public static GameObject Find(string path)
     {
         return EngineLoop.FindByPath(path);

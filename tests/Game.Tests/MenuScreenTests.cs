@@ -15,20 +15,10 @@ public class MenuScreenTests
     const string Booster = "MainUI/buyboosterpanel/";
     const string Gift = "MainUI/dailygiftpanel/";
 
-    // Boots the game and waits for the title screen.
-    static void ToTitle()
-    {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        // The daily gift pops up by itself once per run: closed as a player does.
-        if (Active(Gift + "dailygift_closepanel/dailygift_closebutton"))
-            GameTest.Do("tap " + Gift + "dailygift_closepanel/dailygift_closebutton", "wait 1");
-    }
-
     // The title screen's Start: the main page is up.
     static void ToMainPage()
     {
-        ToTitle();
+        GameTest.ToTitle();
         GameTest.Do("tap " + Title, "wait 1");
         Assert.True(Active(Main + "main_battlepanel/main_battlebutton"));
     }
@@ -362,7 +352,7 @@ public class MenuScreenTests
     [Fact]
     public void DailyGiftClaimsTodayOnceAndTheStreakGrowsOnTheNextDay()
     {
-        ToTitle();
+        GameTest.ToTitle();
         GameTest.Do("tap MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_dailygift", "wait 1");
         Assert.True(Active(Gift + "dailygift_day1/dailygift_daily_item_active"));
         Assert.False(Active(Gift + "dailygift_day2/dailygift_daily_item_active"));
@@ -400,7 +390,7 @@ public class MenuScreenTests
     [Fact]
     public void LoginStreakBreaksAfterAMissedDayAndHoldsOnTheSameDay()
     {
-        ToTitle();
+        GameTest.ToTitle();
         BFDailyBonus bonus = BFController.Instance.model.DailyBonus;
         long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         bonus.NumConsecutiveLoginDay = 3;
@@ -490,7 +480,7 @@ public class MenuScreenTests
     [Fact]
     public void Bonus199PopsUpByItselfOncePerDayPastLevelTwo()
     {
-        ToTitle();
+        GameTest.ToTitle();
         BFModel.UnlockLevelNum = 3;
         BFController.Instance.model.TutorialStep = 4;
         GameTest.Do("tap " + Title, "wait 2");
@@ -504,7 +494,7 @@ public class MenuScreenTests
     [Fact]
     public void LimitedOfferCountsDownAndIsBoughtOnlyThroughTheStoreCallback()
     {
-        ToTitle();
+        GameTest.ToTitle();
         BFModel.LtoStartTimeTicks = System.DateTime.UtcNow.Ticks - System.TimeSpan.TicksPerHour;
         GameTest.Do("tap " + Title, "wait 1.5");
         Assert.StartsWith("46 H 59 M", Text(Main + "main_lto/main_lto_time"));

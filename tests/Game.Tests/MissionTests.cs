@@ -19,12 +19,17 @@ public class MissionTests
     // A new player starts the first level from the level select, as a player taps it.
     static void PlayFirstLevel()
     {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
-            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.ToTitle();
         GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
             "tap " + LevelStart, "wait 10");
+    }
+
+    // The store's free training, as a player reaches it from the title.
+    static void StartFreeTraining()
+    {
+        GameTest.ToTitle();
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_skinpanel/main_skinbutton", "wait 1",
+            "tap MainUI/storepanel/store_max_hp/store_free_training_button/store_green", "wait 10");
     }
 
     static string Text(string path)
@@ -175,12 +180,7 @@ public class MissionTests
     [Fact]
     public void FreeTrainingScoresHitsAndRaisesMaxHpAndEnergy()
     {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
-            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
-        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_skinpanel/main_skinbutton", "wait 1",
-            "tap MainUI/storepanel/store_max_hp/store_free_training_button/store_green", "wait 10");
+        StartFreeTraining();
         Assert.Equal("Bot_FreeTraining", LevelLoader.Instance.LevelBean.MissionType);
         Random.InitState(1);
         // The three targets stand up and are shot down.
@@ -309,10 +309,7 @@ public class MissionTests
     [Fact]
     public void TheDailyEventLevelsWavesWonPayTheEventReward()
     {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
-            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.ToTitle();
         GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/daily_event", "wait 1",
             "tap MainUI/dailyeventpanel/spinreward_go/spinreward_buy_back", "wait 10");
         Assert.Equal(11111111, LevelLoader.Instance.LevelBean.LevelID);
@@ -410,12 +407,7 @@ public class MissionTests
     [Fact]
     public void FreeTrainingBringsTheNextRoundOfTargetsAtTheMarkers()
     {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
-            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
-        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_skinpanel/main_skinbutton", "wait 1",
-            "tap MainUI/storepanel/store_max_hp/store_free_training_button/store_green", "wait 10");
+        StartFreeTraining();
         Random.InitState(1);
         ShootTargets(3);
         GameTest.Do("wait 1.5");

@@ -27,17 +27,8 @@ public class PlayTests
     // A new player starts the first level from the level select, as a player taps it.
     static void PlayFirstLevel()
     {
-        OpenGame();
+        GameTest.ToTitle();
         PlayFromLevelSelect();
-    }
-
-    static void OpenGame()
-    {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        // The daily gift pops up by itself once per run: closed as a player does.
-        if (Active("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton"))
-            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
     }
 
     // The level the level select offers.
@@ -51,7 +42,7 @@ public class PlayTests
     // the level the level select offers next, level 2: no tutorial there, so every HUD button shows.
     static void PlayAfterAWin(System.Action alsoSaved = null)
     {
-        OpenGame();
+        GameTest.ToTitle();
         BFController.Instance.model.SetStarOfLevel(0, 1);
         BFController.Instance.model.UpdateUnlockLevelNum(0);
         if (alsoSaved != null)

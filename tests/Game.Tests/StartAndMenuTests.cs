@@ -42,14 +42,7 @@ public class StartAndMenuTests
         Model.TutorialStep = 4;
         GameTest.Restart();
         GameTest.Do("wait 8");
-        CloseDailyGift();
-    }
-
-    // A returning player's first title visit of a session pops up the daily gift: closed as a player does.
-    static void CloseDailyGift()
-    {
-        if (Active("MainUI/dailygiftpanel"))
-            GameTest.Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+        GameTest.CloseDailyGift();
     }
 
     [Fact]
@@ -115,7 +108,7 @@ public class StartAndMenuTests
         Model.TutorialStep = 4;
         GameTest.Restart();
         GameTest.Do("wait 8");
-        CloseDailyGift();
+        GameTest.CloseDailyGift();
         GameTest.Do("key Escape", "wait 0.5");
         string layout = Active("MainUI/quitpanel/quit_exit_with_ad") ? "MainUI/quitpanel/quit_exit_with_ad/" : "MainUI/quitpanel/quit_exit_no_ad/";
         GameTest.Do("tap " + layout + "quit_nopanel/quit_nobutton", "wait 0.5");
@@ -126,7 +119,7 @@ public class StartAndMenuTests
         GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5", LevelStart, "wait 0.1");
         GameTest.Restart();
         GameTest.Do("wait 8");
-        CloseDailyGift();
+        GameTest.CloseDailyGift();
         GameTest.Do("key Escape", "wait 0.5");
         layout = Active("MainUI/quitpanel/quit_exit_with_ad") ? "MainUI/quitpanel/quit_exit_with_ad/" : "MainUI/quitpanel/quit_exit_no_ad/";
         GameTest.Do("tap " + layout + "quit_yespanel/quit_yesbutton");
