@@ -118,7 +118,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         // cached null.
         audioClips.TryGetValue(name, out src);
         if (src == null) {
-            src = Resources.Load("Sound/" + name) as AudioClip;
+            src = Resources.Load("Sound/" + name, typeof(AudioClip)) as AudioClip;
             if (!audioClips.ContainsKey(name)) {
                 audioClips.Add(name, src);
             }

@@ -22,7 +22,23 @@ public static class GameTest
         ResetStatics();
         EngineLoop.Reset();
         Screen.SetResolution(1280, 720, false);
+        Console.SetError(errors = new StringWriter());
         return dir;
+    }
+
+    // What the engine stand-in logged to standard error since the boot: a script's exception is logged
+    // there ("Exception: ..."), as Unity logs it, and the game goes on.
+    static StringWriter errors = new StringWriter();
+
+    /// <summary>
+    /// Fails the test when a script threw since the boot.
+    /// </summary>
+    public static void NoScriptThrew()
+    {
+        string log = errors.ToString();
+        int at = log.IndexOf("Exception: ", StringComparison.Ordinal);
+        if (at >= 0)
+            Assert.Fail("a script threw: " + log.Substring(at, Math.Min(1500, log.Length - at)));
     }
 
     static Dictionary<FieldInfo, object> initialStatics;
@@ -77,6 +93,7 @@ public static class GameTest
     {
         foreach (string command in commands)
             Program.Execute(command);
+        NoScriptThrew();
     }
 
     /// <summary>
