@@ -23,6 +23,7 @@ public static class GameTest
         EngineLoop.Reset();
         Screen.SetResolution(1280, 720, false);
         Console.SetError(errors = new StringWriter());
+        Phone.UnityPlayer.currentActivity.lastToast = null;
         return dir;
     }
 
@@ -114,6 +115,86 @@ public static class GameTest
         GameObject close = Find("MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton");
         if (close != null && close.activeInHierarchy)
             Do("tap MainUI/dailygiftpanel/dailygift_closepanel/dailygift_closebutton", "wait 1");
+    }
+
+    /// <summary>
+    /// A player past the menu tutorial: a first start, the tutorial marked done, and the game started again, at the title.
+    /// </summary>
+    public static string StartReturningPlayer()
+    {
+        string dir = Start();
+        Do("wait 8");
+        BFController.Instance.model.TutorialStep = 4;
+        Restart();
+        Do("wait 8");
+        return dir;
+    }
+
+    const string TitleStart = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
+    const string View = "PlayingUI/Camera/Anchor/gameplaypanel/bg_cam_drag_controll";
+    const string Fire = "PlayingUI/Camera/Anchor/gameplaypanel/gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
+
+    /// <summary>
+    /// A new player starts the first level from the level select, as a player taps it.
+    /// </summary>
+    public static void PlayFirstLevel()
+    {
+        ToTitle();
+        PlayFromLevelSelect();
+    }
+
+    /// <summary>
+    /// From the title, the level that the level select offers.
+    /// </summary>
+    public static void PlayFromLevelSelect()
+    {
+        Do("tap " + TitleStart, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
+            "tap MainUI/levelmodepanel/levelmode_mission_panel/levelmode_mission_play/levelmode_mission_play/levelmode_yellow", "wait 10");
+    }
+
+    /// <summary>
+    /// Drags the view until the camera looks at point, as a player lines up a target (unzoomed).
+    /// </summary>
+    public static void AimAt(Vector3 point)
+    {
+        Transform cam = GlobalReference.Instance.camScene.transform;
+        Vector3 d = point - cam.position;
+        float yaw = Mathf.DeltaAngle(cam.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
+        float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + Mathf.DeltaAngle(0, cam.eulerAngles.x);
+        float factor = PlayerMotor.Instance.rotateSpeed / Screen.height * SettingManager.Instance.sentiveFactor;
+        Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2}", View, yaw / factor, pitch / factor));
+    }
+
+    /// <summary>
+    /// Turns the view onto a point (three drags, for a moving player), then holds fire for a moment.
+    /// </summary>
+    public static void ShootAt(Vector3 point)
+    {
+        for (int i = 0; i < 3; i++)
+            AimAt(point);
+        Do("press " + Fire, "wait 0.3", "release " + Fire);
+    }
+
+    /// <summary>
+    /// The middle of an enemy's head collider, where a shot at the head lands.
+    /// </summary>
+    public static Vector3 Head(GameObject enemy)
+    {
+        foreach (EnemyColliderReceiver part in enemy.GetComponentsInChildren<EnemyColliderReceiver>())
+            if (part.organ == GlobalConfig.BodyOrgan.Head)
+                return part.GetComponent<Collider>().bounds.center;
+        return enemy.transform.position;
+    }
+
+    public static string Text(string path)
+    {
+        return Find(path).GetComponent<UILabel>().text;
+    }
+
+    public static bool Active(string path)
+    {
+        GameObject go = Find(path);
+        return go != null && go.activeInHierarchy;
     }
 
     public static GameObject Find(string path)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static GameTest;
 
 /// <summary>
 /// The menu screens of issue 4, jobs 4-14, played through the host's commands from the title screen.
@@ -26,17 +27,6 @@ public class MenuScreenTests
     static string Toast
     {
         get { return Phone.UnityPlayer.currentActivity.lastToast; }
-    }
-
-    static string Text(string path)
-    {
-        return GameTest.Find(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Active(string path)
-    {
-        GameObject go = GameTest.Find(path);
-        return go != null && go.activeInHierarchy;
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.LevelEditor;
 using UnityEngine;
 using Xunit;
+using static GameTest;
 
 /// <summary>
 /// The play scene (issue 5, part B), played through the host's commands: enemies fight back, the
@@ -16,51 +17,12 @@ public class MissionTests
     const string View = Hud + "bg_cam_drag_controll";
     const string WinLose = "PlayingUI/Camera/Anchor/winlosepanel/";
 
-    // A new player starts the first level from the level select, as a player taps it.
-    static void PlayFirstLevel()
-    {
-        GameTest.ToTitle();
-        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
-            "tap " + LevelStart, "wait 10");
-    }
-
     // The store's free training, as a player reaches it from the title.
     static void StartFreeTraining()
     {
         GameTest.ToTitle();
         GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_skinpanel/main_skinbutton", "wait 1",
             "tap MainUI/storepanel/store_max_hp/store_free_training_button/store_green", "wait 10");
-    }
-
-    static string Text(string path)
-    {
-        return GameTest.Find(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Active(string path)
-    {
-        GameObject go = GameTest.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    // Turns the view onto a point by dragging it, as a player does, then holds fire for a moment.
-    static void ShootAt(Vector3 point)
-    {
-        for (int i = 0; i < 3; i++)
-        {
-            Transform cam = GlobalReference.Instance.camScene.transform;
-            Vector3 d = point - cam.position;
-            float yaw = Mathf.DeltaAngle(cam.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
-            float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + Mathf.DeltaAngle(0, cam.eulerAngles.x);
-            float factor = PlayerMotor.Instance.rotateSpeed / Screen.height * SettingManager.Instance.sentiveFactor;
-            GameTest.Do("drag " + View + " " + (yaw / factor).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + (pitch / factor).ToString(System.Globalization.CultureInfo.InvariantCulture));
-        }
-        GameTest.Do("press " + Fire, "wait 0.3", "release " + Fire);
-    }
-
-    static Vector3 Head(GameObject enemy)
-    {
-        return enemy.transform.Find("enemy/Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 Head").position;
     }
 
     static List<GameObject> Living(EntityType type)
@@ -94,7 +56,7 @@ public class MissionTests
     public void EnemiesFireBackUntilThePlayerDiesAndTheLevelIsLost()
     {
         PlayFirstLevel();
-        Random.InitState(3);
+        Random.seed = 3;
         bool warned = false, overlay = false;
         for (int i = 0; i < 1200 && !LevelMissionManager.Instance.IsFail(); i++)
         {
@@ -117,7 +79,7 @@ public class MissionTests
     public void KillingTheEnemiesWinsWithStarsAndTheRewardIsPaidOnce()
     {
         PlayFirstLevel();
-        Random.InitState(1);
+        Random.seed = 1;
         ShootEnemies(3);
         GameTest.Do("wait 8");
         Assert.True(Active(WinLose + "winlose_win_title"));
@@ -182,7 +144,7 @@ public class MissionTests
     {
         StartFreeTraining();
         Assert.Equal("Bot_FreeTraining", LevelLoader.Instance.LevelBean.MissionType);
-        Random.InitState(1);
+        Random.seed = 1;
         // The three targets stand up and are shot down.
         for (int n = 0; n < 30 && LevelMissionManager.Instance.TotalDeadEnemyNum < 3; n++)
             foreach (TargetHealth t in Object.FindObjectsOfType<TargetHealth>())
@@ -213,7 +175,7 @@ public class MissionTests
         Assert.Equal("Bot_WaveKill", LevelLoader.Instance.LevelBean.MissionType);
         Assert.Equal(2, Living(EntityType.EnemySoldier).Count);
         Assert.Equal(2, Radar());
-        Random.InitState(1);
+        Random.seed = 1;
         ShootEnemies(2);
         GameTest.Do("wait 1.5");
         Assert.Equal("WAVE 2", Text(Hud + "bg_level_tip/lb_tip"));
@@ -270,7 +232,6 @@ public class MissionTests
     public void AHostageKilledByTheEnemiesLosesTheLevel()
     {
         StartLevel(3);
-        Random.InitState(5);
         // The player shoots the soldiers who fire at him; the one aiming at the hostage is left.
         for (int n = 0; n < 60 && !LevelMissionManager.Instance.IsFail(); n++)
         {
@@ -315,7 +276,7 @@ public class MissionTests
         Assert.Equal(11111111, LevelLoader.Instance.LevelBean.LevelID);
         int type = Database.BFDailyEvent.CurrentRewardType, num = Database.BFDailyEvent.CurrentRewardNum;
         int[] before = { BFModel.Gold, BFModel.Cash, BFController.Instance.model.Energy };
-        Random.InitState(1);
+        Random.seed = 1;
         int total = LevelMissionManager.Instance.TotalEnemyNum;
         for (int n = 0; n < 200 && !LevelMissionManager.Instance.IsSucceed(); n++)
         {
@@ -374,7 +335,7 @@ public class MissionTests
         // It flew to its event's point, then fires bursts at the player.
         Assert.True(fired);
         Assert.Equal(new Vector3(10, 15, 40), heli.transform.position);
-        Random.InitState(1);
+        Random.seed = 1;
         HelicopterHealth health = heli.GetComponent<HelicopterHealth>();
         for (int n = 0; n < 60 && !health.IsDead(); n++)
             ShootAt(heli.transform.Find("Container/zhishengfeiji_d/body").position);
@@ -391,7 +352,7 @@ public class MissionTests
         StartLevel(7, 2);
         PlayerHealth.Instance.TotalHealth = 100000;
         GameObject car = LevelLoader.Instance.GetEntities(EntityType.EnemyCar)[0];
-        Random.InitState(1);
+        Random.seed = 1;
         EnemyCarHealth health = car.GetComponent<EnemyCarHealth>();
         for (int n = 0; n < 60 && !health.IsDead(); n++)
             ShootAt(car.transform.Find("warcar_normal/body").position + car.rigidbody.velocity * 0.3f);
@@ -408,7 +369,7 @@ public class MissionTests
     public void FreeTrainingBringsTheNextRoundOfTargetsAtTheMarkers()
     {
         StartFreeTraining();
-        Random.InitState(1);
+        Random.seed = 1;
         ShootTargets(3);
         GameTest.Do("wait 1.5");
         ShootTargets(6);

@@ -4,6 +4,7 @@ using Assets.Scripts.LevelEditor;
 using UnityEngine;
 using jalriNor.Unity.GameObjects;
 using Xunit;
+using static GameTest;
 
 /// <summary>
 /// The play scene (issue 5, part A), played through the host's commands from the level select:
@@ -24,20 +25,6 @@ public class PlayTests
     const string MedKit = Hud + "gameplay_edit_ui/gameplay_health_kit/";
     const string BuyBooster = "PlayingUI/Camera/Anchor/buyboosterpanel/";
 
-    // A new player starts the first level from the level select, as a player taps it.
-    static void PlayFirstLevel()
-    {
-        GameTest.ToTitle();
-        PlayFromLevelSelect();
-    }
-
-    // The level the level select offers.
-    static void PlayFromLevelSelect()
-    {
-        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
-            "tap " + LevelStart, "wait 10");
-    }
-
     // A player who has won level 1 (a star on it and level 2 unlocked, as the win screen saves them) starts
     // the level the level select offers next, level 2: no tutorial there, so every HUD button shows.
     static void PlayAfterAWin(System.Action alsoSaved = null)
@@ -52,38 +39,9 @@ public class PlayTests
             "tap " + LevelStart, "wait 1", "tap MainUI/levelwarningpanel/levelwarning_start/levelwarning_buy_back", "wait 10");
     }
 
-    static string Text(string path)
-    {
-        return GameTest.Find(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Active(string path)
-    {
-        GameObject go = GameTest.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
     static Transform Camera()
     {
         return GlobalReference.Instance.camScene.transform;
-    }
-
-    // Drags the view until the camera looks at point, as a player lines up a target (unzoomed).
-    static void AimAt(Vector3 point)
-    {
-        Vector3 d = point - Camera().position;
-        float yaw = Mathf.DeltaAngle(Camera().eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
-        float pitch = Mathf.Atan2(d.y, new Vector2(d.x, d.z).magnitude) * Mathf.Rad2Deg + Mathf.DeltaAngle(0, Camera().eulerAngles.x);
-        float factor = PlayerMotor.Instance.rotateSpeed / Screen.height * SettingManager.Instance.sentiveFactor;
-        GameTest.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", View, yaw / factor, pitch / factor));
-    }
-
-    static Vector3 Head(GameObject enemy)
-    {
-        foreach (EnemyColliderReceiver part in enemy.GetComponentsInChildren<EnemyColliderReceiver>())
-            if (part.organ == GlobalConfig.BodyOrgan.Head)
-                return part.GetComponent<Collider>().bounds.center;
-        return enemy.transform.position;
     }
 
     static List<GameObject> Enemies()
@@ -192,7 +150,10 @@ public class PlayTests
         int shots = LevelMissionManager.Instance.TotalShotNum;
         Assert.InRange(shots, (int)(2 / gun.FireSpeed) - 1, (int)(2 / gun.FireSpeed) + 1);
         Assert.Equal((gun.ClipSize - shots) + "/" + gun.ClipSize, Text(Ammo));
+        // The reload runs the hands' reload animation (blank art: its clip has no length, so it ends at once),
+        // and the clip is full once its end callback has run.
         GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_back", "wait 1");
+        Assert.False(HandAnimationController.Instance.IsReloading());
         Assert.Equal(gun.ClipSize + "/" + gun.ClipSize, Text(Ammo));
         // Shot by shot to the last round: the gun reloads by itself.
         for (int i = 1; i < gun.ClipSize; i++)
@@ -263,9 +224,14 @@ public class PlayTests
         AimAt(Head(enemy) + Vector3.down * 0.45f);
         GameTest.Do("tap " + Grenade + "gameplay_booster_back", "wait 0.5");
         Assert.Equal(PlayerDecor.EquipGunType.Grenade, PlayerDecor.Instance.GunType);
-        GameTest.Do("press " + Fire, "release " + Fire, "wait 2");
+        GameTest.Do("press " + Fire, "release " + Fire, "wait 0.7");
+        // It leaves the hand after 0.5 s; while it flies, the player stands 4 m to the side of the enemy: inside
+        // the blast, which does not hurt him.
+        PlayerMotor.Instance.transform.position = enemy.transform.position + new Vector3(4, 1.75f, 0);
+        GameTest.Do("wait 2");
         // Both enemies of the wave, 3 m apart, are in the blast.
         Assert.True(enemy.GetComponent<EnemyHealth>().IsDead());
+        Assert.True(PlayerHealth.Instance.CurrentHealth > 0);
         Assert.Equal(2, LevelMissionManager.Instance.TotalDeadEnemyNum);
         Assert.Equal("2", Text(Grenade + "gameplay_num_slow"));
         Assert.Equal(2, BFController.Instance.model.Props.NumGrenade);

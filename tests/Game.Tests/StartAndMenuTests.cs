@@ -3,6 +3,7 @@ using jalriNor.Cs;
 using jalriNor.Unity.Scenes;
 using UnityEngine;
 using Xunit;
+using static GameTest;
 
 /// <summary>
 /// Issue 4, part A: the start, the title screen, the main page, level select, settings, quit, the video reward,
@@ -16,33 +17,9 @@ public class StartAndMenuTests
     const string Level = "MainUI/levelmodepanel/levelmode_mission_panel/";
     const string LevelStart = "tap " + Level + "levelmode_mission_play/levelmode_mission_play/levelmode_yellow";
 
-    static bool Active(string path)
-    {
-        GameObject go = GameTest.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    static string Label(string path)
-    {
-        return GameTest.Find(path).GetComponent<UILabel>().text;
-    }
-
     static BFModel Model
     {
         get { return BFController.Instance.model; }
-    }
-
-    /// <summary>
-    /// A player past the menu tutorial: a first start, the tutorial marked done, and the game started again.
-    /// </summary>
-    static void StartReturningPlayer()
-    {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        Model.TutorialStep = 4;
-        GameTest.Restart();
-        GameTest.Do("wait 8");
-        GameTest.CloseDailyGift();
     }
 
     [Fact]
@@ -52,36 +29,37 @@ public class StartAndMenuTests
         GameTest.Do("wait 0.5");
         string loading = "TTUIRoot/FixedRoot/loading(Clone)/loadingstart_loading/";
         Assert.True(Active(loading + "loadingstart_loadingbigtxt"));
-        string early = Label(loading + "loadingstart_loadingbigtxt");
+        string early = Text(loading + "loadingstart_loadingbigtxt");
         Assert.StartsWith("Loading ", early);
         Assert.NotEqual("Loading 100%", early);
-        string tip = Label(loading + "loadingstart_loadingtips");
+        string tip = Text(loading + "loadingstart_loadingtips");
         Assert.Contains(PMConfigReader.Instance.loadingTips.ListBean, b => b.Text == tip);
 
         GameTest.Do("wait 8");
-        Assert.Equal("Loading 100%", Label(loading + "loadingstart_loadingbigtxt"));
+        Assert.Equal("Loading 100%", Text(loading + "loadingstart_loadingbigtxt"));
         Assert.False(Active(loading + "loadingstart_loadingbigtxt"));
         Assert.Equal("Main", Application.loadedLevelName);
         Assert.True(Active(Title + "loadingstart_start_startpanel/loadingstart_start_startbutton"));
         var exGlobal = PMConfigReader.Instance.exGlobal;
-        Assert.Equal(((int)exGlobal.InitialCash).ToString(), Label(TopBar + "gems_bucksbar/gems_bucks_num"));
-        Assert.Equal(((int)exGlobal.InitialGold).ToString(), Label(TopBar + "gems_gemsbar/gems_num"));
-        Assert.Equal("30/30", Label(TopBar + "gems_stbar/gems_st_num"));
+        Assert.Equal(((int)exGlobal.InitialCash).ToString(), Text(TopBar + "gems_bucksbar/gems_bucks_num"));
+        Assert.Equal(((int)exGlobal.InitialGold).ToString(), Text(TopBar + "gems_gemsbar/gems_num"));
+        Assert.Equal("30/30", Text(TopBar + "gems_stbar/gems_st_num"));
 
         GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5", LevelStart, "wait 0.2");
-        Assert.Equal("25/30", Label(TopBar + "gems_stbar/gems_st_num"));
+        Assert.Equal("25/30", Text(TopBar + "gems_stbar/gems_st_num"));
 
         GameTest.Restart();
         GameTest.Do("wait 8");
         Assert.True(Active(Title + "loadingstart_start_startpanel/loadingstart_start_startbutton"));
-        Assert.Equal("25/30", Label(TopBar + "gems_stbar/gems_st_num"));
-        Assert.Equal(((int)exGlobal.InitialCash).ToString(), Label(TopBar + "gems_bucksbar/gems_bucks_num"));
+        Assert.Equal("25/30", Text(TopBar + "gems_stbar/gems_st_num"));
+        Assert.Equal(((int)exGlobal.InitialCash).ToString(), Text(TopBar + "gems_bucksbar/gems_bucks_num"));
     }
 
     [Fact]
     public void TitleStartGoesToTheMainPageSettingsOpensAndBackGoesToTheQuitScreen()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         Assert.False(Active("MainUI/wintopbar"));
         GameTest.Do(StartButton, "wait 0.5");
         Assert.True(Active("MainUI/mainpanel"));
@@ -92,7 +70,7 @@ public class StartAndMenuTests
         Assert.True(Active("MainUI/loadingstartpanel"));
         GameTest.Do("tap " + Title + "loadingstart_start_setting", "wait 0.5");
         Assert.True(Active("MainUI/settingpanel"));
-        Assert.Equal("SETTING", Label("MainUI/settingpanel/setting_title_setting"));
+        Assert.Equal("SETTING", Text("MainUI/settingpanel/setting_title_setting"));
         GameTest.Do("tap MainUI/settingpanel/setting_closepanel/setting_closebutton", "wait 0.5");
         Assert.False(Active("MainUI/settingpanel"));
 
@@ -103,12 +81,8 @@ public class StartAndMenuTests
     [Fact]
     public void QuitNoGoesBackToTheTitleAndYesFlushesTheSaveAndQuits()
     {
-        string dir = GameTest.Start();
-        GameTest.Do("wait 8");
-        Model.TutorialStep = 4;
-        GameTest.Restart();
-        GameTest.Do("wait 8");
-        GameTest.CloseDailyGift();
+        string dir = StartReturningPlayer();
+        CloseDailyGift();
         GameTest.Do("key Escape", "wait 0.5");
         string layout = Active("MainUI/quitpanel/quit_exit_with_ad") ? "MainUI/quitpanel/quit_exit_with_ad/" : "MainUI/quitpanel/quit_exit_no_ad/";
         GameTest.Do("tap " + layout + "quit_nopanel/quit_nobutton", "wait 0.5");
@@ -134,6 +108,7 @@ public class StartAndMenuTests
     public void SettingsSaveAndApplyTheTogglesAndSensitivityShowCreditsAndTheHudEditorSavesOnlyOnFinish()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         string set = "MainUI/settingpanel/";
         GameTest.Do("tap " + Title + "loadingstart_start_setting", "wait 0.5");
         Assert.True(GameTest.Find(set + "setting_music_checkbox/setting_off").GetComponent<UIToggle>().value);
@@ -153,12 +128,12 @@ public class StartAndMenuTests
         Assert.Equal(slider.value, PlayerPrefs.GetFloat("KEY_SETTING_SENSITIVE"), 3);
 
         GameTest.Do("tap " + set + "setting_creditspanel/setting_blue_setting");
-        Assert.Equal("CREDIT", Label(set + "setting_title_setting"));
+        Assert.Equal("CREDIT", Text(set + "setting_title_setting"));
         Assert.True(Active(set + "Scroll View"));
         Assert.False(Active(set + "setting_music_checkbox"));
 
         GameTest.Do("tap " + set + "setting_closepanel/setting_closebutton", "wait 0.5", "tap " + Title + "loadingstart_start_setting", "wait 0.5");
-        Assert.Equal("SETTING", Label(set + "setting_title_setting"));
+        Assert.Equal("SETTING", Text(set + "setting_title_setting"));
         Assert.False(GameTest.Find(set + "setting_music_checkbox/setting_off").GetComponent<UIToggle>().value);
 
         string hud = "MainUI/customizehudpanel/";
@@ -182,6 +157,7 @@ public class StartAndMenuTests
     public void TopBarButtonsOpenTheCurrencyAndEnergyScreensAndItsBalancesFollowEveryChange()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         Model.Energy = 10;
         GameTest.Do(StartButton, "wait 0.5", "tap " + TopBar + "gems_bucksbar/gems_bucks_back", "wait 0.5");
         Assert.True(Active("MainUI/currencyspanel"));
@@ -197,26 +173,27 @@ public class StartAndMenuTests
         BFController.Instance.ChangeGold(-5, null, "test");
         BFController.Instance.ChangeCash(250, "test");
         GameTest.Do("wait 1");
-        Assert.Equal("15", Label(TopBar + "gems_gemsbar/gems_num"));
-        Assert.Equal("1250", Label(TopBar + "gems_bucksbar/gems_bucks_num"));
+        Assert.Equal("15", Text(TopBar + "gems_gemsbar/gems_num"));
+        Assert.Equal("1250", Text(TopBar + "gems_bucksbar/gems_bucks_num"));
     }
 
     [Fact]
     public void LevelSelectShowsLockedPagesAndTheLevelsDetailsAndStartSpendsEnergyAndEntersItsLevel()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5");
         LevelBean first = PMConfigReader.Instance.level.ListBean[0];
-        Assert.Equal("LV. 1", Label(Level + "levelmode_mission_target/bg_lv/lb_lv"));
-        Assert.Equal("-" + first.EnergyCost, Label(Level + "levelmode_reword/levelmode_cost_st"));
+        Assert.Equal("LV. 1", Text(Level + "levelmode_mission_target/bg_lv/lb_lv"));
+        Assert.Equal("-" + first.EnergyCost, Text(Level + "levelmode_reword/levelmode_cost_st"));
         Assert.False(Active("MainUI/levelmodepanel/levelmode_level_1/levelmode_lock"));
         Assert.True(Active("MainUI/levelmodepanel/levelmode_level_2/levelmode_lock"));
-        Assert.Equal("0/" + PMConfigReader.Instance.level.CommonLevelNum() * 3, Label("MainUI/levelmodepanel/levelmode_star/levelmode_star_count"));
+        Assert.Equal("0/" + PMConfigReader.Instance.level.CommonLevelNum() * 3, Text("MainUI/levelmodepanel/levelmode_star/levelmode_star_count"));
 
         GameTest.Do("tap MainUI/levelmodepanel/levelmode_level_2", "wait 0.1");
-        Assert.Equal("LV. 1", Label(Level + "levelmode_mission_target/bg_lv/lb_lv"));
+        Assert.Equal("LV. 1", Text(Level + "levelmode_mission_target/bg_lv/lb_lv"));
         GameTest.Do("tap MainUI/levelmodepanel/levelmode_next/levelmode_next_dark", "wait 0.1");
-        Assert.Equal("Lv.9", Label("MainUI/levelmodepanel/levelmode_level_1/levelmode_lv/levelmode_lv"));
+        Assert.Equal("Lv.9", Text("MainUI/levelmodepanel/levelmode_level_1/levelmode_lv/levelmode_lv"));
         Assert.True(Active("MainUI/levelmodepanel/levelmode_level_1/levelmode_lock"));
         GameTest.Do("tap MainUI/levelmodepanel/levelmode_last/levelmode_last_dark", "wait 0.1");
 
@@ -231,6 +208,7 @@ public class StartAndMenuTests
     public void StartWithTooLittleEnergyOpensTheEnergyScreenAndTooLittlePowerOpensTheWarning()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         Model.Energy = 2;
         GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5", LevelStart, "wait 0.5");
         Assert.True(Active("MainUI/energypanel"));
@@ -251,6 +229,7 @@ public class StartAndMenuTests
     public void MainPageButtonsOpenTheirScreensWithTheRedDotsAndTheOfferCountdown()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         GameTest.Do(StartButton, "wait 0.5");
         string main = "MainUI/mainpanel/";
         Assert.True(Active(main + "main_rewardpanel/red_point"));      // a free spin
@@ -274,7 +253,7 @@ public class StartAndMenuTests
         BFModel.LtoStartTimeTicks = System.DateTime.UtcNow.Ticks - System.TimeSpan.TicksPerHour;
         GameTest.Do("tap " + main + "main_battlepanel/main_battlebutton", "wait 0.5", "tap " + TopBar + "gems_topbar_backpanel/gems_topbar_backbutton", "wait 0.5");
         int hours = (int)PMConfigReader.Instance.ltOffer.GetLtoBean().DurationHour - 2;
-        Assert.StartsWith(hours.ToString("D2") + " H 59 M", Label(main + "main_lto/main_lto_time"));
+        Assert.StartsWith(hours.ToString("D2") + " H 59 M", Text(main + "main_lto/main_lto_time"));
         GameTest.Do("tap " + main + "main_lto/main_lto_saleitem", "wait 0.5");
         Assert.True(Active("MainUI/salepanel"));
     }
@@ -282,11 +261,7 @@ public class StartAndMenuTests
     [Fact]
     public void DailyGiftPopsUpOnceForAReturningPlayerAndMoreGamesClearsItsDot()
     {
-        GameTest.Start();
-        GameTest.Do("wait 8");
-        Model.TutorialStep = 4;
-        GameTest.Restart();
-        GameTest.Do("wait 8");
+        StartReturningPlayer();
         Assert.True(Active("MainUI/dailygiftpanel"));
         GameTest.Do("key Escape", "wait 0.5");
         Assert.False(Active("MainUI/dailygiftpanel"));
@@ -323,6 +298,7 @@ public class StartAndMenuTests
     public void TheUpgradeTutorialStepWaitsOnLevelSelectAndOpensTheUpgradeScreen()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         Model.TutorialStep = 1;
         string tutor = "MainUITutorial/Camera/Anchor/tutorialpanel/";
         GameTest.Do(StartButton, "wait 0.5");
@@ -338,22 +314,23 @@ public class StartAndMenuTests
     public void AFinishedRewardedVideoOpensTheRewardScreenWhoseClaimPaysOnce()
     {
         StartReturningPlayer();
+        CloseDailyGift();
         GameTest.Do(StartButton, "wait 0.5");
         Model.UnityAd.ShowUnityAd(Model.UnityAd.GetTodayGoldOrBuck());
         Phone.UnityPlayer.UnitySendMessage("_UnityHandler", "VideoAdFinished", "");
         GameTest.Do("wait 0.5");
         Assert.True(Active("MainUI/videorewardpanel"));
-        Assert.Equal("1", Label("MainUI/videorewardpanel/spinreward_booster_amount"));
+        Assert.Equal("1", Text("MainUI/videorewardpanel/spinreward_booster_amount"));
         GameTest.Do("tap MainUI/videorewardpanel/spinreward_claim/spinreward_buy_back",
             "tap MainUI/videorewardpanel/spinreward_closepanel/spinreward_closebutton", "wait 1");
         Assert.False(Active("MainUI/videorewardpanel"));
         Assert.Equal(21, BFModel.Gold);
-        Assert.Equal("21", Label(TopBar + "gems_gemsbar/gems_num"));
+        Assert.Equal("21", Text(TopBar + "gems_gemsbar/gems_num"));
 
         Model.UnityAd.ShowUnityAd(Model.UnityAd.GetTodayGoldOrBuck());
         Phone.UnityPlayer.UnitySendMessage("_UnityHandler", "VideoAdFinished", "");
         GameTest.Do("wait 0.5");
-        Assert.Equal("100", Label("MainUI/videorewardpanel/spinreward_booster_amount"));
+        Assert.Equal("100", Text("MainUI/videorewardpanel/spinreward_booster_amount"));
         GameTest.Do("tap MainUI/videorewardpanel/spinreward_claim/spinreward_buy_back", "wait 1");
         Assert.Equal(1100, BFModel.Cash);
         Assert.Equal(21, BFModel.Gold);
