@@ -50,8 +50,7 @@ public static class DoodlePlatform
     public static void ShowExitAds()
     {
         // The phone tells UnityHandler when the full-screen ad closes.
-        if (UnityHandler.Instance != null)
-            SDKConnect.Singleton.ShowExitAds();
+        SDKConnect.Singleton.ShowExitAds();
     }
 
     public static void HideExitAds()
@@ -113,8 +112,7 @@ public static class DoodlePlatform
     public static void ShowVideoAds()
     {
         // The phone tells UnityHandler when the video is ready or watched to its end.
-        if (UnityHandler.Instance != null)
-            Send("showVideoAds");
+        Send("showVideoAds");
     }
 
     // Purchases
@@ -126,16 +124,14 @@ public static class DoodlePlatform
     public static void Purchase(int id)
     {
         // A paid purchase comes back to UnityHandler.PurchaseSuccess.
-        if (UnityHandler.Instance != null)
-            SDKConnect.Singleton.Purchase(id);
+        SDKConnect.Singleton.Purchase(id);
     }
 
     // Server time
     public static void GetTime()
     {
         // The phone's answer comes back to UnityHandler.ServerTime.
-        if (UnityHandler.Instance != null)
-            SDKConnect.Singleton.GetTime();
+        SDKConnect.Singleton.GetTime();
     }
 
     public static bool IsSynServerTime()

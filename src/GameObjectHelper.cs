@@ -187,12 +187,6 @@ public static class GameObjectHelper
         Normal, Back, SwitchPage, SwitchItem, Play,Locked,None
     }
 
-    // Some screens pass a fourth argument, always null; the button is made as with three.
-    public static UIButton AddButtonScript(this GameObject obj, EventDelegate.Callback callback, BtnType type, object extra)
-    {
-        return AddButtonScript(obj, callback, type);
-    }
-
     /// <summary>
     /// Requires a UIWidget on obj, which sizes the collider. Any UIImageButton is removed so that
     /// only UIButton handles clicks.

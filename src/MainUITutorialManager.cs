@@ -30,7 +30,6 @@ public class MainUITutorialManager : SingletonMonoBehaviour<MainUITutorialManage
 
 	protected override void Awake() {
 		base.Awake();
-		_instance = this;
 
 		this.panel = this.transform.Find ("Camera/Anchor/tutorialpanel");
 		this.bgBlack = panel.FindChild ("bg_black").gameObject;

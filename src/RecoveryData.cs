@@ -21,7 +21,7 @@ public class RecoveryData
     {
         this.countKey = countKey;
         this.timeKey = timeKey;
-        this.recoverSec = Mathf.Max(1, recoverSec);
+        this.recoverSec = recoverSec;
         this.fullNum = fullNum;
         this.useLocalTime = useLocalTime;
         this.needSynTime = needSynTime;

@@ -23,7 +23,6 @@ public class UnityHandler : GlobalSingleton<UnityHandler> {
     private bool isSynServerTime;
     private long serverTimeSec;
     private float realtimeAtSyn;
-    private bool isTimeHandedOn = true;
 
     public bool IsSynServerTime {
         get { return isSynServerTime; }
@@ -43,27 +42,9 @@ public class UnityHandler : GlobalSingleton<UnityHandler> {
         serverTimeSec = long.Parse(utcSeconds);
         realtimeAtSyn = Time.realtimeSinceStartup;
         isSynServerTime = true;
-        isTimeHandedOn = false;
-        HandOnTime();
-    }
-
-    /// <summary>
-    /// Gives the server time to the model's timers and the login streak; an answer that came while BFController
-    /// was still building its model is given on the first frame after.
-    /// </summary>
-    private void HandOnTime() {
         BFModel model = BFController.Instance.model;
-        if (model != null) {
-            isTimeHandedOn = true;
-            model.SynServerTime();
-            model.DailyBonus.UpdateLoginTime(serverTimeSec);
-        }
-    }
-
-    void Update() {
-        if (!isTimeHandedOn) {
-            HandOnTime();
-        }
+        model.SynServerTime();
+        model.DailyBonus.UpdateLoginTime(serverTimeSec);
     }
 
     /// <summary>

@@ -133,13 +133,23 @@ public class WinTopBar : SdWindow
     private void BtnCash()
     {
         if (!canPress) return;
-        (Singleton<SceneManager>.Instance.IsPlayingScene() ? (jalriNor.UI.IUIManager)SingletonScript<PlayingUIManager>.Instance : SingletonScript<MainUIManager>.Instance).Next(MainUIManager.UI_CURRENCY, "cash");
+        if (Singleton<SceneManager>.Instance.IsPlayingScene()) {
+            SingletonScript<PlayingUIManager>.Instance.Next(PlayingUIManager.UI_CURRENCY, "cash");
+        }
+        else {
+            SingletonScript<MainUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, "cash");
+        }
     }
 
     private void BtnGold()
     {
         if (!canPress) return;
-        (Singleton<SceneManager>.Instance.IsPlayingScene() ? (jalriNor.UI.IUIManager)SingletonScript<PlayingUIManager>.Instance : SingletonScript<MainUIManager>.Instance).Next(MainUIManager.UI_CURRENCY, "gold");
+        if (Singleton<SceneManager>.Instance.IsPlayingScene()) {
+            SingletonScript<PlayingUIManager>.Instance.Next(PlayingUIManager.UI_CURRENCY, "gold");
+        }
+        else {
+            SingletonScript<MainUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, "gold");
+        }
     }
 
     private void PressEnergy()

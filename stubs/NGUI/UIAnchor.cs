@@ -12,12 +12,6 @@ public class UIAnchor : MonoBehaviour
     Camera mCamera;
     GameObject mContainer;
 
-    public Camera uiCamera
-    {
-        get { return mCamera; }
-        set { mCamera = value; }
-    }
-
     public GameObject container
     {
         get { return mContainer; }

@@ -65,11 +65,6 @@ public class UIButton : MonoBehaviour
         }
     }
 
-    void OnHover(bool isOver)
-    {
-        if (isEnabled) SetState(isOver ? State.Hover : State.Normal);
-    }
-
     void OnPress(bool isPressed)
     {
         if (isEnabled) SetState(isPressed ? State.Pressed : State.Normal);

@@ -7,14 +7,12 @@ public class UICamera : MonoBehaviour
 {
     public class MouseOrTouch
     {
-        public Vector2 pos;
         public Vector2 delta;
         public Vector2 totalDelta;
         public GameObject pressed;
     }
 
     public static List<UICamera> list = new List<UICamera>();
-    public static UICamera current;
     public static MouseOrTouch currentTouch;
     public static int currentTouchID = -1;
     public static Vector2 lastTouchPosition = Vector2.zero;

@@ -8,24 +8,17 @@ public class UIEventListener : MonoBehaviour
     public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
     public VoidDelegate onClick;
-    public VoidDelegate onDoubleClick;
-    public BoolDelegate onHover;
     public BoolDelegate onPress;
-    public BoolDelegate onSelect;
     public VectorDelegate onDrag;
     public VoidDelegate onDragStart;
     public VoidDelegate onDragEnd;
     public VoidDelegate onDragOut;
 
     void OnClick() { if (onClick != null) onClick(gameObject); }
-    void OnDoubleClick() { if (onDoubleClick != null) onDoubleClick(gameObject); }
-    void OnHover(bool isOver) { if (onHover != null) onHover(gameObject, isOver); }
     void OnPress(bool isPressed) { if (onPress != null) onPress(gameObject, isPressed); }
-    void OnSelect(bool selected) { if (onSelect != null) onSelect(gameObject, selected); }
     void OnDrag(Vector2 delta) { if (onDrag != null) onDrag(gameObject, delta); }
     void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
     void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
-    void OnDragOut(GameObject go) { if (onDragOut != null) onDragOut(gameObject); }
 
     public static UIEventListener Get(GameObject go)
     {

@@ -1,10 +1,9 @@
-// Stand-in for NGUI's UIImageButton: a button that swaps the sprite on its object as it is hovered or pressed.
+// Stand-in for NGUI's UIImageButton: a button that swaps the sprite on its object as it is pressed.
 using UnityEngine;
 
 public class UIImageButton : MonoBehaviour
 {
     public string normalSprite;
-    public string hoverSprite;
     public string pressedSprite;
 
     void SetSprite(string name)
@@ -12,11 +11,6 @@ public class UIImageButton : MonoBehaviour
         UISprite sprite = NGUITools.Existing<UISprite>(gameObject);
         if (sprite != null && !string.IsNullOrEmpty(name))
             sprite.spriteName = name;
-    }
-
-    void OnHover(bool isOver)
-    {
-        SetSprite(isOver ? hoverSprite : normalSprite);
     }
 
     void OnPress(bool pressed)

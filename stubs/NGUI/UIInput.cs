@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIInput: a text field holding what was typed; onSelect runs when it gets the focus.
+// Stand-in for NGUI's UIInput: a text field holding what was typed.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -11,11 +11,5 @@ public class UIInput : MonoBehaviour
     {
         get { return mValue; }
         set { mValue = value ?? ""; }
-    }
-
-    void OnSelect(bool isSelected)
-    {
-        if (isSelected && onSelect != null)
-            onSelect();
     }
 }

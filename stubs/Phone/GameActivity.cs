@@ -2,7 +2,6 @@
 // succeeds (nothing calls back), analytics are accepted, network and time come from this machine, device facts are plain values.
 using System;
 using System.Net.NetworkInformation;
-using UnityEngine;
 
 namespace Phone
 {
@@ -13,18 +12,15 @@ namespace Phone
         public string lastToast;
 
         // Ads: none is ever loaded, so none shows.
-        public void showAds() { }
         public void showAds(bool small) { }
         public void hideAds() { }
         public void showExitAds() { }
         public void hideExitAds() { }
         public void showMainPageAds() { }
         public void flushMainPageAdTime() { }
-        public void showFeatureview() { }
         public void showFeatureviewRect(int type) { }
         public void hideFeatureview() { }
         public void setAdFree(bool adFree) { }
-        public bool isFullScreenSmallIsReady() { return false; }
         public bool isFullScreenSmallIsShowing() { return false; }
         public bool isFullScreenShowing() { return false; }
         public bool isNextAdmobFB() { return false; }
@@ -43,9 +39,6 @@ namespace Phone
         public void logEvent(string eventId, HashMap parameters) { }
         public void flushNotify() { }
         public void claimDailyBonus() { }
-        public void clearNotification() { }
-        public void showQuests() { }
-        public void updateQuest(string eventId, int incr) { }
 
         // Store pages, sharing and input are for the phone's own screens.
         public void rate(string packageName) { }
@@ -53,9 +46,11 @@ namespace Phone
         public void shareText(string text) { }
         public void enableInput(bool enable) { }
 
+        // The phone shows a toast on screen: here it is printed.
         public void showToast(string text)
         {
             lastToast = text;
+            Console.WriteLine("toast: " + text);
         }
 
         public bool isNetworkOk()
@@ -75,7 +70,6 @@ namespace Phone
         // Device facts.
         public string getUuid() { return "00000000-0000-0000-0000-000000000000"; }
         public string getModelid() { return "StandIn"; }
-        public string getStorageRoot() { return Application.persistentDataPath; }
         public int getAndroidVersion() { return 19; }
         public bool isGoodPhone() { return true; }
         public float defaultSensitive(float sensitive) { return sensitive; }

@@ -7,15 +7,19 @@ namespace Phone
     {
         public static GameActivity currentActivity = new GameActivity();
 
+        // As on the phone, the message reaches the object on the next frame.
         public static void UnitySendMessage(string objectName, string methodName, string message)
         {
-            GameObject receiver = GameObject.Find(objectName);
-            if (receiver == null)
+            EngineLoop.NextFrame(() =>
             {
-                Debug.Log("UnitySendMessage: object " + objectName + " not found");
-                return;
-            }
-            receiver.SendMessage(methodName, message);
+                GameObject receiver = GameObject.Find(objectName);
+                if (receiver == null)
+                {
+                    Debug.Log("UnitySendMessage: object " + objectName + " not found");
+                    return;
+                }
+                receiver.SendMessage(methodName, message);
+            });
         }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public bool animatePhysics;
 
         public AnimationState this[string name] { get { return GetState(name); } }
 
@@ -46,36 +45,11 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string name)
-        {
-            foreach (AnimationState s in m_States)
-                if (s.name == name && s.enabled) return true;
-            return false;
-        }
-
         public AnimationClip GetClip(string name)
         {
             AnimationState s = GetState(name);
             return s != null ? s.clip : null;
         }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            if (clip == null) return;
-            foreach (AnimationState s in m_States)
-                if (s.name == newName)
-                {
-                    s.clip = clip;
-                    return;
-                }
-            AddState(clip, newName);
-        }
-
-        public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
-
-        public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
-
-        public int GetClipCount() { return m_States.Count; }
 
         public bool Play() { return Play(PlayMode.StopSameLayer); }
 
@@ -95,8 +69,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
-
         public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
 
         public void CrossFade(string animation, float fadeLength, PlayMode mode)
@@ -111,22 +83,6 @@ namespace UnityEngine
                 s.enabled = true;
             }
             Fade(s, 1f, fadeLength, false);
-        }
-
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            AnimationState s = GetState(animation);
-            if (s == null) return;
-            if (!s.enabled)
-            {
-                s.weight = 0f;
-                s.enabled = true;
-            }
-            Fade(s, targetWeight, fadeLength, false);
         }
 
         static void Fade(AnimationState s, float target, float length, bool stop)
@@ -157,16 +113,6 @@ namespace UnityEngine
             s.time = 0f;
             s.fadeTarget = -1f;
         }
-
-        public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = GetState(name);
-            if (s != null) s.time = 0f;
-        }
-
-        public void Sample() { }
 
         public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 

@@ -13,17 +13,6 @@ namespace UnityEngine
         public float length { get { return m_Length; } }
         public WrapMode wrapMode { get; set; }
 
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set
-            {
-                m_Events.Clear();
-                m_Events.AddRange(value);
-                m_Events.Sort((a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
         public void AddEvent(AnimationEvent evt)
         {
             m_Events.Add(evt);

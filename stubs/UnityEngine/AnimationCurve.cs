@@ -13,12 +13,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { if (keys != null) { m_Keys.AddRange(keys); Sort(); } }
         public AnimationCurve() { }
 
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set { m_Keys = new List<Keyframe>(value); Sort(); }
-        }
-
         void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
 
         public float Evaluate(float time)

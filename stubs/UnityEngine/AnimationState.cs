@@ -21,7 +21,6 @@ namespace UnityEngine
         public float weight { get; set; }
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
 
         public bool enabled
         {

@@ -10,9 +10,6 @@ namespace UnityEngine
         internal static int m_LoadedLevel = -1;
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static string version { get { return "1.0"; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         // Stand-in extra: set by Quit, read by the host.
         public static bool quitRequested { get; private set; }
@@ -30,11 +27,8 @@ namespace UnityEngine
 
         public static string dataPath { get { return Path.GetDirectoryName(Path.GetFullPath(EngineLoop.ResourcesRoot).TrimEnd(Path.DirectorySeparatorChar)); } }
 
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-
         public static string loadedLevelName { get { return m_LoadedLevelName; } }
         public static int loadedLevel { get { return m_LoadedLevel; } }
-        public static bool isLoadingLevel { get { return SceneLoader.IsLoading; } }
 
         public static void LoadLevel(string name) { SceneLoader.Request(name, false); }
         public static void LoadLevelAdditive(string name) { SceneLoader.Request(name, true); }
@@ -52,8 +46,6 @@ namespace UnityEngine
             m_LoadedLevelName = "";
             m_LoadedLevel = -1;
             quitRequested = false;
-            targetFrameRate = -1;
-            runInBackground = false;
         }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         bool m_Playing;
-        bool m_Paused;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -14,32 +13,22 @@ namespace UnityEngine
         public float time { get; set; }
         public AudioRolloffMode rolloffMode { get; set; }
 
-        public bool isPlaying { get { return m_Playing && !m_Paused; } }
+        public bool isPlaying { get { return m_Playing; } }
 
         public void Play()
         {
             if (!isActiveAndEnabled) return;
             m_Playing = true;
-            m_Paused = false;
             time = 0f;
         }
 
         public void Stop()
         {
             m_Playing = false;
-            m_Paused = false;
             time = 0f;
         }
 
-        public void Pause() { m_Paused = true; }
-
         public void PlayOneShot(AudioClip clip) { }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 
         void OnEnable()
         {
@@ -50,7 +39,7 @@ namespace UnityEngine
 
         void Update()
         {
-            if (!m_Playing || m_Paused || AudioListener.pause) return;
+            if (!m_Playing || AudioListener.pause) return;
             float length = clip != null ? clip.length : 0f;
             time += Time.deltaTime * pitch;
             if (time < length) return;

@@ -38,9 +38,6 @@ namespace UnityEngine
             set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
 
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
-
         public static Camera main
         {
             get
@@ -117,12 +114,6 @@ namespace UnityEngine
         {
             Rect p = pixelRect;
             return new Vector3((position.x - p.x) / p.width, (position.y - p.y) / p.height, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
         }
 
         public Ray ViewportPointToRay(Vector3 position)

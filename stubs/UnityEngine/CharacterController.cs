@@ -6,7 +6,6 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; }
-        public bool isGrounded { get { return true; } }
 
         public override Bounds bounds
         {
@@ -21,13 +20,6 @@ namespace UnityEngine
         {
             transform.position += motion;
             return CollisionFlags.Below;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            speed.y = 0f;
-            Move(speed * Time.deltaTime);
-            return true;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the scene's objects, the lifecycle messages, coroutines, Invoke, Destroy, and the host/test API.
+// Stand-in for the Unity player loop: the scene's objects, the lifecycle messages, coroutines, messages from the phone, Destroy, and the host/test API.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,14 +9,6 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        class Invocation
-        {
-            public MonoBehaviour owner;
-            public string methodName;
-            public float time;
-            public float repeatRate;
-        }
-
         class Destruction
         {
             public Object target;
@@ -28,7 +20,7 @@ namespace UnityEngine
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<Invocation> invokes = new List<Invocation>();
+        static readonly List<Action> nextFrame = new List<Action>();
         static readonly List<Destruction> destroys = new List<Destruction>();
         static readonly List<Component> startQueue = new List<Component>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -45,7 +37,7 @@ namespace UnityEngine
             foreach (GameObject root in Roots()) DestroyNow(root);
             objects.Clear();
             coroutines.Clear();
-            invokes.Clear();
+            nextFrame.Clear();
             destroys.Clear();
             startQueue.Clear();
             fixedAccumulator = 0f;
@@ -56,7 +48,7 @@ namespace UnityEngine
             Application.Reset();
             PlayerPrefs.Reset();
             Resources.Reset();
-            Random.InitState(0);
+            Random.seed = 0;
             AudioListener.volume = 1f;
             AudioListener.pause = false;
             LightmapSettings.lightmaps = new LightmapData[0];
@@ -69,11 +61,11 @@ namespace UnityEngine
             Time.Advance(dt);
             Resources.AdvanceRequests();
             SceneLoader.AdvanceAsync();
+            RunNextFrame();
             RunStarts();
             RunFixedUpdates();
             RunMessage("Update");
             RunCoroutines(false);
-            RunInvokes();
             RunMessage("LateUpdate");
             inEndOfFrame = true;
             RunCoroutines(true);
@@ -448,49 +440,16 @@ namespace UnityEngine
                 if (c.owner == (object)owner && match(c)) Finish(c);
         }
 
-        // ---- Invoke ----
+        // ---- messages from the phone ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
-        {
-            Invocation inv = new Invocation();
-            inv.owner = owner;
-            inv.methodName = methodName;
-            inv.time = Time.time + time;
-            inv.repeatRate = repeatRate;
-            invokes.Add(inv);
-        }
+        // Runs action at the start of the next frame, as Unity delivers a message that the phone's Java code sends.
+        internal static void NextFrame(Action action) { nextFrame.Add(action); }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string methodName)
+        static void RunNextFrame()
         {
-            invokes.RemoveAll(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Exists(i => i.owner == (object)owner && (methodName == null || i.methodName == methodName));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (Invocation inv in invokes.ToArray())
-            {
-                if (!invokes.Contains(inv)) continue;
-                if (inv.owner.destroyed)
-                {
-                    invokes.Remove(inv);
-                    continue;
-                }
-                if (Time.time < inv.time) continue;
-                if (inv.repeatRate > 0f) inv.time += inv.repeatRate;
-                else invokes.Remove(inv);
-                MethodInfo m = FindMethod(inv.owner.GetType(), inv.methodName, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.methodName + " couldn't be called.");
-                else
-                {
-                    object r = Invoke(inv.owner, m, null);
-                    if (r is IEnumerator && inv.owner.m_GameObject.activeInHierarchy) StartCoroutine(inv.owner, (IEnumerator)r, inv.methodName);
-                }
-            }
+            Action[] due = nextFrame.ToArray();
+            nextFrame.Clear();
+            foreach (Action action in due) action();
         }
 
         // ---- destruction ----
@@ -551,11 +510,7 @@ namespace UnityEngine
             if (c.destroyed) return;
             if (c.awoken) Call(c, "OnDestroy");
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null)
-            {
-                StopCoroutines(mb, r => true);
-                CancelInvokes(mb, null);
-            }
+            if (mb != null) StopCoroutines(mb, r => true);
             c.destroyed = true;
         }
 
@@ -571,12 +526,11 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t == null || go.FindComponent(t) != null) continue;
-                    Type add = PlaceholderType(t);
-                    if (add != null) AddComponent(go, add, fillLinks);
-                }
+            {
+                if (go.FindComponent(req.m_Type0) != null) continue;
+                Type add = PlaceholderType(req.m_Type0);
+                if (add != null) AddComponent(go, add, fillLinks);
+            }
             Component c;
             try
             {

@@ -1,12 +1,10 @@
-// Stand-in for Unity's UnityEngine.MonoBehaviour: coroutines and Invoke, run by EngineLoop.
+// Stand-in for Unity's UnityEngine.MonoBehaviour: coroutines, run by EngineLoop.
 using System.Collections;
 
 namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -24,23 +22,7 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.methodName == methodName); }
 
-        public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
-
-        public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
-
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
-
-        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { EngineLoop.CancelInvokes(this, null); }
-
-        public void CancelInvoke(string methodName) { EngineLoop.CancelInvokes(this, methodName); }
-
-        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -13,15 +13,12 @@ namespace UnityEngine
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public Vector3 velocity { get; set; }
-        public bool isStopped { get { return m_Stopped; } set { m_Stopped = value; } }
 
         public Vector3 destination
         {
             get { return m_HasPath ? m_Destination : transform.position; }
             set { SetDestination(value); }
         }
-
-        public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
 
         public bool SetDestination(Vector3 target)
         {
@@ -39,12 +36,6 @@ namespace UnityEngine
         }
 
         public void Resume() { m_Stopped = false; }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            return true;
-        }
 
         void Update()
         {

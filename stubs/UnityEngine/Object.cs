@@ -62,14 +62,6 @@ namespace UnityEngine
             EngineLoop.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            EngineLoop.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             if (IsNull(target)) return;
@@ -109,14 +101,6 @@ namespace UnityEngine
         {
             return (T)Instantiate((Object)original, position, rotation);
         }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
         public static Object[] FindObjectsOfType(Type type)
         {

@@ -10,11 +10,9 @@ namespace UnityEngine
         public bool loop { get; set; } = true;
         public bool playOnAwake { get; set; } = true;
         public bool enableEmission { get; set; } = true;
-        public float emissionRate { get; set; } = 10f;
         public float startSpeed { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
         public float startRotation { get; set; }
-        public Color startColor { get; set; } = Color.white;
         public float playbackSpeed { get; set; } = 1f;
 
         public bool isPlaying { get { return m_Playing; } }
@@ -35,16 +33,6 @@ namespace UnityEngine
             time = 0f;
             if (withChildren) foreach (ParticleSystem ps in Children()) ps.Stop(false);
         }
-
-        public void Clear() { Clear(true); }
-
-        public void Clear(bool withChildren)
-        {
-            time = 0f;
-            if (withChildren) foreach (ParticleSystem ps in Children()) ps.Clear(false);
-        }
-
-        public bool IsAlive() { return IsAlive(true); }
 
         public bool IsAlive(bool withChildren)
         {

@@ -97,16 +97,6 @@ namespace UnityEngine
             return TryGet(key, 's', out v) ? v : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { dirty |= Prefs.Remove(key); }
-
-        public static void DeleteAll()
-        {
-            Prefs.Clear();
-            dirty = true;
-        }
-
         public static void Save()
         {
             StringBuilder sb = new StringBuilder();

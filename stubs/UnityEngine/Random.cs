@@ -9,16 +9,12 @@ namespace UnityEngine
         public static int seed
         {
             get { return currentSeed; }
-            set { InitState(value); }
+            set
+            {
+                currentSeed = value;
+                rng = new System.Random(value);
+            }
         }
-
-        public static void InitState(int seed)
-        {
-            currentSeed = seed;
-            rng = new System.Random(seed);
-        }
-
-        public static float value { get { return (float)rng.NextDouble(); } }
 
         public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
 

@@ -12,10 +12,6 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public Vector3 centerOfMass { get; set; }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -29,23 +25,6 @@ namespace UnityEngine
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForce(force, ForceMode.Force); }
-
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-        {
-            Vector3 dir = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
-            float dist = dir.magnitude;
-            if (explosionRadius > 0f && dist > explosionRadius) return;
-            float scale = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-            AddForce((dist > 0f ? dir / dist : Vector3.up) * explosionForce * scale, mode);
-        }
-
-        public void MovePosition(Vector3 position) { transform.position = position; }
 
         // Each physics step it moves by its velocity, slowed by its drag (no gravity or collisions: there is no ground).
         void FixedUpdate()

@@ -1,9 +1,7 @@
-// Stand-in for Unity's UnityEngine.Texture: holds its size.
+// Stand-in for Unity's UnityEngine.Texture.
 namespace UnityEngine
 {
     public class Texture : Object
     {
-        public virtual int width { get; set; } = 64;
-        public virtual int height { get; set; } = 64;
     }
 }

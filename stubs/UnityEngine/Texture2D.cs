@@ -1,14 +1,8 @@
-// Stand-in for Unity's UnityEngine.Texture2D: a blank texture of its size.
+// Stand-in for Unity's UnityEngine.Texture2D: a blank texture.
 namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
         internal Texture2D() { }
     }
 }

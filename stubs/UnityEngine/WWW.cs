@@ -59,8 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get { return m_Url; } }
-
         public bool isDone { get { return m_Task.IsCompleted; } }
 
         public float progress

@@ -94,7 +94,7 @@ public class MissionTests
     public void EnemiesFireBackUntilThePlayerDiesAndTheLevelIsLost()
     {
         PlayFirstLevel();
-        Random.InitState(3);
+        Random.seed = 3;
         bool warned = false, overlay = false;
         for (int i = 0; i < 1200 && !LevelMissionManager.Instance.IsFail(); i++)
         {
@@ -117,7 +117,7 @@ public class MissionTests
     public void KillingTheEnemiesWinsWithStarsAndTheRewardIsPaidOnce()
     {
         PlayFirstLevel();
-        Random.InitState(1);
+        Random.seed = 1;
         ShootEnemies(3);
         GameTest.Do("wait 8");
         Assert.True(Active(WinLose + "winlose_win_title"));
@@ -182,7 +182,7 @@ public class MissionTests
     {
         StartFreeTraining();
         Assert.Equal("Bot_FreeTraining", LevelLoader.Instance.LevelBean.MissionType);
-        Random.InitState(1);
+        Random.seed = 1;
         // The three targets stand up and are shot down.
         for (int n = 0; n < 30 && LevelMissionManager.Instance.TotalDeadEnemyNum < 3; n++)
             foreach (TargetHealth t in Object.FindObjectsOfType<TargetHealth>())
@@ -213,7 +213,7 @@ public class MissionTests
         Assert.Equal("Bot_WaveKill", LevelLoader.Instance.LevelBean.MissionType);
         Assert.Equal(2, Living(EntityType.EnemySoldier).Count);
         Assert.Equal(2, Radar());
-        Random.InitState(1);
+        Random.seed = 1;
         ShootEnemies(2);
         GameTest.Do("wait 1.5");
         Assert.Equal("WAVE 2", Text(Hud + "bg_level_tip/lb_tip"));
@@ -270,7 +270,7 @@ public class MissionTests
     public void AHostageKilledByTheEnemiesLosesTheLevel()
     {
         StartLevel(3);
-        Random.InitState(5);
+        Random.seed = 5;
         // The player shoots the soldiers who fire at him; the one aiming at the hostage is left.
         for (int n = 0; n < 60 && !LevelMissionManager.Instance.IsFail(); n++)
         {
@@ -315,7 +315,7 @@ public class MissionTests
         Assert.Equal(11111111, LevelLoader.Instance.LevelBean.LevelID);
         int type = Database.BFDailyEvent.CurrentRewardType, num = Database.BFDailyEvent.CurrentRewardNum;
         int[] before = { BFModel.Gold, BFModel.Cash, BFController.Instance.model.Energy };
-        Random.InitState(1);
+        Random.seed = 1;
         int total = LevelMissionManager.Instance.TotalEnemyNum;
         for (int n = 0; n < 200 && !LevelMissionManager.Instance.IsSucceed(); n++)
         {
@@ -374,7 +374,7 @@ public class MissionTests
         // It flew to its event's point, then fires bursts at the player.
         Assert.True(fired);
         Assert.Equal(new Vector3(10, 15, 40), heli.transform.position);
-        Random.InitState(1);
+        Random.seed = 1;
         HelicopterHealth health = heli.GetComponent<HelicopterHealth>();
         for (int n = 0; n < 60 && !health.IsDead(); n++)
             ShootAt(heli.transform.Find("Container/zhishengfeiji_d/body").position);
@@ -391,7 +391,7 @@ public class MissionTests
         StartLevel(7, 2);
         PlayerHealth.Instance.TotalHealth = 100000;
         GameObject car = LevelLoader.Instance.GetEntities(EntityType.EnemyCar)[0];
-        Random.InitState(1);
+        Random.seed = 1;
         EnemyCarHealth health = car.GetComponent<EnemyCarHealth>();
         for (int n = 0; n < 60 && !health.IsDead(); n++)
             ShootAt(car.transform.Find("warcar_normal/body").position + car.rigidbody.velocity * 0.3f);
@@ -408,7 +408,7 @@ public class MissionTests
     public void FreeTrainingBringsTheNextRoundOfTargetsAtTheMarkers()
     {
         StartFreeTraining();
-        Random.InitState(1);
+        Random.seed = 1;
         ShootTargets(3);
         GameTest.Do("wait 1.5");
         ShootTargets(6);

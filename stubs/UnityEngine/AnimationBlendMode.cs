@@ -1,5 +1,0 @@
-// Stand-in for Unity's UnityEngine.AnimationBlendMode.
-namespace UnityEngine
-{
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-}

@@ -1,7 +1,0 @@
-// Stand-in for Unity's UnityEngine.SkinnedMeshRenderer.
-namespace UnityEngine
-{
-    public class SkinnedMeshRenderer : Renderer
-    {
-    }
-}

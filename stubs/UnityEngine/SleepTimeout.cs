@@ -1,9 +1,0 @@
-// Stand-in for Unity's UnityEngine.SleepTimeout.
-namespace UnityEngine
-{
-    public sealed class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-}
