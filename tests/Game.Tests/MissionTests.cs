@@ -264,6 +264,23 @@ public class MissionTests
         GameTest.Do("tap " + Tutor + "pause_setting_customize_hudpanel/pause_setting_customize_hudbutton", "wait 0.5");
         Assert.Equal(PlayingUIManager.UI_CUSTOMIZE_HUD, PlayingUIManager.Instance.CurrentStateKey);
         Assert.False(PlayingTutorialManager.Instance.IsTutoring);
+
+        // Level 3 (order 3): a grenade taken and thrown (wide of the enemies, whom a blast among them would all kill), then the
+        // switch button, shown through the tutorial, brings the rifle back to win the level with.
+        StartLevel(2);
+        Random.InitState(1);
+        PlayerDecor.EquipGunType gun = PlayerDecor.Instance.GunType;
+        Assert.Equal("Tap the grenade button to take a grenade.", Text(Tutor + "dialogue_top/lb_text"));
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_booster_back", "wait 0.5");
+        Assert.Equal("Tap fire to throw it at the enemies.", Text(Tutor + "dialogue_top/lb_text"));
+        ShootAt(new Vector3(15, 0, 5));
+        GameTest.Do("wait 2");
+        Assert.False(PlayingTutorialManager.Instance.IsTutoring);
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_switch_gun/gameplay_booster_back", "wait 1");
+        Assert.Equal(gun, PlayerDecor.Instance.GunType);
+        ShootEnemies(4);
+        GameTest.Do("wait 8");
+        Assert.True(Active(WinLose + "winlose_win_title"));
     }
 
     [Fact]
@@ -403,6 +420,31 @@ public class MissionTests
         Assert.Equal(x, car.transform.position.x);
         Assert.True(x < 35);
         Assert.True(Active(WinLose + "winlose_win_title"));
+    }
+    [Fact]
+    public void ShootingTheWeaponCratesWinsLevel6AndUnlocksLevel7()
+    {
+        StartLevel(5, 3);
+        // A player who has reached level 6 (order 6), made to outlast the enemies' fire.
+        BFModel.UnlockLevelNum = 6;
+        PlayerHealth.Instance.TotalHealth = 100000;
+        Random.InitState(1);
+        // The RPG soldier first, before his rocket ends the level: zoomed in, for a head shot.
+        GameTest.Do("drag " + Hud + "gameplay_edit_ui/gameplay_zoom 0 300");
+        GameObject rpg = LevelLoader.Instance.GetEntities(EntityType.EnemyRPG)[0];
+        for (int n = 0; n < 30 && !rpg.GetComponent<EnemyHealth>().IsDead(); n++)
+            ShootAt(Head(rpg));
+        foreach (EntityType type in new[] { EntityType.CrateL, EntityType.CrateS })
+            foreach (GameObject crate in LevelLoader.Instance.GetEntities(type))
+                for (int n = 0; n < 30 && !crate.GetComponent<ScoreObjectHealth>().IsDead(); n++)
+                    ShootAt(crate.transform.position + Vector3.up * 0.5f);
+        Assert.Equal(3, LevelMissionManager.Instance.TotalDeadEnemyNum);
+        GameTest.Do("wait 8");
+        Assert.True(Active(WinLose + "winlose_win_title"));
+        Assert.Equal(7, BFModel.UnlockLevelNum);
+        GameTest.Do("tap " + WinLose + "winlose_continue/winlose_continue_d0", "wait 10");
+        Assert.False(Active("MainUI/levelmodepanel/levelmode_level_7/levelmode_lock"));
+        Assert.True(Active("MainUI/levelmodepanel/levelmode_level_8/levelmode_lock"));
     }
     [Fact]
     public void FreeTrainingBringsTheNextRoundOfTargetsAtTheMarkers()
