@@ -230,7 +230,7 @@ public class MissionTests
         // Level 3 (order 3): a grenade taken and thrown (wide of the enemies, whom a blast among them would all kill), then the
         // switch button, shown through the tutorial, brings the rifle back to win the level with.
         StartLevel(2);
-        Random.InitState(1);
+        Random.seed = 1;
         PlayerDecor.EquipGunType gun = PlayerDecor.Instance.GunType;
         Assert.Equal("Tap the grenade button to take a grenade.", Text(Tutor + "dialogue_top/lb_text"));
         GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_grenade/gameplay_booster_back", "wait 0.5");
@@ -322,6 +322,7 @@ public class MissionTests
         Assert.Equal(energy - 3, BFController.Instance.model.Energy);
         Assert.True(LevelMissionManager.Instance.IsBegin() && !LevelMissionManager.Instance.IsFail());
     }
+
     [Fact]
     public void TheTroopCarrierDrivesToTheBombsiteAndTheLevelIsLost()
     {
@@ -363,6 +364,7 @@ public class MissionTests
         Assert.False(heli.GetComponent<Rigidbody>().isKinematic);
         Assert.True(heli.transform.Find("Container/zhishengfeiji_cash").gameObject.activeSelf);
     }
+
     [Fact]
     public void ShootingTheTroopCarrierStopsItShortOfTheBombsiteAndWins()
     {
@@ -382,6 +384,7 @@ public class MissionTests
         Assert.True(x < 35);
         Assert.True(Active(WinLose + "winlose_win_title"));
     }
+
     [Fact]
     public void ShootingTheWeaponCratesWinsLevel6AndUnlocksLevel7()
     {
@@ -389,7 +392,7 @@ public class MissionTests
         // A player who has reached level 6 (order 6), made to outlast the enemies' fire.
         BFModel.UnlockLevelNum = 6;
         PlayerHealth.Instance.TotalHealth = 100000;
-        Random.InitState(1);
+        Random.seed = 1;
         // The RPG soldier first, before his rocket ends the level: zoomed in, for a head shot.
         GameTest.Do("drag " + Hud + "gameplay_edit_ui/gameplay_zoom 0 300");
         GameObject rpg = LevelLoader.Instance.GetEntities(EntityType.EnemyRPG)[0];
@@ -407,6 +410,7 @@ public class MissionTests
         Assert.False(Active("MainUI/levelmodepanel/levelmode_level_7/levelmode_lock"));
         Assert.True(Active("MainUI/levelmodepanel/levelmode_level_8/levelmode_lock"));
     }
+
     [Fact]
     public void FreeTrainingBringsTheNextRoundOfTargetsAtTheMarkers()
     {
