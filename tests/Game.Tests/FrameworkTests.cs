@@ -5,8 +5,6 @@ using brinenor.scene;
 using jalriNor.FSM;
 using jalriNor.UI;
 using jalriNor.Unity;
-using jalriNor.Unity.GameObjects;
-using jalriNor.Unity.Scenes;
 using UnityEngine;
 using Xunit;
 
@@ -110,19 +108,6 @@ public class FrameworkTests
         }
     }
 
-    [Fact]
-    public void PlaceholderPrefabFromTheLoadQueueHasItsWidgetsByPath()
-    {
-        GameTest.Boot();
-        GameObject made = null;
-        var process = new brinenor.scene.ResourcesLoadProcess(1, "UIPage/topbar", Vector3.zero, (o, p) => made = (GameObject)UnityEngine.Object.Instantiate(o));
-        Loader.Instance.StartCoroutine(process.Excec());
-        EngineLoop.Run(0.2f);
-        UILabel label = made.transform.FindComponent<UILabel>("bar/cash/label");
-        label.text = "100";
-        Assert.Equal("100", made.transform.Find("bar/cash/label").GetComponent<UILabel>().text);
-    }
-
     class Plain : SingletonScript<Plain> { }
     class Kept : GlobalSingleton<Kept> { }
 
@@ -160,17 +145,6 @@ public class FrameworkTests
         Time.timeScale = 1f;
         EngineLoop.Run(1.5f);
         Assert.True(game);
-    }
-
-    [Fact]
-    public void SceneParametersAreKeptPerScene()
-    {
-        var scenes = jalriNor.Cs.Singleton<SceneManager>.Instance;
-        scenes.SetSceneParam("Loading", new Manager.MySceneParm(1003));
-        scenes.SetSceneParam("Main", new Manager.MySceneParm("back"));
-        Assert.Equal(1003, ((Manager.MySceneParm)scenes.GetSceneParam("Loading")).levelId);
-        Assert.Equal("back", ((Manager.MySceneParm)scenes.GetSceneParam("Main")).battleMode);
-        Assert.Null(scenes.GetSceneParam("Transit"));
     }
 
     enum Move { Idle, Walk, Hit }

@@ -282,6 +282,12 @@ public class MenuScreenTests
         GameTest.Do("wait 1.5");
         Assert.Equal(30, BFController.Instance.model.Energy);
         Assert.Equal("30/30", Text(TopBar + "gems_stbar/gems_st_num"));
+
+        // A reward may go past full; nothing more comes back then.
+        BFController.Instance.ChangeEnergy(5);
+        PlayerPrefs.SetString("KEY_ENERGY_TIME_STAMP", (stamp - 24 * 3600).ToString());
+        GameTest.Do("wait 1.5");
+        Assert.Equal(35, BFController.Instance.model.Energy);
     }
 
     [Fact]
@@ -537,12 +543,13 @@ public class MenuScreenTests
         Assert.True(Active(Boss + "reward_3"));
         Assert.Equal("ProtectAndKillAllEnemy", GameTest.Find(Boss + "icon_leveltype/icon_leveltype").GetComponent<UISprite>().spriteName);
 
-        GameTest.Do("tap " + Boss + "spinreward_claim/spinreward_buy_back", "wait 1");
+        // A second tap right after the claim, on the claim or on the close icon (which claims too), pays nothing more.
+        GameTest.Do("tap " + Boss + "spinreward_claim/spinreward_buy_back", "tap " + Boss + "spinreward_claim/spinreward_buy_back",
+            "tap " + Boss + "spinreward_closepanel/spinreward_closebutton_icon", "wait 1");
         Assert.Equal(2500, BFModel.Cash);
         Assert.Equal(30, BFModel.Gold);
         Assert.Equal(6, BFController.Instance.model.Props.NumMedKit);
         Assert.False(Active("MainUI/bossrewardpanel"));
-        Assert.Equal(2500, BFModel.Cash);
     }
 
     [Fact]

@@ -80,18 +80,6 @@ public class PlayTests
     }
 
     [Fact]
-    public void PauseStopsTimeAndResumeRestartsIt()
-    {
-        PlayFirstLevel();
-        GameTest.Do("tap " + Hud + "gameplay_pause/gameplay_idle", "wait 0.5");
-        Assert.Equal(0f, Time.timeScale);
-        Assert.True(Active("PlayingUI/Camera/Anchor/pausepanel"));
-        GameTest.Do("tap PlayingUI/Camera/Anchor/pausepanel/pause_resume/pause_yellow_s", "wait 0.5");
-        Assert.Equal(1f, Time.timeScale);
-        Assert.True(Active(Hud.TrimEnd('/')));
-    }
-
-    [Fact]
     public void TheZoomSliderNarrowsTheViewAndSnapsBackBelowItsThreshold()
     {
         PlayFirstLevel();
@@ -184,10 +172,11 @@ public class PlayTests
     }
 
     [Fact]
-    public void PauseSettingsAreSavedAndTheStaticJoystickTakesATouchOnItself()
+    public void PauseStopsTimeItsSettingsAreSavedAndTheStaticJoystickTakesATouchOnItself()
     {
         PlayFirstLevel();
         GameTest.Do("tap " + Hud + "gameplay_pause/gameplay_idle", "wait 0.5");
+        Assert.Equal(0f, Time.timeScale);
         // Level 1 without a star: no Exit.
         Assert.False(Active(Pause + "pause_exit"));
         GameTest.Do("tap " + Pause + "pause_music_checkbox/pause_setting_off", "tap " + Pause + "pause_sfx_checkbox/pause_setting_off",
@@ -197,11 +186,23 @@ public class PlayTests
         Assert.False(setting.ToggleSfx);
         Assert.True(setting.ToggleStaticJoystick);
         Assert.False(JoyStick.Instance.isDynamic);
+        const string Sensitivity = Pause + "pause_setting_progressbar/pause_setting_progressbar_back";
+        float before = Find(Sensitivity).GetComponent<UISlider>().value;
+        GameTest.Do("drag " + Sensitivity + " -20 0");
+        Assert.Equal(before - 0.2f, setting.Sensitive, 3);
         GameTest.Do("tap " + Pause + "pause_resume/pause_yellow_s", "wait 0.5");
+        Assert.Equal(1f, Time.timeScale);
         GameTest.Do("press " + Fire, "release " + Fire, "wait 1");
         Vector3 start = PlayerMotor.Instance.transform.position;
         GameTest.Do("press " + Stick, "drag " + Stick + " 100 0", "wait 1", "release " + Stick);
         Assert.Equal(start.x + PlayerMotor.Instance.moveSpeed, PlayerMotor.Instance.transform.position.x, 0);
+
+        // The next start shows the saved sensitivity on the settings screen.
+        Restart();
+        GameTest.Do("wait 8");
+        CloseDailyGift();
+        GameTest.Do("tap MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_setting", "wait 0.5");
+        Assert.Equal(before - 0.2f, Find("MainUI/settingpanel/setting_progressbar/setting_progressbar_back").GetComponent<UISlider>().value, 3);
     }
 
     [Fact]
@@ -273,6 +274,17 @@ public class PlayTests
         Assert.False(Active(BuyBooster.TrimEnd('/')));
         GameTest.Do("tap " + Grenade + "gameplay_booster_back", "wait 0.5");
         Assert.True(Active(BuyBooster.TrimEnd('/')));
+
+        // Without the cash for it, Buy leads through the no-currency screen to the play scene's shop, on its cash
+        // packs; there the top bar's gold button stays in the play scene's screens.
+        BFModel.Cash = 0;
+        const string Shop = "PlayingUI/Camera/Anchor/currencyspanel/";
+        GameTest.Do("tap " + BuyBooster + "buybooster_bucks_buy/buybooster_buy_back", "wait 1",
+            "tap PlayingUI/Camera/Anchor/nocurrencypanel/nocurrency_buy/nocurrency_buy_d0", "wait 1");
+        Assert.Equal(PlayingUIManager.UI_CURRENCY, PlayingUIManager.Instance.CurrentStateKey);
+        Assert.False(Active(Shop + "gemspanel"));
+        GameTest.Do("tap PlayingUI/Camera/Anchor/wintopbar/levelmode_topbar/gems_gemsbar/gems_bucks_back", "wait 1");
+        Assert.Equal(PlayingUIManager.UI_CURRENCY, PlayingUIManager.Instance.CurrentStateKey);
     }
 
     [Fact]
