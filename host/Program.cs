@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using jalriNor.Unity.GameObjects;
 using UnityEngine;
 
 public static class Program
@@ -79,11 +80,14 @@ public static class Program
             case "drag":
                 Drag(rest);
                 break;
+            case "type":
+                TypeText(rest);
+                break;
             case "show":
                 Show(rest);
                 break;
             default:
-                Console.WriteLine("unknown command: " + command + " (wait, tap, press, release, drag, key, show, quit)");
+                Console.WriteLine("unknown command: " + command + " (wait, tap, press, release, drag, key, type, show, quit)");
                 break;
         }
         return true;
@@ -182,6 +186,27 @@ public static class Program
         EngineLoop.Step(Frame);
     }
 
+    // type PATH TEXT: the text field at PATH gets TEXT, as the phone's keyboard sets it. The path is the
+    // longest run of first words that names an object; the rest is the text.
+    static void TypeText(string rest)
+    {
+        string[] words = rest.Split(' ');
+        int n = words.Length;
+        while (n > 1 && EngineLoop.FindByPath(string.Join(" ", words, 0, n)) == null)
+            n--;
+        GameObject go = Target(string.Join(" ", words, 0, n));
+        if (go == null)
+            return;
+        UIInput input = Get<UIInput>(go.transform);
+        if (input == null)
+        {
+            Console.WriteLine("no text field at " + go.GetFullPath());
+            return;
+        }
+        input.value = string.Join(" ", words, n, words.Length - n);
+        EngineLoop.Step(Frame);
+    }
+
     static void Show(string path)
     {
         var roots = new List<GameObject>();
@@ -195,7 +220,7 @@ public static class Program
             roots.Add(go);
         }
         foreach (GameObject root in roots)
-            Show(root.transform, FullPath(root));
+            Show(root.transform, root.GetFullPath());
     }
 
     static void Show(Transform t, string path)
@@ -209,6 +234,10 @@ public static class Program
         UISprite sprite = Get<UISprite>(t);
         if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
             seen.Append("  sprite ").Append(sprite.spriteName);
+        UIWidget widget = Get<UIWidget>(t);
+        if (widget != null && widget.enabled && widget.color != Color.white)
+            seen.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, "  color RGBA({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})",
+                widget.color.r, widget.color.g, widget.color.b, widget.color.a));
         UIProgressBar bar = Get<UIProgressBar>(t);
         if (bar != null)
             seen.Append("  value ").Append(bar.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
@@ -228,13 +257,5 @@ public static class Program
     {
         T[] all = t.GetComponents<T>();
         return all.Length > 0 ? all[0] : null;
-    }
-
-    static string FullPath(GameObject go)
-    {
-        string path = go.name;
-        for (Transform t = go.transform.parent; t != null; t = t.parent)
-            path = t.name + "/" + path;
-        return path;
     }
 }

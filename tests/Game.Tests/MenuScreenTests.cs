@@ -559,34 +559,35 @@ public class MenuScreenTests
         Assert.Equal("120", Text(Weapons + "weapon_detail/weapon_unlock/weapon_gems_num"));
     }
 
-    // A friend's code, made by the game's own encoder from an entry of its code table.
-    static string FriendCode(int entry)
+    // A player's own invite code, as the invite screen shows it: the main page's invite button, then
+    // the green code label.
+    static string ShownInviteCode()
     {
-        var invite = BFController.Instance.model.Invite;
-        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-        var type = typeof(Database.BFInvite);
-        int[] codes = (int[])type.GetField("codes", flags).GetValue(invite);
-        string code = (string)type.GetMethod("HashToCode", flags).Invoke(invite, new object[] { codes[entry] });
-        return (string)type.GetMethod("OrderEncode", flags).Invoke(invite, new object[] { code, entry % 4 });
+        GameTest.Do("tap " + Main + "invite_friends", "wait 1");
+        string shown = Text("MainUI/invitepanel/lb_your_code");
+        Assert.StartsWith("[00ff00]", shown);
+        return shown.Substring("[00ff00]".Length);
     }
 
     [Fact]
     public void InviteRedeemsAFriendsCodeOnceAndRefusesOthers()
     {
-        ToMainPage();
         const string Invite = "MainUI/invitepanel/";
+        // Two friends on their own phones (save folders) read their codes off their invite screens.
+        ToMainPage();
+        string friend = ShownInviteCode();
+        ToMainPage();
+        string other = ShownInviteCode();
+
+        ToMainPage();
         Assert.True(Active(Main + "invite_friends/red_dot"));
-        GameTest.Do("tap " + Main + "invite_friends", "wait 1");
-        string own = Database.BFInvite.InviteCode;
+        string own = ShownInviteCode();
         Assert.Equal(9, own.Length);
-        Assert.Equal("[00ff00]" + own, Text(Invite + "lb_your_code"));
+        Assert.Equal(own, Database.BFInvite.InviteCode);
+        Assert.NotEqual(friend, own);
         Assert.Equal("20", Text(Invite + "lb_gold_num"));
 
-        string friend = FriendCode(1);
-        if (friend == own) friend = FriendCode(2);
-        UIInput input = GameTest.Find(Invite + "input_code").GetComponent<UIInput>();
-        input.value = friend;
-        GameTest.Do("tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
+        GameTest.Do("type " + Invite + "input_code " + friend, "tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
         Assert.Equal(40, BFModel.Gold);
         Assert.False(Active("MainUI/invitepanel"));
 
@@ -594,19 +595,19 @@ public class MenuScreenTests
         foreach (string code in new[] { friend, own, "ABCDEFGHJ" })
         {
             GameTest.Do("tap " + Main + "invite_friends", "wait 1");
-            GameTest.Find(Invite + "input_code").GetComponent<UIInput>().value = code;
-            GameTest.Do("tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
+            Phone.UnityPlayer.currentActivity.lastToast = null;
+            GameTest.Do("type " + Invite + "input_code " + code, "tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
             Assert.Equal("Invalid CT NO.", Toast);
             Assert.Equal(40, BFModel.Gold);
             GameTest.Do("tap " + Invite + "spinreward_closepanel/spinreward_closebutton", "wait 1");
         }
         Assert.False(Active(Main + "invite_friends/red_dot"));
 
-        // At the limit of 50 even a new valid code is refused.
+        // At the limit of 50 even a new valid code (another friend's) is refused.
         Database.BFInvite.RedeemedNum = 50;
         GameTest.Do("tap " + Main + "invite_friends", "wait 1");
-        GameTest.Find(Invite + "input_code").GetComponent<UIInput>().value = FriendCode(3);
-        GameTest.Do("tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
+        Phone.UnityPlayer.currentActivity.lastToast = null;
+        GameTest.Do("type " + Invite + "input_code " + other, "tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
         Assert.Equal("You have reached the redeem limit of 50 codes. Thanks for your support!", Toast);
         Assert.Equal(40, BFModel.Gold);
     }
