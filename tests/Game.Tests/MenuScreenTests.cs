@@ -245,6 +245,7 @@ public class MenuScreenTests
 
         // No video ad is ready: the button is greyed and only tells so.
         Assert.Equal(Color.gray, GameTest.Find(Energy + "gp_video_ad").GetComponent<UIButton>().defaultColor);
+        Phone.UnityPlayer.currentActivity.lastToast = null;
         GameTest.Do("tap " + Energy + "gp_video_ad", "wait 1");
         Assert.Equal("No video clips available! Please try it later.", Toast);
         Assert.True(Active(Energy + "energy_buy/energy_buy"));

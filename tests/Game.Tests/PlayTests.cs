@@ -300,6 +300,9 @@ public class PlayTests
         Assert.Equal("9/10", Text(Ammo));
         GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_switch_gun/gameplay_booster_back", "wait 1");
         Assert.True(PlayerDecor.Instance.IsPistol);
+        // Its full upgraded clip is not reloaded.
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_back");
+        Assert.False(FireButtonHandler.Instance.isReload);
         // Held for a second, the pistol fires once.
         GameTest.Do("press " + Fire, "wait 1", "release " + Fire, "wait 0.5");
         Assert.Equal("11/12", Text(Ammo));
