@@ -130,9 +130,12 @@ public static class GameTest
         return dir;
     }
 
-    const string TitleStart = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
-    const string View = "PlayingUI/Camera/Anchor/gameplaypanel/bg_cam_drag_controll";
-    const string Fire = "PlayingUI/Camera/Anchor/gameplaypanel/gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
+    // The title's start button, the level select's start, the play scene's HUD, its fire button and the drag area that turns the view.
+    public const string Title = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
+    public const string LevelStart = "MainUI/levelmodepanel/levelmode_mission_panel/levelmode_mission_play/levelmode_mission_play/levelmode_yellow";
+    public const string Hud = "PlayingUI/Camera/Anchor/gameplaypanel/";
+    public const string Fire = Hud + "gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
+    public const string View = Hud + "bg_cam_drag_controll";
 
     /// <summary>
     /// A new player starts the first level from the level select, as a player taps it.
@@ -148,8 +151,7 @@ public static class GameTest
     /// </summary>
     public static void PlayFromLevelSelect()
     {
-        Do("tap " + TitleStart, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1",
-            "tap MainUI/levelmodepanel/levelmode_mission_panel/levelmode_mission_play/levelmode_mission_play/levelmode_yellow", "wait 10");
+        Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1", "tap " + LevelStart, "wait 10");
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using static GameTest;
 /// </summary>
 public class MenuScreenTests
 {
-    const string Title = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
     const string Main = "MainUI/mainpanel/";
     const string TopBar = "MainUI/wintopbar/levelmode_topbar/";
     const string Weapons = "MainUI/weaponpanel/";
@@ -27,6 +26,7 @@ public class MenuScreenTests
     static string Toast
     {
         get { return Phone.UnityPlayer.currentActivity.lastToast; }
+        set { Phone.UnityPlayer.currentActivity.lastToast = value; }
     }
 
     [Fact]
@@ -245,7 +245,7 @@ public class MenuScreenTests
 
         // No video ad is ready: the button is greyed and only tells so.
         Assert.Equal(Color.gray, GameTest.Find(Energy + "gp_video_ad").GetComponent<UIButton>().defaultColor);
-        Phone.UnityPlayer.currentActivity.lastToast = null;
+        Toast = null;
         GameTest.Do("tap " + Energy + "gp_video_ad", "wait 1");
         Assert.Equal("No video clips available! Please try it later.", Toast);
         Assert.True(Active(Energy + "energy_buy/energy_buy"));
@@ -603,7 +603,7 @@ public class MenuScreenTests
         foreach (string code in new[] { friend, own, "ABCDEFGHJ" })
         {
             GameTest.Do("tap " + Main + "invite_friends", "wait 1");
-            Phone.UnityPlayer.currentActivity.lastToast = null;
+            Toast = null;
             GameTest.Do("type " + Invite + "input_code " + code, "tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
             Assert.Equal("Invalid CT NO.", Toast);
             Assert.Equal(40, BFModel.Gold);
@@ -614,7 +614,7 @@ public class MenuScreenTests
         // At the limit of 50 even a new valid code (another friend's) is refused.
         Database.BFInvite.RedeemedNum = 50;
         GameTest.Do("tap " + Main + "invite_friends", "wait 1");
-        Phone.UnityPlayer.currentActivity.lastToast = null;
+        Toast = null;
         GameTest.Do("type " + Invite + "input_code " + other, "tap " + Invite + "spinreward_claim/spinreward_buy_back", "wait 1");
         Assert.Equal("You have reached the redeem limit of 50 codes. Thanks for your support!", Toast);
         Assert.Equal(40, BFModel.Gold);

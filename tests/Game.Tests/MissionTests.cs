@@ -10,11 +10,6 @@ using static GameTest;
 /// </summary>
 public class MissionTests
 {
-    const string Title = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
-    const string LevelStart = "MainUI/levelmodepanel/levelmode_mission_panel/levelmode_mission_play/levelmode_mission_play/levelmode_yellow";
-    const string Hud = "PlayingUI/Camera/Anchor/gameplaypanel/";
-    const string Fire = Hud + "gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
-    const string View = Hud + "bg_cam_drag_controll";
     const string WinLose = "PlayingUI/Camera/Anchor/winlosepanel/";
 
     // The store's free training, as a player reaches it from the title.

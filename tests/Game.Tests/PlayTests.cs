@@ -12,11 +12,6 @@ using static GameTest;
 /// </summary>
 public class PlayTests
 {
-    const string Title = "MainUI/loadingstartpanel/loadingstart_start_panel/loadingstart_start_startpanel/loadingstart_start_startbutton";
-    const string LevelStart = "MainUI/levelmodepanel/levelmode_mission_panel/levelmode_mission_play/levelmode_mission_play/levelmode_yellow";
-    const string Hud = "PlayingUI/Camera/Anchor/gameplaypanel/";
-    const string Fire = Hud + "gameplay_edit_ui/gameplay_shoot/gameplay_booster_back2";
-    const string View = Hud + "bg_cam_drag_controll";
     const string Zoom = Hud + "gameplay_edit_ui/gameplay_zoom";
     const string Stick = Hud + "gameplay_edit_ui/gameplay_joystick/gameplay_joystick_back";
     const string Ammo = Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_numer";
