@@ -188,8 +188,12 @@ public class AnimationHelper<TGroupName> : MonoBehaviour
     private void StartTask(TGroupName name, float normalizeTime, float length)
     {
         // The previous sequence is stopped before it finishes, so its completion callback never
-        // runs.
-        if (task != null) task.Stop();
+        // runs; its playing flag is cleared here, as its end would have cleared it.
+        if (task != null)
+        {
+            task.Stop();
+            isPlayings.Clear();
+        }
         task = jalriNor.Unity.SingletonScript<Handler>.Instance.StartCoroutineWrapper(PlayGroupC(name, normalizeTime, length));
     }
 

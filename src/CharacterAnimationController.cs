@@ -298,8 +298,8 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
                 {
                     a[strRun2].layer = 0;
                     a[strRun2].wrapMode = WrapMode.Loop;
-                    // A negative speed plays the run clip backwards, looping on the base layer.
-                    a[strRun2].speed = -1;
+                    // The run clip plays forward, looping on the base layer.
+                    a[strRun2].speed = 1;
                     a.Play(strRun2);
                 }
 
@@ -700,6 +700,7 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
             if (a.GetClip(strCrouchShot) != null)
             {
                 a.Stop(strCrouchShot);
+                a[strCrouchShot].RemoveMixingTransform(other);
                 a[strCrouchShot].layer = 0;
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }
@@ -734,6 +735,7 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
             if (a.GetClip(strCrouchShot) != null)
             {
                 a.Stop(strCrouchShot);
+                a[strCrouchShot].RemoveMixingTransform(other);
                 a[strCrouchShot].layer = 0;
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }

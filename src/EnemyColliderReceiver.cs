@@ -58,8 +58,9 @@ public class EnemyColliderReceiver : MonoBehaviour
 
     public void ExploreDamage()
     {
-        // A dead enemy gets no second text or damage.
-        if (enemyHealth.IsDead())
+        // A dead enemy gets no second text or damage; as in Damage, no health component means the
+        // blast is ignored.
+        if (enemyHealth == null || enemyHealth.IsDead())
         {
             return;
         }

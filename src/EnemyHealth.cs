@@ -184,7 +184,6 @@ public class EnemyHealth : Health
             suc = true;
             parSystem.startSize *= scale;
             parSystem.startSpeed *= scale;
-            parSystem.startRotation *= scale;
             parSystem.transform.localScale *= scale;
         }
         if (suc)

@@ -29,6 +29,13 @@ public class EnemyIdentifier : MonoBehaviour
             SingletonMonoBehaviour<SoundManager>.Instance.TurnScanEnemey(false);
         }
 
+        // The enemy holding the scan died: the scan is freed for the others.
+        if (ai.IsDead() && scanningId == GetInstanceID())
+        {
+            SingletonMonoBehaviour<SoundManager>.Instance.TurnScanEnemey(false);
+            Reset();
+        }
+
         if ((scanningId != -1 && scanningId != GetInstanceID())
             || isIdentified 
             || !LevelLoader.Instance.IsNeedIdentifyEnemy()
@@ -70,15 +77,15 @@ public class EnemyIdentifier : MonoBehaviour
 
     bool IsScan()
     {
-        // The point one unit above the enemy must fall within the central 7% of width and 12% of
-        // height, as projected by Camera.mainCamera.
+        // The point one unit above the enemy must lie in front of Camera.mainCamera and fall
+        // within the central 7% of width and 12% of height of its projection.
         Vector3 target = transform.position + new Vector3(0, 1, 0);
         Vector3 result = Camera.mainCamera.WorldToScreenPoint(target);
 
         float x = result.x / Screen.width;
         float y = result.y / Screen.height;
 
-        return IsRange(x , 0.07f) && IsRange(y, 0.12f);
+        return result.z > 0 && IsRange(x , 0.07f) && IsRange(y, 0.12f);
     }
 
     bool IsRange(float value , float gap){

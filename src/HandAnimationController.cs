@@ -167,10 +167,13 @@ public class HandAnimationController : AnimationHelper<AnimGroup>
 	IEnumerator IdleC()
 	{
 		// Idle is retried each frame for 100 frames because it returns early while switching,
-		// reloading or pulling a grenade. It takes effect once those clear within that window.
+		// reloading or pulling a grenade. It takes effect once those clear within that window,
+		// and is not forced again after that.
 		for (int i = 0; i < 100; i++)
 		{
 			Idle();
+			if (!(isDead || isReloading || SingletonMonoBehaviour<PlayerDecor>.Instance.IsSwitching || FireButtonHandler.Instance.IsGrenadePull))
+				yield break;
 			yield return null;
 		}
 	}

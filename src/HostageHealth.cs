@@ -89,7 +89,6 @@ public class HostageHealth : Health
             isScaled = true;
             system.startSize *= scale;
             system.startSpeed *= scale;
-            system.startRotation *= scale;
             system.transform.localScale *= scale;
         }
         if (isScaled)

@@ -28,14 +28,13 @@ public class ScaleParticle : MonoBehaviour
         var particals = gameObject.GetComponentsInChildren<ParticleSystem>();
         foreach (var item in particals)
         {
-            // Magnitude of uniform scale s is s·√3, so ScaleSize 1 multiplies sizes by about
-            // 1.732.
-            item.startSize = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+            // Sizes are multiplied by ScaleSize, the root's uniform scale.
+            item.startSize = initialSizes[i++] * ScaleSize;
             var render = item.GetComponent<ParticleSystemRenderer>();
             if (render)
             {
-                render.lengthScale = initialSizes[i++] * gameObject.transform.localScale.magnitude;
-                render.velocityScale = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+                render.lengthScale = initialSizes[i++] * ScaleSize;
+                render.velocityScale = initialSizes[i++] * ScaleSize;
             }
         }
 

@@ -82,7 +82,7 @@ public class SoldierAI : CharactorEventAI
         base.SetLevelEntity(entityJson, firstEvent);
         if (entityJson.hp != 0)
         {
-            playerHealth.TotalHealth = entityJson.hp;
+            GetComponent<Health>().TotalHealth = entityJson.hp;
         }
     }
 
@@ -200,6 +200,7 @@ public class SoldierAI : CharactorEventAI
     
     public override void WalkAndAttackEnd(BfEvent ent)
     {
+        isRunAndShoot = false;
         base.WalkAndAttackEnd(ent);
     }
 
@@ -396,7 +397,7 @@ public class SoldierAI : CharactorEventAI
 
         // Leaves out the player, whose hit was already rolled above. The hit roll for this target
         // is separate from the player's.
-        if (otherHealth != null && _target != player && IsHit())
+        if (otherHealth != null && _target != player.transform && IsHit())
         {
             otherHealth.Damage(GetDamage(), parm);
         }

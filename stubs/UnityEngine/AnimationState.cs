@@ -43,5 +43,7 @@ namespace UnityEngine
         public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
 
         public void AddMixingTransform(Transform mix, bool recursive) { if (!mixing.Contains(mix)) mixing.Add(mix); }
+
+        public void RemoveMixingTransform(Transform mix) { mixing.Remove(mix); }
     }
 }

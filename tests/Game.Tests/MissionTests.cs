@@ -52,6 +52,13 @@ public class MissionTests
     {
         PlayFirstLevel();
         Random.seed = 3;
+        // Every shot of theirs hits, taking one hit's damage (6) off the player, once.
+        foreach (GameObject e in Living(EntityType.EnemySoldier))
+            e.GetComponent<SoldierAI>().entityJson.hitRate = 1;
+        int hp = PlayerHealth.Instance.CurrentHealth;
+        for (int i = 0; i < 300 && PlayerHealth.Instance.CurrentHealth == hp; i++)
+            GameTest.Do("wait " + GameTest.Frame.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Assert.Equal(hp - 6, PlayerHealth.Instance.CurrentHealth);
         bool warned = false, overlay = false;
         for (int i = 0; i < 1200 && !LevelMissionManager.Instance.IsFail(); i++)
         {
@@ -188,6 +195,22 @@ public class MissionTests
                         atCover++;
         }
         Assert.True(atCover > 0);
+
+        // The attacking enemy, the player come within 5 m of him, runs for other cover shooting: on his rig's
+        // animation (no art here), the legs' run clip plays forward, and the crouch shot, kept to the upper
+        // body for the run, is whole again once the run ends.
+        PlayerHealth.Instance.TotalHealth = 100000;
+        GameObject enemy = Living(EntityType.EnemySoldier)[0];
+        Animation rig = enemy.transform.Find("enemy").gameObject.AddComponent<Animation>();
+        CharacterAnimationController anim = enemy.GetComponent<CharacterAnimationController>();
+        PlayerMotor.Instance.transform.position = enemy.transform.position + new Vector3(2, 1.75f, 0);
+        for (int i = 0; i < 100 && anim.CurrentStateEnum() != CharacterAnimationController.EnemyStateEnum.RunAndShoot; i++)
+            GameTest.Do("wait 0.1");
+        Assert.Equal(1f, rig["Enemy_M_assault_run_02"].speed);
+        for (int i = 0; i < 100 && anim.CurrentStateEnum() == CharacterAnimationController.EnemyStateEnum.RunAndShoot; i++)
+            GameTest.Do("wait 0.1");
+        var mixing = typeof(AnimationState).GetField("mixing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        Assert.Empty((System.Collections.ICollection)mixing.GetValue(rig["Enemy_M_assaultshoot_crouch_01"]));
     }
 
     // Radar icons of enemies still tracked (a dead one's icon is pushed off the radar).

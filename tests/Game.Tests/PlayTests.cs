@@ -122,6 +122,15 @@ public class PlayTests
         Assert.True(PlayerMotor.Instance.transform.position.y > y);
         GameTest.Do("wait 1");
         Assert.Equal(y, PlayerMotor.Instance.transform.position.y, 2);
+        // The hands' walk loop (a second long, as the art's: here a clip lasts to its last event) starts while
+        // in the air; letting go of the stick plays the idle, and the walk is no longer playing.
+        HandAnimationController hands = HandAnimationController.Instance;
+        hands.GetComponent<Animation>().GetClip("handsFP01_assault01_walk").AddEvent(new AnimationEvent { time = 1, messageOptions = SendMessageOptions.DontRequireReceiver });
+        GameTest.Do("press " + Stick + " 200 200", "drag " + Stick + " 0 100", "wait 0.5",
+            "tap " + Hud + "gameplay_edit_ui/gameplay_jump/gameplay_booster_back", "wait 0.2");
+        Assert.True(hands.IsPlaying(AnimGroup.Walk));
+        GameTest.Do("release " + Stick, "wait 2");
+        Assert.False(hands.IsPlaying(AnimGroup.Walk));
     }
 
     [Fact]
@@ -204,7 +213,10 @@ public class PlayTests
     public void BeingHitShakesTheCameraBackToItsRestPitchSoTheNextShotsRecoilStaysSmall()
     {
         PlayFirstLevel();
-        // The enemies have hit the player by now; the hit shake has ended at the rest pitch (-1 degree).
+        // The enemies hit the player within a few seconds; a second later the hit shake has ended at the rest pitch (-1 degree).
+        for (int i = 0; i < 100 && PlayerHealth.Instance.CurrentHealth == BFController.Instance.model.HP; i++)
+            GameTest.Do("wait 0.1");
+        GameTest.Do("wait 1");
         Assert.True(PlayerHealth.Instance.CurrentHealth < BFController.Instance.model.HP);
         GameTest.Do("press " + Fire, "wait 1", "release " + Fire);
         Assert.InRange(Mathf.DeltaAngle(0, Camera().localEulerAngles.x), -8f, 0f);
