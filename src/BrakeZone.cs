@@ -35,9 +35,7 @@ public class BrakeZone : MonoBehaviour
         if (AICar != null)
         {
             AICar.brakePower = 0;
-            // Lerp runs once with deltaTime as t. At 0.02 torque becomes 150 + 0.02 * 450 = 159,
-            // not 600.
-            AICar.EngineTorque = Mathf.Lerp(enginePower, 600, Time.deltaTime);
+            AICar.EngineTorque = 600;
         }
     }
 }

@@ -95,7 +95,7 @@ public class CarAI : CharactorEventAI
 
         // Torque is applied only while under the limit and not yet arrived. Dividing by the gear
         // ratio gives less torque in the higher (smaller-ratio) gears.
-        if (rigidbody.velocity.sqrMagnitude < maxSpeed && !isGetToTarget)
+        if (rigidbody.velocity.magnitude < maxSpeed && !isGetToTarget)
         {
             frontLeftWheel.motorTorque = EngineTorque / GearRatio[CurrentGear] * inputTorque;
             frontRightWheel.motorTorque = EngineTorque / GearRatio[CurrentGear] * inputTorque;

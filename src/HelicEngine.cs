@@ -44,8 +44,8 @@ public class HelicEngine : VehicleEngine
         }
         else if (this.GetSign(pos.z) == Sign.Negative)
         {
-            engine.keyboard.spinForward = true;
-            engine.keyboard.spinBack = false;
+            engine.keyboard.spinForward = false;
+            engine.keyboard.spinBack = true;
         }
         else
         {

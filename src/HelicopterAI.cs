@@ -70,8 +70,8 @@ public class HelicopterAI : MonoBehaviour
         }
         else if (GetSign(pos.z) == Sign.Negative)
         {
-            engine.keyboard.spinForward = true;
-            engine.keyboard.spinBack = false;
+            engine.keyboard.spinForward = false;
+            engine.keyboard.spinBack = true;
         }
         else
         {

@@ -257,6 +257,8 @@ public class JoyStick : SingletonMonoBehaviour<JoyStick>
 		bgSprite.enabled = thumbSprite.enabled = true;
 		bg.gameObject.SetActiveRecursively(true);
 
+		// Keys are not read while the stick is held, so a key released meanwhile must not stay down.
+		isKeyDown = isKeyUp = isKeyLeft = isKeyRight = false;
 		isPressing = true;
 		
 		return true;

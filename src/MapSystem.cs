@@ -104,8 +104,7 @@ public class MapSystem : SingletonMonoBehaviour<MapSystem>
             enemies.RemoveAt(index);
             icons.RemoveAt(index);
 
-            // The icon is not destroyed, only pushed far outside the radar.
-            anchor.relativeOffset = new Vector2(-100, -100);
+            Destroy(anchor.gameObject);
         }
     }
 

@@ -278,9 +278,12 @@ public class PlayerDecor : SingletonMonoBehaviour<PlayerDecor> {
         }
         public void SetGrenade()
         {
-            // A new grenade instance is created on every switch; the held gun is parked, not
-            // destroyed.
-            grenade = GameObjectHelper.Initiate("Prefabs/Weapon/Grenade").transform;
+            // The grenade parked by a switch is taken up again; a new one is created only after a
+            // throw. The held gun is parked, not destroyed.
+            if (grenade == null)
+            {
+                grenade = GameObjectHelper.Initiate("Prefabs/Weapon/Grenade").transform;
+            }
             if (currentWeapon != null)
             {
                 currentWeapon.parent = null;
@@ -302,18 +305,22 @@ public class PlayerDecor : SingletonMonoBehaviour<PlayerDecor> {
         }
         IEnumerator ThrowGrenadeC()
         {
+            // The thrown grenade is no longer the held weapon, so a later switch neither parks nor
+            // takes it up again.
+            Transform thrown = currentWeapon;
+            currentWeapon = grenade = null;
             // Release happens 0.5 s after the throw call.
             yield return new WaitForSeconds(.5f);
-            currentWeapon.parent = null;
+            thrown.parent = null;
             Camera camScene = GlobalReference.Instance.camScene;
-            currentWeapon.position = camScene.transform.position;
-            currentWeapon.rotation = Quaternion.identity;
-            currentWeapon.eulerAngles = camScene.transform.eulerAngles;
-            var detector = currentWeapon.gameObject.AddComponent<GrenadeDetector>();
-            var rd = currentWeapon.gameObject.GetComponentOrNew<Rigidbody>();
+            thrown.position = camScene.transform.position;
+            thrown.rotation = Quaternion.identity;
+            thrown.eulerAngles = camScene.transform.eulerAngles;
+            var detector = thrown.gameObject.AddComponent<GrenadeDetector>();
+            var rd = thrown.gameObject.GetComponentOrNew<Rigidbody>();
             // Kinematic, so physics forces do not move it.
             rd.isKinematic = true;
-            GameObjectHelper.SetLayer(grenade, LayerMask.NameToLayer("Default"), true);
+            GameObjectHelper.SetLayer(thrown, LayerMask.NameToLayer("Default"), true);
             // The detector gets camera forward times 9, then doubled: 18 units along the view
             // direction.
             Vector3 velocity = GlobalReference.Instance.camScene.transform.forward * 9;

@@ -39,7 +39,9 @@ public class VehicleEngine : CharactorEventAI {
         base.Run(ent);
         if (ent.speedFactor > 0)
             speedFactor = (float)ent.speedFactor;
-        StartCoroutine(WalkC(ent));
+        // A move still in progress is stopped, so it cannot turn to its old target or flag arrival.
+        StopCoroutine("WalkC");
+        StartCoroutine("WalkC", ent);
     }
 
     public override void Walk(BfEvent ent)
@@ -49,7 +51,8 @@ public class VehicleEngine : CharactorEventAI {
         if (ent.speedFactor > 0)
             speedFactor = (float)ent.speedFactor;
 
-        StartCoroutine(WalkC(ent));
+        StopCoroutine("WalkC");
+        StartCoroutine("WalkC", ent);
     }
 
     /// <summary>

@@ -325,10 +325,13 @@ public class MissionTests
         PlayerHealth.Instance.TotalHealth = 100000;
         Transform car = LevelLoader.Instance.GetEntities(EntityType.EnemyCar)[0].transform;
         float start = car.position.x;
-        for (int i = 0; i < 30 && !LevelMissionManager.Instance.IsFail(); i++)
+        int seconds = 0;
+        for (; seconds < 30 && !LevelMissionManager.Instance.IsFail(); seconds++)
             GameTest.Do("wait 1");
-        // Level 7's carrier drives from x = -40 toward the bombsite at x = 40 and fails the level within 5 m of it.
+        // Level 7's carrier drives from x = -40 toward the bombsite at x = 40 and fails the level within 5 m of it:
+        // at its top speed, 35 m/s times its speed factor 0.2, in about 10 s.
         Assert.True(start < 0 && car.position.x > 35);
+        Assert.InRange(seconds, 8, 12);
         GameTest.Do("wait 6");
         Assert.Equal("The enemy reached the bombsite.", Text(WinLose + "winlose_lose_reseaon"));
     }

@@ -221,8 +221,9 @@ public class PlayTests
         GameTest.Do("tap " + Grenade + "gameplay_booster_back", "wait 0.5");
         Assert.Equal(PlayerDecor.EquipGunType.Grenade, PlayerDecor.Instance.GunType);
         GameTest.Do("press " + Fire, "release " + Fire, "wait 0.7");
-        // It leaves the hand after 0.5 s; while it flies, the player stands 4 m to the side of the enemy: inside
-        // the blast, which does not hurt him.
+        // It leaves the hand after 0.5 s; while it flies the player switches back to his gun, and stands 4 m to the
+        // side of the enemy: inside the blast, which does not hurt him.
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_switch_gun/gameplay_booster_back");
         PlayerMotor.Instance.transform.position = enemy.transform.position + new Vector3(4, 1.75f, 0);
         GameTest.Do("wait 2");
         // Both enemies of the wave, 3 m apart, are in the blast.
