@@ -101,6 +101,8 @@ public class FlurryAgent : IDisposable
 			AndroidJavaObject context = up.GetStatic<AndroidJavaObject> ("currentActivity");
 
 			context.Call("logEvent", eventId);
+			context.Dispose();
+			up.Dispose();
 		}
 			}
 		catch (Exception e)
@@ -155,7 +157,7 @@ public class FlurryAgent : IDisposable
 	public void setLogEnabled(bool enabled)
 	{
 		try{
-		if (enabled)
+		if (FlurryAgent.enabled)
 		{
 			cls_FlurryAgent.CallStatic("setLogEnabled", enabled);
 		}
@@ -260,6 +262,8 @@ public class FlurryAgent : IDisposable
 				AndroidJavaObject context = up.GetStatic<AndroidJavaObject> ("currentActivity");
 				
 				context.Call("logEvent", eventId, HashMap);
+				context.Dispose();
+				up.Dispose();
 				HashMap.Dispose();
 			}
 

@@ -799,8 +799,8 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
                 break;
             default:
 
-                // A failing prefab lookup or instantiation is swallowed here and leaves gameObject
-                // null.
+                // A failing prefab lookup or instantiation is swallowed here and the entity is left
+                // out (null), which the caller skips.
                 try
                 {
                     GameObject prefab = getEntityPrefab(obj);
@@ -815,7 +815,8 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
                 }
                 catch (Exception)
                 {
-
+                    if (gameObject == null)
+                        return null;
                 }
 
 

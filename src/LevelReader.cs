@@ -63,6 +63,9 @@ public class LevelReader
     {
 		// The path argument is ignored.
 		TextAsset textAsset = Resources.Load("Level/" + fileName) as TextAsset;
+		if (textAsset == null) {
+			return null;
+		}
         return textAsset.text;
     }
 }

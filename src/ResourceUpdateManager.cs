@@ -83,6 +83,8 @@ public class ResourceUpdateManager : TUSingleton<ResourceUpdateManager>
                 else
                 {
                     message = ("check min version:" + mApkVersionFile.version);
+                    isUpdateApkState = false;
+                    OnUpdateComplete();
                 }
             }
             else

@@ -83,7 +83,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
                         oneShot.PlayOneShot(clip);
                     }
                     else if (pos == Vector3.zero) {
-                        PlayOneShot(clip);
+                        SoundManager.PlayClipAtPoint(clip, oneShot.transform.position, setSpeed);
                     }
                     else {
                         SoundManager.PlayClipAtPoint(clip, pos, setSpeed);
@@ -108,8 +108,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         // With linear rolloff, the sound fades to silence at the source's max distance.
         audioSource.rolloffMode = AudioRolloffMode.Linear;
         audioSource.Play();
-        // The temporary object removes itself after one clip length.
-        Destroy(gameObject, clip.length);
+        // The temporary object removes itself after one clip length at that pitch.
+        Destroy(gameObject, clip.length / pitch);
     }
 
     public AudioClip GetAudio(string name) {
@@ -354,9 +354,16 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
             runStep.volume = volume;
         }
 
+        if (loopPlayer != null) {
+            loopPlayer.volume = volume;
+        }
+
+        if (lowHPWarn != null) {
+            lowHPWarn.volume = volume;
+        }
+
         for (int i = 0 ; i < sfxAudioList.Count ; ++i) {
-            // Sources on inactive objects are skipped and keep their previous volume.
-            if (sfxAudioList[i] != null && sfxAudioList[i].gameObject.active) {
+            if (sfxAudioList[i] != null) {
                 sfxAudioList[i].volume = volume;
             }
         }

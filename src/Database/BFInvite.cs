@@ -258,8 +258,8 @@ namespace Database
             }
             int hash = CodeToHash(OrderDecode(code));
             // Only values in the shared seeded table are accepted, so random well-formed strings
-            // are rejected.
-            return codeSet.Contains(hash);
+            // are rejected; the own code is refused whatever the position of its layout digit.
+            return codeSet.Contains(hash) && hash != CodeToHash(OrderDecode(InviteCode));
         }
 
         /// <summary>
@@ -286,7 +286,8 @@ namespace Database
                 return false;
             }
             int hash = CodeToHash(OrderDecode(code));
-            if (!codeSet.Contains(hash))
+            // The own code is refused by its value too, whatever the position of its layout digit.
+            if (!codeSet.Contains(hash) || hash == CodeToHash(OrderDecode(InviteCode)))
             {
                 return false;
             }

@@ -82,9 +82,8 @@ namespace Game
             data.EnemyWave = 3;
             StringBuilder sbPos2 = new StringBuilder();
             StringBuilder sbPos = new StringBuilder();
-            // Enemy positions come from the last level's map, but player positions come from the
-            // randomly chosen map.
-            var posList = allEnemyPos[lastLevel.Map];
+            // Enemy and player positions both come from the randomly chosen map.
+            var posList = allEnemyPos[data.Map];
             for (int i = 0; i < 3; i++)
             {
                 if (i != 0)

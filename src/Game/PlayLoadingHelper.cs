@@ -130,7 +130,7 @@ namespace Game
 				jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Play_First(LevelLoader.Instance.LevelBean.Order.ToString());
 				jalriNor.Cs.Singleton<FlurryLogger>.Instance.Level_Play_First_istar(LevelLoader.Instance.LevelBean.Order.ToString());
 				// Setting -1 makes the first-play log fire only once per level. Other values are
-				// reset to 0 on each play.
+				// raised to 0 on the next play; stars earned are kept, as SetStarOfLevel only raises.
 				BFController.Instance.model.SetStarOfLevel(LevelLoader.Instance.LevelBean.Order - 1, -1);
 			}
 			else

@@ -115,7 +115,8 @@ public class FrameworkTests
     public void SingletonDuplicateRemovesItselfAndGlobalOneSurvivesSceneLoad()
     {
         GameTest.Boot();
-        Plain first = Plain.Instance;
+        // The live instance is one a scene placed, under a name of its own.
+        Plain first = new GameObject("first").AddComponent<Plain>();
         GameObject other = new GameObject("other");
         other.AddComponent<Plain>();
         EngineLoop.Step(GameTest.Frame);
@@ -145,6 +146,33 @@ public class FrameworkTests
         Time.timeScale = 1f;
         EngineLoop.Run(1.5f);
         Assert.True(game);
+    }
+
+    static IEnumerator Steps(List<int> frames)
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            frames.Add(Time.frameCount);
+            yield return null;
+        }
+    }
+
+    [Fact]
+    public void CoroutineTaskStoppedAndStartedAgainGoesOnOnceAndReportsTheStopThenTheEnd()
+    {
+        GameTest.Boot();
+        var frames = new List<int>();
+        var ends = new List<bool>();
+        jalriNor.Async.CoroutineTask task = Handler.Instance.StartCoroutineWrapper(Steps(frames));
+        task.onFinish += manual => ends.Add(manual);
+        EngineLoop.Step(GameTest.Frame);
+        EngineLoop.Step(GameTest.Frame);
+        task.Stop();
+        task.Start();
+        EngineLoop.Run(1f);
+        Assert.Equal(4, frames.Count);
+        Assert.Equal(frames.Count, new HashSet<int>(frames).Count);
+        Assert.Equal(new[] { true, false }, ends);
     }
 
     enum Move { Idle, Walk, Hit }

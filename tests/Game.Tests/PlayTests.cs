@@ -134,8 +134,15 @@ public class PlayTests
         Assert.InRange(shots, (int)(2 / gun.FireSpeed) - 1, (int)(2 / gun.FireSpeed) + 1);
         Assert.Equal((gun.ClipSize - shots) + "/" + gun.ClipSize, Text(Ammo));
         // The reload runs the hands' reload animation (blank art: its clip has no length, so it ends at once),
-        // and the clip is full once its end callback has run.
-        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_back", "wait 1");
+        // and the clip is full once its end callback has run. Its sound, given 1.5 times the reload's length
+        // (blank art has none), plays 1.5 times as fast, so that it ends with the reload.
+        AudioClip sound = SoundManager.Instance.GetAudio(gun.reloadSound.name);
+        typeof(AudioClip).GetProperty("length").SetValue(sound, gun.ReloadTime * 1.5f);
+        GameTest.Do("tap " + Hud + "gameplay_edit_ui/gameplay_reload/gameplay_reload_back", "wait 0.1");
+        AudioSource played = System.Array.Find(Object.FindObjectsOfType<AudioSource>(), s => s.clip == sound);
+        Assert.Equal(1.5f, played.pitch, 3);
+        Assert.True(played.isPlaying);
+        GameTest.Do("wait 0.9");
         Assert.False(HandAnimationController.Instance.IsReloading());
         Assert.Equal(gun.ClipSize + "/" + gun.ClipSize, Text(Ammo));
         // Shot by shot to the last round: the gun reloads by itself.

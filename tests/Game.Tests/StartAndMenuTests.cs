@@ -119,7 +119,8 @@ public class StartAndMenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("KEY_SETTING_STATIC_JOYSTICK"));
         Assert.Equal(0, PlayerPrefs.GetInt("KEY_SETTING_NOTIFICATION"));
         Assert.Equal(0f, GameTest.Find("SoundManager/bg").GetComponent<AudioSource>().volume);
-        Assert.Equal(0f, GameTest.Find("SoundManager/oneShot").GetComponent<AudioSource>().volume);
+        foreach (string source in new[] { "oneShot", "lowHPWarn", "loopPlayer" })
+            Assert.Equal(0f, GameTest.Find("SoundManager/" + source).GetComponent<AudioSource>().volume);
         Assert.True(SettingManager.Instance.isStaticJoystick);
         UISlider slider = GameTest.Find(set + "setting_progressbar/setting_progressbar_back").GetComponent<UISlider>();
         float before = slider.value;

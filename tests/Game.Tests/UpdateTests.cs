@@ -189,7 +189,7 @@ public class UpdateTests : IDisposable
     }
 
     [Fact]
-    public void NewerVersionDownloadsThePackageOnlyWhenForced()
+    public void NewerVersionDownloadsThePackageOnlyWhenForcedElseTheUpdateEnds()
     {
         GameTest.Boot();
         ResourceCommon.isUseAssetBundle = true;
@@ -202,8 +202,8 @@ public class UpdateTests : IDisposable
 
             server.Put("ApkVersion.xml", VersionFile("1.1.0", false, server.Address + "Game-1.1.0.apk"));
             ResourceUpdateManager.Singleton.UpdateApkVersion(() => updated = true);
-            Assert.True(RunUntil(() => server.Hits("ApkVersion.xml") == 1));
-            GameTest.Do("wait 1");
+            Assert.True(RunUntil(() => updated));
+            updated = false;
             Assert.Equal(0, server.Hits("Game-1.1.0.apk"));
             Assert.Equal(0, server.Hits("AssetInfo.xml"));
             Assert.False(File.Exists(folder + "Game.apk"));

@@ -19,6 +19,7 @@ namespace jalriNor.Async
         private bool running;
         private bool paused;
         private bool stopped;
+        private int runs;
 
         public bool Running
         {
@@ -56,11 +57,13 @@ namespace jalriNor.Async
         public void Start()
         {
             // Calling Start while running does nothing. The same enumerator is reused, so a
-            // restart continues where it left off.
+            // restart continues where it left off; the wrapper of a stopped run ends at its next
+            // resume.
             if (!running)
             {
                 running = true;
-                Handler.Instance.StartCoroutine(CoroutineWrapper());
+                stopped = false;
+                Handler.Instance.StartCoroutine(CoroutineWrapper(++runs));
             }
         }
 
@@ -71,7 +74,7 @@ namespace jalriNor.Async
             running = false;
         }
 
-        private IEnumerator CoroutineWrapper()
+        private IEnumerator CoroutineWrapper(int run)
         {
             // Delays the first step by one frame, so after auto-start the caller can still
             // subscribe to onFinish or Pause.
@@ -79,16 +82,17 @@ namespace jalriNor.Async
 
             IEnumerator wrapper = CoroutineWrapper(coroutine);
             // running is checked before each step, so after Stop the body is never advanced again.
-            while (running && wrapper.MoveNext())
+            while (running && run == runs && wrapper.MoveNext())
             {
                 yield return wrapper.Current;
             }
 
-            running = false;
+            if (run == runs)
+                running = false;
 
             if (onFinish != null)
             {
-                onFinish(stopped);
+                onFinish(stopped || run != runs);
             }
         }
 

@@ -57,8 +57,9 @@ namespace jalriNor.Unity
 
 		protected virtual void OnDestroy()
 		{
-			// A persistent instance keeps the static reference even after its own destruction.
-			if (!IsDontDestroy)
+			// A persistent instance keeps the static reference even after its own destruction; a
+			// removed duplicate leaves the live instance's reference alone.
+			if (!IsDontDestroy && sInstance == this)
 				sInstance = null;
 		}
 	}

@@ -20,6 +20,7 @@ namespace Assets.Scripts.LevelEditor
             if (subEvent.events == null)
             {
                 Logger.D("subEvent.events nullll");
+                return;
             }
             events = new JsonEvent[subEvent.events.Length];
             for (var i = 0; i < events.Length; ++i)

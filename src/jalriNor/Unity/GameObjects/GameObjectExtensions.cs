@@ -168,10 +168,11 @@ namespace jalriNor.Unity.GameObjects
         {
             var hierarchyNames = path.Split('/');
             var go = GameObject.Find(hierarchyNames[0]);
-            if (hierarchyNames.Length > 1)
+            if (go != null && hierarchyNames.Length > 1)
             {
                 var childPath = path.Substring(hierarchyNames[0].Length + 1);
-                go = go.transform.Find(childPath).gameObject;
+                var child = go.transform.Find(childPath);
+                go = child != null ? child.gameObject : null;
             }
             return go;
         }
