@@ -245,10 +245,14 @@ public class PlayingTutorialManager : SingletonMonoBehaviour<PlayingTutorialMana
 		this.bgMove.active = this.bgRotate.active = false;
 		ShowTutorWidgets(bean);
 		BlinkTutorWidgets(bean);
-		// Steps with AutoNextStepSec > 0 advance on a timer as well as on a signal.
+		// Steps with AutoNextStepSec > 0 advance on a timer as well as on a signal. The timer moves
+		// on only from its own step, while that step is still shown.
 		if (bean.AutoNextStepSec > 0) {
+			int timerStep = step;
 			Handler.Instance.ExecDelay(bean.AutoNextStepSec, delegate {
-				this.MoveNextStep();
+				if (this.isTutoring && this.step == timerStep) {
+					this.MoveNextStep();
+				}
 			});
 		}
 		this.waitSignal.Clear ();

@@ -108,7 +108,7 @@ public class StoreWeaponShow : jalriNor.Unity.SingletonScript<StoreWeaponShow> {
 
         // The effect is created once, then reattached and played again on each upgrade.
         partileUpgrade.parent = container.transform;
-        partileUpgrade.position = Vector3.zero;
+        partileUpgrade.localPosition = Vector3.zero;
 
         ParticleHelper.Play(partileUpgrade.gameObject);
     }

@@ -35,6 +35,7 @@ public class TransitionManager : SingletonMonoBehaviour<TransitionManager>
         tween.from = 0;
         tween.to = 1f;
         tween.duration = 0.5f;
+        tween.ResetToBeginning();
         tween.Play();
         // The callback is added as one-shot, so it runs once when this fade-in ends, not on later
         // fades.

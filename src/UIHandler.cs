@@ -16,6 +16,11 @@ public class UIHandler : MonoBehaviour
 		// Register the Observer (call back) here
 		SingletonScript<UIActionHandler>.Instance.onHandleAction += this.OnHandleAction;
 	}
+
+	public void OnDestroy ()
+	{
+		SingletonScript<UIActionHandler>.Instance.onHandleAction -= this.OnHandleAction;
+	}
 	
     // Override to your logic
     public virtual bool OnHandleAction(UIAction uiAction, string actionValue, UIEvent uiEvent)
@@ -24,11 +29,11 @@ public class UIHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Every call starts loading the scene named "Loading" asynchronously.
+    /// Loads the given level asynchronously, through the scene named "Loading".
     /// </summary>
     public static void loadLevel(string levelName)
     {
-        Application.LoadLevelAsync("Loading");
+        jalriNor.Cs.Singleton<jalriNor.Unity.Scenes.SceneManager>.Instance.LoadLevelAsync(levelName, "Loading");
     }
 
     private static void loadFast()

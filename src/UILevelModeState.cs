@@ -323,8 +323,8 @@ public class UILevelModeState : AbsPanelState
 		if(!isShowTutor)
 		{
 
-			// ShowBossReward returns false on every path, so the steps below still run after a
-			// boss reward is queued.
+			// ShowBossReward returns true when it queues a boss reward, which then takes the place
+			// of the steps below.
 			if(ShowBossReward())return;
 
 			DoodlePlatform.ShowFeatureviewRect(DoodlePlatform.LAND_BOTTOM_LEFT);
@@ -360,7 +360,7 @@ public class UILevelModeState : AbsPanelState
 			MainUIManager.Instance.Next(MainUIManager.UI_BOSS_REWARD,lastLevelBean,rewardBean);
        });
 
-		return false;
+		return true;
 	}
 
 	private bool IsBossLevel(LevelBean bean)
@@ -503,7 +503,7 @@ public class UILevelModeState : AbsPanelState
 
 		private bool IsLock()
 		{
-			return bean.Order>BFModel.UnlockLevelNum;
+			return bean!=null && bean.Order>BFModel.UnlockLevelNum;
 		}
 
 		public void SetLock(bool isLock)

@@ -24,6 +24,9 @@ public class UILevelWarnState : AbsDialogState
 
 	private UnityEngine.Transform gpUpgradeRed;
 
+	// Set once Start has spent the energy, so a second tap before the level loads spends none.
+	private bool isStarting;
+
 	public UILevelWarnState(string key, bool hasTopBar):base(key, hasTopBar)
 	{
 
@@ -50,6 +53,7 @@ public class UILevelWarnState : AbsDialogState
 
 	private void BtnStart()
 	{
+		if(isStarting)return;
 		if(model.Energy<levelBean.EnergyCost)
 		{
 			SingletonMonoBehaviour<SoundManager>.Instance.Play (SoundURI.fx_btn_normal);
@@ -57,6 +61,7 @@ public class UILevelWarnState : AbsDialogState
 		}
 		if(SingletonScript<BFController>.Instance.ChangeEnergy(-levelBean.EnergyCost,false))
 		{
+			isStarting=true;
 			SingletonMonoBehaviour<SoundManager>.Instance.Play (SoundURI.fx_btn_play);
 			EventDelegate.Callback action=() =>
 			{
@@ -108,11 +113,12 @@ public class UILevelWarnState : AbsDialogState
 	{
 
 		isYellow=false;
+		isStarting=false;
 		if(messages!=null && messages.Length>0)
 		{
 			levelBean=(LevelBean)messages[0];
 			// A missing or non-bool second message counts as red.
-			isYellow=messages[1] is bool ? (bool)messages[1] : false;
+			isYellow=messages.Length>1 && messages[1] is bool ? (bool)messages[1] : false;
 		}
 
 		// Yellow shows Start and the yellow upgrade group. Red shows only the red upgrade group,

@@ -105,6 +105,8 @@ public class MenuScreenTests
 
         GameTest.Do("tap " + Upgrade + "upgrade_bucks_buy/upgrade_buy_back", "wait 0.5");
         Assert.Equal(4700, BFModel.Cash);
+        // The upgrade effect plays on the shown gun.
+        Assert.Equal(GameTest.Find("WeaponContainer").transform.position, GameTest.Find("WeaponContainer/gun_update(Clone)").transform.position);
         Assert.Equal("Lv.2", Text(Upgrade + "upgrade_damge/upgrade_lv_damage"));
         Assert.Contains(next, Text(Upgrade + "upgrade_attr_panel/upgrade_power/upgrade_powernum1"));
         Assert.NotEqual(before, Text(Upgrade + "upgrade_attr_panel/upgrade_power/upgrade_powernum1"));
@@ -534,9 +536,12 @@ public class MenuScreenTests
     {
         ToMainPage();
         BFModel.UnlockLevelNum = 4;
+        // With a weapon reached at the next level too, the boss reward opens alone.
+        PMConfigReader.Instance.weapon.GetWeapon("Weapon_6").UnlockLevel = 5;
         ReturnFromWonLevel(3);
         const string Boss = "MainUI/bossrewardpanel/";
         Assert.True(Active("MainUI/levelmodepanel"));
+        Assert.False(Active("MainUI/newweaponpanel"));
         Assert.Equal("\"You saved my life, soldier!\"", Text(Boss + "lb_thanks"));
         Assert.Equal("x1500", Text(Boss + "lb_reward_num_0"));
         Assert.Equal("x10", Text(Boss + "lb_reward_num_1"));

@@ -204,7 +204,11 @@ public class MissionTests
     public void PlayingTutorialStepsAdvanceOnTheSignals()
     {
         const string Tutor = "PlayingUI/Camera/Anchor/tutorialpanel/";
-        PlayFirstLevel();
+        // A pause during the first step (look around, 4 s on a timer) and a resume: the step's timer moves on once, to the
+        // fire step, which then waits for the shot.
+        ToTitle();
+        GameTest.Do("tap " + Title, "wait 1", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 1", "tap " + LevelStart, "wait 4",
+            "tap " + Hud + "gameplay_pause/gameplay_idle", "wait 1", "tap PlayingUI/Camera/Anchor/pausepanel/pause_resume/pause_yellow_s", "wait 8");
         Assert.Equal("Tap the fire button to shoot the terrorist.", Text(Tutor + "dialogue_top/lb_text"));
         // The fire button blinks until the shot.
         GameObject fire = GameTest.Find(Fire);

@@ -200,8 +200,21 @@ public class StartAndMenuTests
         GameTest.Do(LevelStart, "wait 1");
         Assert.Equal(30 - first.EnergyCost, Model.Energy);
         Assert.Equal("Loading", SceneSwitcher.Instance.targetSceneName);
+        // The loading page, shown again for this scene, is not made its own way back.
+        Assert.Null(brinenor.ui.SDUIManager.Instance.GetOrNewPage<brinenor.ui.PageLoading>().LastPage);
         var param = Singleton<SceneManager>.Instance.GetSceneParam("Loading") as Manager.MySceneParm;
         Assert.Equal(first.LevelID, param.levelId);
+
+        // Next session, eight levels passed: level select opens on the partly filled second page, at level 9.
+        GameTest.Restart();
+        GameTest.Do("wait 8");
+        CloseDailyGift();
+        BFModel.UnlockLevelNum = 9;
+        for (int i = 0; i < 8; i++)
+            Model.SetStarOfLevel(i, 1);
+        GameTest.Do(StartButton, "wait 0.5", "tap MainUI/mainpanel/main_battlepanel/main_battlebutton", "wait 0.5");
+        Assert.Equal("LV. 9", Text(Level + "levelmode_mission_target/bg_lv/lb_lv"));
+        Assert.False(Active("MainUI/levelmodepanel/levelmode_level_3"));
     }
 
     [Fact]
@@ -223,6 +236,12 @@ public class StartAndMenuTests
             "tap MainUI/levelmodepanel/levelmode_next/levelmode_next_dark", "tap MainUI/levelmodepanel/levelmode_level_2", LevelStart, "wait 0.5");
         Assert.True(Active("MainUI/levelwarningpanel"));
         Assert.Equal(30, Model.Energy);
+
+        // Level 3's warning is yellow: its Start, tapped twice, spends the level's energy once.
+        GameTest.Do("tap MainUI/levelwarningpanel/levelwarning_closepanel/levelwarning_closebutton", "wait 0.5",
+            "tap MainUI/levelmodepanel/levelmode_last/levelmode_last_dark", "wait 0.5", "tap MainUI/levelmodepanel/levelmode_level_3/levelmode_level_select", LevelStart, "wait 0.5",
+            "tap MainUI/levelwarningpanel/levelwarning_start/levelwarning_buy_back", "tap MainUI/levelwarningpanel/levelwarning_start/levelwarning_buy_back", "wait 1");
+        Assert.Equal(30 - PMConfigReader.Instance.level.GetLevel(2).EnergyCost, Model.Energy);
     }
 
     [Fact]

@@ -36,8 +36,9 @@ namespace brinenor.ui {
                     break;
             }
 
-            // Anchor pages stay out of the back chain and never become currentPage.
-            if (page.pageType != PageType.Anchor)
+            // Anchor pages stay out of the back chain and never become currentPage. The current page
+            // shown again keeps its place in the chain.
+            if (page.pageType != PageType.Anchor && page != currentPage)
             {
                 page.LastPage = currentPage;
                 currentPage = page;
@@ -101,6 +102,8 @@ namespace brinenor.ui {
             // Local pages are dropped because their objects die with the scene. Global pages are
             // only closed and are reused later.
             cacheLocalPages.Clear();
+            if (currentPage != null && currentPage.life == UILife.Local)
+                currentPage = null;
 
             foreach (var page in cacheGlobalPages)
             {
