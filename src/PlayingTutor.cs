@@ -32,11 +32,13 @@ public class PlayingTutor : AbsExcelData<PlayingTutorBean, int>
         PlayingTutorBean ret = null;
         int order = -1;
 
-        // This returns the last matching row in list order, not the one with the highest Order,
-        // since order is never updated from -1.
+        // The gameplay-panel row with the highest Order wins, whatever the list order.
         for (int i = 0; i < listBean.Count; i++)
             if (listBean[i].Level == levelOrder && listBean[i].Order > order && listBean[i].Panel == "gameplaypanel")
+            {
                 ret = listBean[i];
+                order = listBean[i].Order;
+            }
 
         return ret;
     }

@@ -14,13 +14,13 @@ public class TweenTextPosition : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(!begin || anchor == null)
+		if(!begin || anchor == null || acc >= duration)
 		{
 			return;
 		}
 		acc += Time.deltaTime;
 
-		// The text rises a tenth of the container height per second.
+		// The text rises a tenth of the container height per second, for the duration.
 		anchor.relativeOffset.y += 0.1f * Time.deltaTime;
 	}
 

@@ -75,11 +75,11 @@ public class UIBonus199State : AbsDialogState
 
     void RefreshUI()
     {
-        // Only the claimable and waiting states set a colour, so the join state keeps whatever
-        // colour was set last.
+        // The waiting state greys the label; the join and claim states set it back to white.
         if (!BFBonus199.HasBonus199)
         {
             lbJoinClaim.text = "ONLY $1.99 JOIN NOW";
+            lbJoinClaim.color = Color.white;
             btnJoin.enabled = true;
         }
         else if (model.Bonus199.AvailableNum>0)

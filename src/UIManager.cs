@@ -102,8 +102,8 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
     public void UpdateRemainTime(double remainSec, bool active)
     {
         lbRemainSec.active = active;
-        // Fields are not zero-padded, so 65.9 s shows "1:5".
-        lbRemainSec.text = string.Format("{0}:{1}", (int)remainSec / 60, (int)remainSec % 60);
+        // Seconds are padded to two digits, so 65.9 s shows "1:05".
+        lbRemainSec.text = string.Format("{0}:{1:00}", (int)remainSec / 60, (int)remainSec % 60);
     }
     #region attary动画
 

@@ -66,7 +66,7 @@ public class UINOCurrencyState : AbsDialogState {
         // Only "gold" as the first message selects gold; anything else, including no messages,
         // selects cash. An optional second message is the amount to show. Without it, the label
         // keeps its earlier text.
-        if (messages.Length > 0 && messages[0] == "gold") {
+        if (messages.Length > 0 && "gold".Equals(messages[0])) {
             titleGold.active = iconGold.active = true;
             titleCash.active = iconCash.active = false;
             lbYouNeedMore.text = "You need more gold:";

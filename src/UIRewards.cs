@@ -335,7 +335,7 @@ public class UISpinState : AbsPanelState {
 			if(!spinRotation.Spinning && BFController.Instance.model.FreeSpinManager.ChangeRemainNum(-1)){
 				jalriNor.Cs.Singleton<FlurryLogger>.Instance.Spin("free");
 				// Counted before Spin so GetRandomReward sees 1 on the first free spin; gold spins
-				// never raise this count.
+				// raise this count in SpinWithGold.
 				BFOneShot.SpinTotNum++;
 				Spin();
 			}
@@ -374,7 +374,7 @@ public class UISpinState : AbsPanelState {
 			int probSum = 0;
 			for(int i = 0; i < spinRewards.Length; i++){
 				probSum += spinRewards[i].probability;
-				if(rnd <= probSum){
+				if(rnd < probSum){
 					return i;
 				}
 			}

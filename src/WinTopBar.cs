@@ -199,7 +199,7 @@ public class WinTopBar : SdWindow
     {
         base.Close();
 
-        if (gpVideoAd != null && DoodlePlatform.isSupportVideoAd()) {
+        if (gpVideoAd != null) {
             UnityHandler.Instance.onVideoAdReady -= SetUnityAdReady;
         }
     }
