@@ -257,8 +257,6 @@ public class JoyStick : SingletonMonoBehaviour<JoyStick>
 		bgSprite.enabled = thumbSprite.enabled = true;
 		bg.gameObject.SetActiveRecursively(true);
 
-		// Keys are not read while the stick is held, so a key released meanwhile must not stay down.
-		isKeyDown = isKeyUp = isKeyLeft = isKeyRight = false;
 		isPressing = true;
 		
 		return true;
@@ -288,6 +286,11 @@ public class JoyStick : SingletonMonoBehaviour<JoyStick>
 		if (!isPressing) return;
 		
 		isPressing = false;
+		// Keys are not read while the stick is held, so each key flag takes its key's state now.
+		isKeyUp = Input.GetKey(KeyCode.W);
+		isKeyDown = Input.GetKey(KeyCode.S);
+		isKeyLeft = Input.GetKey(KeyCode.A);
+		isKeyRight = Input.GetKey(KeyCode.D);
 		
         HandAnimationController.Instance.Idle();
 

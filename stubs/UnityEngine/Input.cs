@@ -30,6 +30,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetKey(KeyCode key) { return down.Contains(key); }
 
         // The game reads only the mouse axes, and there is no mouse here.
         public static float GetAxis(string axisName) { return 0f; }
