@@ -195,6 +195,9 @@ public class AnimationHelper<TGroupName> : MonoBehaviour
             isPlayings.Clear();
         }
         task = jalriNor.Unity.SingletonScript<Handler>.Instance.StartCoroutineWrapper(PlayGroupC(name, normalizeTime, length));
+        // The task takes its first step a frame later; the group counts as playing from now, so a
+        // caller that asks each frame (the hands' Walk) does not start it again meanwhile.
+        isPlayings[name] = true;
     }
 
     public void Play(TGroupName name)

@@ -122,13 +122,13 @@ public class PlayTests
         Assert.True(PlayerMotor.Instance.transform.position.y > y);
         GameTest.Do("wait 1");
         Assert.Equal(y, PlayerMotor.Instance.transform.position.y, 2);
-        // The hands' walk loop (a second long, as the art's: here a clip lasts to its last event) starts while
-        // in the air; letting go of the stick plays the idle, and the walk is no longer playing.
+        // The hands' walk loop (a second long, as the art's: here a clip lasts to its last event) plays while the
+        // stick is held; letting go of the stick plays the idle, and the walk is no longer playing.
         HandAnimationController hands = HandAnimationController.Instance;
-        hands.GetComponent<Animation>().GetClip("handsFP01_assault01_walk").AddEvent(new AnimationEvent { time = 1, messageOptions = SendMessageOptions.DontRequireReceiver });
-        GameTest.Do("press " + Stick + " 200 200", "drag " + Stick + " 0 100", "wait 0.5",
-            "tap " + Hud + "gameplay_edit_ui/gameplay_jump/gameplay_booster_back", "wait 0.2");
-        Assert.True(hands.IsPlaying(AnimGroup.Walk));
+        Animation handsAnimation = hands.GetComponent<Animation>();
+        handsAnimation.GetClip("handsFP01_assault01_walk").AddEvent(new AnimationEvent { time = 1, messageOptions = SendMessageOptions.DontRequireReceiver });
+        GameTest.Do("press " + Stick + " 200 200", "drag " + Stick + " 0 100", "wait 0.5");
+        Assert.True(handsAnimation["handsFP01_assault01_walk"].enabled);
         GameTest.Do("release " + Stick, "wait 2");
         Assert.False(hands.IsPlaying(AnimGroup.Walk));
     }
