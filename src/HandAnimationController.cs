@@ -172,7 +172,7 @@ public class HandAnimationController : AnimationHelper<AnimGroup>
 		for (int i = 0; i < 100; i++)
 		{
 			Idle();
-			if (!(isDead || isReloading || SingletonMonoBehaviour<PlayerDecor>.Instance.IsSwitching || FireButtonHandler.Instance.IsGrenadePull))
+			if (!IsIdleHeld())
 				yield break;
 			yield return null;
 		}
@@ -497,9 +497,15 @@ public class HandAnimationController : AnimationHelper<AnimGroup>
 		animation.Stop();
 	}
 	
+	// Idle returns early while one of these holds.
+	bool IsIdleHeld()
+	{
+		return isDead || isReloading || SingletonMonoBehaviour<PlayerDecor>.Instance.IsSwitching || FireButtonHandler.Instance.IsGrenadePull;
+	}
+
 	public void Idle()
 	{
-		if (isDead || isReloading || SingletonMonoBehaviour<PlayerDecor>.Instance.IsSwitching || FireButtonHandler.Instance.IsGrenadePull)
+		if (IsIdleHeld())
 		{
 			return;
 		}
