@@ -104,7 +104,7 @@ namespace Game
             data.EnemyPos = sbPos.ToString();
 
             // This ID marks the daily mission, and Retry checks for it to skip the energy cost.
-            data.LevelID = 11111111;
+            data.LevelID = Level.DailyEventLevelID;
             data.Order = lastLevel.Order;
             data.PlayerPos = allPlayerPos[data.Map][UnityEngine.Random.Range(0,allPlayerPos[data.Map].Count)];
             data.EnemeyHPRatio = lastLevel.EnemeyHPRatio;

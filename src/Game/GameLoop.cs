@@ -69,7 +69,7 @@ namespace Game
             // The daily mission is free. Early levels (Order up to 4) with no stars on the
             // previous level are free too. Otherwise energy must be spent, and no retry happens if
             // ChangeEnergy returns false.
-            if (bean.LevelID == 11111111 || (bean.Order <= 4 && SingletonScript<BFController>.Instance.model.GetStarOfLevel(bean.Order - 1) <= 0 || SingletonScript<BFController>.Instance.ChangeEnergy(-newEnergy, false)))
+            if (bean.LevelID == Level.DailyEventLevelID || (bean.Order <= 4 && SingletonScript<BFController>.Instance.model.GetStarOfLevel(bean.Order - 1) <= 0 || SingletonScript<BFController>.Instance.ChangeEnergy(-newEnergy, false)))
             {
                 SingletonMonoBehaviour<SoundManager>.Instance.Play(SoundURI.fx_btn_play);
                 SingletonMonoBehaviour<TransitionManager>.Instance.Transition(()=>

@@ -74,7 +74,7 @@ namespace Game
 				case "back":
 					// This level id sends the player back to the main page instead of level
 					// selection.
-					if (mySceneParam.levelId == 11111111)
+					if (mySceneParam.levelId == Level.DailyEventLevelID)
 					{
 						MainUIManager.Instance.Next(MainUIManager.UI_MAIN_PAGE);
 					}
