@@ -82,15 +82,15 @@ namespace Database
         /// </summary>
         static int GetRewardNum(int type)
         {
-            if (type == 1)
+            if (type == (int)EventRewardType.CASH)
             {
                 return 1000;
             }
-            else if (type == 0)
+            else if (type == (int)EventRewardType.GOLD)
             {
                 return 10;
             }
-            else if (type == 2)
+            else if (type == (int)EventRewardType.ENERGY)
             {
                 return 15;
             }
