@@ -7,11 +7,11 @@ namespace brinenor.scene
 		public const float LoadLevelFactor = 0.5f;
 		public const float PreLoadFactor = 0.5f;
 		/// <summary>
-		/// Weights f1 to f4 sum to 1.0, as do the two factors.
+		/// Weights TransitWeight to PreLoadWeight sum to 1.0, as do the two factors.
 		/// </summary>
-		public const float f1 = 0.15483871f;
-		public const float f2 = 0.012903226f;
-		public const float f3 = 0.58709675f;
-		public const float f4 = 0.24516135f;
+		public const float TransitWeight = 0.15483871f;
+		public const float UnloadWeight = 0.012903226f;
+		public const float SceneWeight = 0.58709675f;
+		public const float PreLoadWeight = 0.24516135f;
 	}
 }
