@@ -61,7 +61,7 @@ namespace brinenor.scene {
             // assets before the target loads. This phase fills 0 to 0.1548.
             var loadingOperation = Application.LoadLevelAsync("Transit");
             while (!loadingOperation.isDone) {
-                progress = 0.15483871f*loadingOperation.progress;
+                progress = CfgSceneSwicher.TransitWeight*loadingOperation.progress;
                 yield return null;
             }
 
@@ -69,7 +69,7 @@ namespace brinenor.scene {
             var unloadUnusedAssets = Resources.UnloadUnusedAssets();
             while (!unloadUnusedAssets.isDone) {
                 // Fills 0.1548 to 0.1677.
-                progress = 0.15483871f + unloadUnusedAssets.progress*0.012903226f;
+                progress = CfgSceneSwicher.TransitWeight + unloadUnusedAssets.progress*CfgSceneSwicher.UnloadWeight;
                 yield return null;
             }
 
@@ -77,7 +77,7 @@ namespace brinenor.scene {
             var sceneAO = Application.LoadLevelAsync(sceneName);
             while (!sceneAO.isDone) {
                 // Fills 0.1677 to 0.7548. PreLoad fills the remaining 0.2452 up to 1.0.
-                progress = 0.16774194f + sceneAO.progress*0.58709675f;
+                progress = 0.16774194f + sceneAO.progress*CfgSceneSwicher.SceneWeight;
                 yield return null;
             }
             startTime = Time.realtimeSinceStartup;
@@ -101,7 +101,7 @@ namespace brinenor.scene {
         private IEnumerator PreLoad<T>(BaseLoadingHelper<T> loadingHelper) where T : SingletonScript<T> {
             var ie = loadingHelper.PreLoad();
             while (ie.MoveNext()) {
-                this.progress = 0.75483865f + 0.24516135f*loadingHelper.Progress;
+                this.progress = 0.75483865f + CfgSceneSwicher.PreLoadWeight*loadingHelper.Progress;
                 yield return ie.Current;
             }
         }
