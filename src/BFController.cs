@@ -567,16 +567,16 @@ public class BFHudPosition {
     public static readonly string KEY_POS_SWITCH_GUN = "KEY_POS_SWITCH_GUN";
 
     /// <summary>
-    /// xx is the shared x of aim, grenade, healthKit and jump. It is read only once, when those
-    /// readonly vectors are initialized, so later changes to xx do not move them. The y of aim,
+    /// rightColumnX is the shared x of aim, grenade, healthKit and jump. It is read only once, when those
+    /// readonly vectors are initialized, so later changes to rightColumnX do not move them. The y of aim,
     /// 17/160, equals 0.10625. All the default coordinates lie between 0 and 1.
     /// </summary>
-    public static float xx = 0.94F;
+    public static float rightColumnX = 0.94F;
     //高
-    public static readonly Vector2 aim = new Vector2(xx, (17f / 160f));
-    public static readonly Vector2 grenade = new Vector2(xx, 0.7354167F);
-    public static readonly Vector2 healthKit = new Vector2(xx, 0.58125F);
-    public static readonly Vector2 jump = new Vector2(xx, 0.38F);
+    public static readonly Vector2 aim = new Vector2(rightColumnX, (17f / 160f));
+    public static readonly Vector2 grenade = new Vector2(rightColumnX, 0.7354167F);
+    public static readonly Vector2 healthKit = new Vector2(rightColumnX, 0.58125F);
+    public static readonly Vector2 jump = new Vector2(rightColumnX, 0.38F);
 
     //低
     public static readonly Vector2 crouch = new Vector2(0.05F, 0.09F);
