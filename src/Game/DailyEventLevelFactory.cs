@@ -45,13 +45,13 @@ namespace Game
                     posList.Add(pos[i].Trim());
                 }
 
-                List<int> posList2;
-                if (!allPlayerPos.TryGetValue(map, out posList2))
+                List<int> playerPosList;
+                if (!allPlayerPos.TryGetValue(map, out playerPosList))
                 {
-                    posList2 = new List<int>();
-                    allPlayerPos[map] = posList2;
+                    playerPosList = new List<int>();
+                    allPlayerPos[map] = playerPosList;
                 }
-                posList2.Add(level.PlayerPos);
+                playerPosList.Add(level.PlayerPos);
             }
         }
 
@@ -80,7 +80,7 @@ namespace Game
             int enemyNum = (int)(Mathf.Max(10,BFModel.UnlockLevelNum) * 0.2f + 3);
             data.MissionTarget = string.Format("Kill {0} terrorists", enemyNum);
             data.EnemyWave = 3;
-            StringBuilder sbPos2 = new StringBuilder();
+            StringBuilder sbEnemyNum = new StringBuilder();
             StringBuilder sbPos = new StringBuilder();
             // Enemy and player positions both come from the randomly chosen map.
             var posList = allEnemyPos[data.Map];
@@ -88,19 +88,19 @@ namespace Game
             {
                 if (i != 0)
                 {
-                    sbPos2.Append(',');
+                    sbEnemyNum.Append(',');
                     sbPos.Append('|');
                 }
                 // Splits the enemies into 3 waves of at least 1 each by leaving room for the
                 // remaining waves. The last wave takes the rest. For example, 5 enemies could
                 // split as 2,1,2.
-                int tmp = UnityEngine.Random.Range(1,(enemyNum - (2 - i)) + 1);
-                if (i == 2)  tmp = enemyNum;
-                enemyNum -= tmp;
-                sbPos2.Append(tmp);
+                int waveEnemyNum = UnityEngine.Random.Range(1,(enemyNum - (2 - i)) + 1);
+                if (i == 2)  waveEnemyNum = enemyNum;
+                enemyNum -= waveEnemyNum;
+                sbEnemyNum.Append(waveEnemyNum);
                 sbPos.Append(posList[UnityEngine.Random.Range(0, posList.Count)]);
             }
-            data.EnemyNum = sbPos2.ToString();
+            data.EnemyNum = sbEnemyNum.ToString();
             data.EnemyPos = sbPos.ToString();
 
             // This ID marks the daily mission, and Retry checks for it to skip the energy cost.
