@@ -594,7 +594,7 @@ public class BFModel
         // Elapsed time is measured in UTC ticks. With DurationHour 24, the offer stays open for
         // the first 24 hours after the start is written. The hour count is truncated to an int.
         var t = new TimeSpan(DateTime.UtcNow.Ticks - startTime);
-        return startTime > 0 && t.TotalHours < (int)ltOfferBean.DurationHour;
+        return startTime > 0 && t.TotalHours < ltOfferBean.DurationHour;
     }
 
     public bool IsEnableExit()
