@@ -74,8 +74,7 @@ public class BFModel
             // PlayerPrefs has no long type, so the ticks are stored as a string. A missing key
             // reads as 0, -1 is set for a new user and -2 after a purchase. IsLtoOpen treats all
             // three as closed.
-            string value = PlayerPrefs.GetString(KEY_LTO_START_TIME_TICKS, "0");
-            return long.Parse(value);
+            return long.Parse(PlayerPrefs.GetString(KEY_LTO_START_TIME_TICKS, "0"));
         }
         set
         {
@@ -150,8 +149,7 @@ public class BFModel
     {
         get
         {
-            int isNewUser = PlayerPrefs.GetInt(KEY_IS_NEW_USER, 1);
-            return isNewUser == 1;
+            return PlayerPrefs.GetInt(KEY_IS_NEW_USER, 1) == 1;
         }
     }
 
