@@ -27,8 +27,7 @@ public class FileHelper
     public static  string ReadFile(string  file_path,string  file_name)
    {
         // Throws if the file is missing.
-        string str_info= File.ReadAllText(file_path + "/" + file_name);//很简单的读取文件内容
-        return str_info;
+        return File.ReadAllText(file_path + "/" + file_name);//很简单的读取文件内容
    }
 
 

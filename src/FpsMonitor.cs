@@ -36,8 +36,7 @@ public class FpsMonitor : MonoBehaviour
 		if (_timeLeft <= 0.0)
 		{
 			float fps = _accum/_frames;
-			string format = string.Format("{0:F1}", fps);
-			label.text = format;
+			label.text = string.Format("{0:F1}", fps);
 
 			// Any overshoot past the interval is discarded, not carried into the next one.
 			_timeLeft = _updateInterval;

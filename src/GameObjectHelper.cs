@@ -51,8 +51,7 @@ public static class GameObjectHelper
 
     public static GameObject Initiate(GameObject prefab, Vector3 position, Quaternion rotation)
     {
-        var _newObject = Object.Instantiate(prefab, position, rotation) as GameObject;
-        return _newObject;
+        return Object.Instantiate(prefab, position, rotation) as GameObject;
     }
 
     public static void print(string obj)

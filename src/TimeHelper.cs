@@ -38,8 +38,7 @@ public class TimeHelper
     public static DateTime JavaUtcSecondToUtcDateTime(long second)
     {
         var start = new DateTime(new DateTime(1970, 1, 1).Ticks);
-        var dt2 = start.AddSeconds(second);
-        return dt2;
+        return start.AddSeconds(second);
     }
 
     public static long Ticks2Second(long ticks)

@@ -48,8 +48,7 @@ namespace jalriNor.Unity.GameObjects
             if (childTrans != null)
             {
                 // Adds T only when the child does not have one yet.
-                var component = NGUITools.AddMissingComponent<T>(childTrans.gameObject);
-                return component;
+                return NGUITools.AddMissingComponent<T>(childTrans.gameObject);
             }
             Logger.D("AddComponentInChild null!!!");
             return null;
