@@ -183,15 +183,15 @@ namespace Database
 
         string OrderEncode(string code, int orderIdx)
         {
-            char[] new26 = new char[code.Length];
+            char[] newChars = new char[code.Length];
             int[] orderRule = dictOrderRule[orderIdx];
             for (int i = 0; i < code.Length; i++)
             {
                 // Character i is moved to position orderRule[i]; OrderDecode reads it back from
                 // that position.
-                new26[orderRule[i]] = code[i];
+                newChars[orderRule[i]] = code[i];
             }
-            string newcode = new string(new26);
+            string newcode = new string(newChars);
             // The digit (3, 4, 5 or 7) marks which layout was used, and its position is random, so
             // one device can produce different strings on each generation.
             newcode = newcode.Insert(UnityEngine.Random.Range(0, newcode.Length), orderValue[orderIdx].ToString());
@@ -219,8 +219,7 @@ namespace Database
             {
                 origChars[i] = code[orderRule[i]];
             }
-            string origCode = new string(origChars);
-            return origCode;
+            return new string(origChars);
         }
 
  
