@@ -45,7 +45,7 @@ public class TimeHelper
     {
         // A tick is 100 ns, so 10,000,000 per second, and the division truncates. 15,000,000 ticks
         // gives 1.
-        return ticks/10000000L;
+        return ticks/TimeSpan.TicksPerSecond;
     }
 
     public static long DateTimeNow2JavaUtcSecond()
