@@ -200,7 +200,7 @@ public static class GameObjectHelper
         obj.RemoveComponent<UIImageButton>();
 
         // The sound plays before the callback. BtnType.None stays silent.
-        EventDelegate.Callback callback2 = () =>
+        EventDelegate.Callback callbackWithSound = () =>
         {
             if (type != BtnType.None)
                 SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(GetSoundURI(type));
@@ -209,7 +209,7 @@ public static class GameObjectHelper
 
         // AddWithClear drops earlier onClick handlers, so calling this twice leaves only the
         // latest callback.
-        EventDelegate.AddWithClear(_script.onClick, callback2);
+        EventDelegate.AddWithClear(_script.onClick, callbackWithSound);
         return _script;
     }
 
