@@ -37,14 +37,12 @@ public class TweenTextPosition : MonoBehaviour {
 		anchor = GetComponent<UIAnchor>();
 		anchor.enabled = true;
 		anchor.runOnlyOnce = false;
-		Vector3 xx= SingletonMonoBehaviour<GlobalReference>.Instance.camScene.WorldToScreenPoint(pos);
+		Vector3 screenPos= SingletonMonoBehaviour<GlobalReference>.Instance.camScene.WorldToScreenPoint(pos);
 		
 		// Screen pixels become 0..1 fractions, so the BottomLeft anchor places the text over the
 		// world point.
-		float xxx = xx.x/Screen.width;
-		float x = xxx;
-		float yyy = xx.y/Screen.height;
-		float y = yyy;
+		float x = screenPos.x/Screen.width;
+		float y = screenPos.y/Screen.height;
 		
 		anchor.side = UIAnchor.Side.BottomLeft;
 		anchor.relativeOffset.x = x;
