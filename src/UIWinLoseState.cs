@@ -407,7 +407,7 @@ public class UIWinLoseState : AbsPanelState {
         lbRestartCost.text = "-" + (int)(level.EnergyCost * SingletonScript<PMConfigReader>.Instance.exGlobal.FailedReplayEnergyDiscount);
         // Restart is free on the 11111111 level, and on the first four levels while they have no
         // stars yet.
-        if (level.LevelID == 11111111 ||
+        if (level.LevelID == Level.DailyEventLevelID ||
             (level.Order <= 4 && SingletonScript<BFController>.Instance.model.GetStarOfLevel(level.Order - 1) <= 0))
         {
             lbRestartCost.text = "-0";
@@ -567,7 +567,7 @@ public class UIWinLoseState : AbsPanelState {
 
             lbMaxHP.text = model.HP.ToString();
         } else {
-            if(level.LevelID != 11111111) {
+            if(level.LevelID != Level.DailyEventLevelID) {
                 iconEnergy.active = iconEnergyReward.active = lbEnergyNum.gameObject.active= false;
                 iconHPInc.gameObject.active = false;
                 lbMaxHP.gameObject.active = false;
@@ -809,7 +809,7 @@ public class UIWinLoseState : AbsPanelState {
         }
 
         // The 11111111 level always shows three stars.
-        if(level.LevelID == 11111111) {
+        if(level.LevelID == Level.DailyEventLevelID) {
             numStar = 3;
         }
 
@@ -842,7 +842,7 @@ public class UIWinLoseState : AbsPanelState {
             yield return new WaitForRealSeconds(.3f);
         }
 
-        if(level.LevelID != 11111111) {
+        if(level.LevelID != Level.DailyEventLevelID) {
             for(var i=0; i<missionTargets.Length; i++) {
                 missionTargets[i].ShowAllExceptTick();
             }
@@ -865,7 +865,7 @@ public class UIWinLoseState : AbsPanelState {
             yield return new WaitForRealSeconds(.2f);
         } 
 
-        if (level.LevelID == 11111111) {
+        if (level.LevelID == Level.DailyEventLevelID) {
             if(isWin) {
                 gpDailyEventRewards.active  = true;                
                 UILabel lbNum               = gpDailyEventRewards.transform.FindComponent<UILabel>("lb_reward_num");

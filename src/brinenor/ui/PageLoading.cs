@@ -54,7 +54,7 @@ namespace brinenor.ui {
                 return;
             }
             LevelBean level = LevelLoader.Instance.LevelBean;
-            if(level.MissionType == "Bot_FreeTraining" || level.LevelID == 11111111) {
+            if(level.MissionType == "Bot_FreeTraining" || level.LevelID == Level.DailyEventLevelID) {
                 this.gpTarget.gameObject.SetActiveRecursively(false);
                 return;
             }

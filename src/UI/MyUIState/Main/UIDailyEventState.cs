@@ -60,7 +60,7 @@ namespace UI.MyUIState.Main
                 // The scene parameter is set inside the transition callback so it is in place
                 // before the Loading scene is entered.
                 SingletonMonoBehaviour<TransitionManager>.Instance.Transition(() => {
-                    Singleton<SceneManager>.Instance.SetSceneParam("Loading", new Manager.MySceneParm(11111111, false));
+                    Singleton<SceneManager>.Instance.SetSceneParam("Loading", new Manager.MySceneParm(Level.DailyEventLevelID, false));
                     Singleton<FlurryLogger>.Instance.PlayDailyEvent();
                     SingletonScript<SceneSwitcher>.Instance.EnterScene("Loading");
                 }, true);
