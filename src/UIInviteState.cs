@@ -39,9 +39,9 @@ public class UIInviteState : AbsDialogState
         Singleton<FlurryLogger>.Instance.CT_Redeem();
         string inviteCode = this.input.value.Trim();
         // Once 50 codes have been redeemed, the code is not checked at all.
-        if (Database.BFInvite.RedeemedNum >= 50)
+        if (Database.BFInvite.RedeemedNum >= Database.BFInvite.MAX_REDEEM_NUM)
         {
-            DoodlePlatform.ShowToast("You have reached the redeem limit of " + 50 + " codes. Thanks for your support!");
+            DoodlePlatform.ShowToast("You have reached the redeem limit of " + Database.BFInvite.MAX_REDEEM_NUM + " codes. Thanks for your support!");
         }
         else if (this.model.Invite.Redeem(inviteCode))
         {
