@@ -141,10 +141,10 @@ public class UILevelModeState : AbsPanelState
 		
 		// Red (0) and yellow (1) firepower open the warning dialog without spending energy. The
 		// bool passed is true only for yellow.
-		if(levelDetail.powerStatus==1 || levelDetail.powerStatus==0)
+		if(levelDetail.powerStatus==LevelDetail.YELLOW || levelDetail.powerStatus==LevelDetail.RED)
 		{
 			SingletonMonoBehaviour<SoundManager>.Instance.Play (SoundURI.fx_btn_normal);
-			MainUIManager.Instance.Next(MainUIManager.UI_LEVEL_WARN,lb,levelDetail.powerStatus==1);
+			MainUIManager.Instance.Next(MainUIManager.UI_LEVEL_WARN,lb,levelDetail.powerStatus==LevelDetail.YELLOW);
 		}
 		else
 		{
