@@ -43,7 +43,7 @@ public class UINOCurrencyState : AbsDialogState {
             jalriNor.Unity.SingletonScript<PlayingUIManager>.Instance.Last(null, new object[] { });
             jalriNor.Unity.SingletonScript<PlayingUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, new object[] { isNeedCash ? "cash" : "gold" });
         } else {
-            SingletonScript<MainUIManager>.Instance.Last((string)null, new object[0]);
+            SingletonScript<MainUIManager>.Instance.Last(null, new object[0]);
             SingletonScript<MainUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, new object[]{
         isNeedCash ? "cash" : "gold"
       });
@@ -54,7 +54,7 @@ public class UINOCurrencyState : AbsDialogState {
         if (jalriNor.Cs.Singleton<jalriNor.Unity.Scenes.SceneManager>.Instance.IsPlayingScene()) {
             jalriNor.Unity.SingletonScript<PlayingUIManager>.Instance.Last(null, new object[] { });
         } else {
-            SingletonScript<MainUIManager>.Instance.Last((string)null, new object[0]);
+            SingletonScript<MainUIManager>.Instance.Last(null, new object[0]);
         }
     }
 

@@ -58,7 +58,7 @@ public class UIQuitState : AbsDialogState {
     }
 
     private void BtnNo() {
-        SingletonScript<MainUIManager>.Instance.Last((string)null, new object[0]);
+        SingletonScript<MainUIManager>.Instance.Last(null, new object[0]);
     }
 
     public override void Prepare() {

@@ -57,7 +57,7 @@ namespace jalriNor.UI
         {
             IUIState uiState = null;
             uiStates.TryGetValue(key, out uiState);
-            return uiState as IUIState;
+            return uiState;
         }
 
         public T1 GetState<T1>(string key) where T1 : class, IUIState
