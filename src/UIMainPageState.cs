@@ -245,8 +245,7 @@ public class UIMainPageState : AbsPanelState {
             try {
                 // Hours come from TotalHours, so offers longer than a day show e.g. "30 H" rather
                 // than wrapping at 24.
-                string strTimeLeft = string.Format("{0:D2} H {1:D2} M {2:D2} S", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
-                lbRemainTime.text = strTimeLeft;
+                lbRemainTime.text = string.Format("{0:D2} H {1:D2} M {2:D2} S", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
             } catch (System.Exception e) {
                 Logger.D(e.Message);
             }

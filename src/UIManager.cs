@@ -179,15 +179,11 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
         }
         else if (organ == GlobalConfig.BodyOrgan.Body)
         {
-            string str = "BODY SHOT";
-            Color color = Color.yellow;
-            PopText(target, str, color);
+            PopText(target, "BODY SHOT", Color.yellow);
         }
         else
         {
-            string str = "LEG SHOT";
-            Color color = Color.yellow;
-            PopText(target, str, color);
+            PopText(target, "LEG SHOT", Color.yellow);
         }
     }
 

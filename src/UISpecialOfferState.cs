@@ -73,8 +73,7 @@ public class UISpecialOfferState : AbsDialogState {
             return;
         }
         try {
-            string strTimeLeft = string.Format("{0:D2} H {1:D2} M {2:D2} S", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
-            lbTimeLeft.text = strTimeLeft;
+            lbTimeLeft.text = string.Format("{0:D2} H {1:D2} M {2:D2} S", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
         }
         catch(Exception e) {
             Debug.Log(e.StackTrace);
@@ -86,8 +85,7 @@ public class UISpecialOfferState : AbsDialogState {
         // Duration in ticks minus elapsed ticks. The result is negative once the offer has
         // expired.
         long leftTime = durationSec * System.TimeSpan.TicksPerSecond - passedTime;
-        System.TimeSpan timeSpan = new System.TimeSpan(leftTime);
-        return timeSpan;
+        return new System.TimeSpan(leftTime);
     }
 
     protected override void OnShow(params object[] messages) {
