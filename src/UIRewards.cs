@@ -70,14 +70,12 @@ public class UISpinRewardState: AbsDialogState{
 	/// is shown.
 	/// </summary>
 	private void HideAllReward(){
-		GameObject go = iconWeapon.gameObject;
-		bool flag = false;
-		gold.active = flag;
-		healthKit.active = flag;
-		buck.active = flag;
-		grenade.active = flag;
-		energy.active = flag;
-		go.active = flag;
+		gold.active = false;
+		healthKit.active = false;
+		buck.active = false;
+		grenade.active = false;
+		energy.active = false;
+		iconWeapon.gameObject.active = false;
 	}
 
 	private void Claim(){

@@ -110,10 +110,9 @@ namespace UI.MyUIState.Main
         public void RefreshUI()
         {
             // All reward icons are hidden first so only the one chosen below stays visible.
-            bool flag = false;
-            this.iconGold.active = flag;
-            this.iconEnergy.active = flag;
-            this.iconCash.active = flag;
+            this.iconGold.active = false;
+            this.iconEnergy.active = false;
+            this.iconCash.active = false;
             if (Database.BFDailyEvent.IsTodayCompleted())
             {
                 this.SetCompleted();
