@@ -137,24 +137,24 @@ public class UILevelModeState : AbsPanelState
 	/// </summary>
 	private void Transition()
 	{
-		LevelBean lb=selectLevelBean;
+		LevelBean levelBean=selectLevelBean;
 		
 		// Red (0) and yellow (1) firepower open the warning dialog without spending energy. The
 		// bool passed is true only for yellow.
 		if(levelDetail.powerStatus==LevelDetail.YELLOW || levelDetail.powerStatus==LevelDetail.RED)
 		{
 			SingletonMonoBehaviour<SoundManager>.Instance.Play (SoundURI.fx_btn_normal);
-			MainUIManager.Instance.Next(MainUIManager.UI_LEVEL_WARN,lb,levelDetail.powerStatus==LevelDetail.YELLOW);
+			MainUIManager.Instance.Next(MainUIManager.UI_LEVEL_WARN,levelBean,levelDetail.powerStatus==LevelDetail.YELLOW);
 		}
 		else
 		{
 			// Energy is deducted first. The loading scene gets the level id only inside the
 			// transition callback.
-			if(SingletonScript<BFController>.Instance.ChangeEnergy(-lb.EnergyCost,true))
+			if(SingletonScript<BFController>.Instance.ChangeEnergy(-levelBean.EnergyCost,true))
 			{
 				EventDelegate.Callback action=()=>
 				{
-					SceneManager.Instance.SetSceneParam("Loading",new Manager.MySceneParm(lb.LevelID,false));
+					SceneManager.Instance.SetSceneParam("Loading",new Manager.MySceneParm(levelBean.LevelID,false));
 					SingletonScript<brinenor.scene.SceneSwitcher>.Instance.EnterScene("Loading");
 				};
 				
@@ -425,7 +425,7 @@ public class UILevelModeState : AbsPanelState
 		
 		private UnityEngine.Transform gp;
 		
-		private UISprite tLock;
+		private UISprite iconLock;
 		
 		private UISprite bgLock;
 		
@@ -435,7 +435,7 @@ public class UILevelModeState : AbsPanelState
 
 		private UISprite picScene;
 
-		private UILabel level;
+		private UILabel lbLevel;
 
 		private UnityEngine.Transform select;
 
@@ -460,7 +460,7 @@ public class UILevelModeState : AbsPanelState
 			}
 
 
-			level = gp.FindComponent<UILabel>("levelmode_lv/levelmode_lv");
+			lbLevel = gp.FindComponent<UILabel>("levelmode_lv/levelmode_lv");
 
 			for(int i=0;i<3;i++)
 				star[i] = gp.Find("levelmode_satr/levelmode_star"+i).GetComponent<UISprite>();
@@ -475,7 +475,7 @@ public class UILevelModeState : AbsPanelState
 
 			iconMode=gp.FindComponent<UISprite>("levelmode_lv/levelmode_mode");
 			bgLock=gp.Find("levelmode_level_lock_mask").GetComponent<UISprite>();
-			tLock=gp.Find("levelmode_lock").GetComponent<UISprite>();
+			iconLock=gp.Find("levelmode_lock").GetComponent<UISprite>();
 
 			select = gp.Find("levelmode_select");
 
@@ -508,7 +508,7 @@ public class UILevelModeState : AbsPanelState
 
 		public void SetLock(bool isLock)
 		{
-			tLock.gameObject.active=isLock;
+			iconLock.gameObject.active=isLock;
 			bgLock.gameObject.active=isLock;
 
 			if(isLock)
@@ -523,7 +523,7 @@ public class UILevelModeState : AbsPanelState
 				Color c=Color.white;
 				bgLock.color=c;
 				this.picScene.color=c;
-				tLock.color=c;
+				iconLock.color=c;
 			}
 		}
 		
@@ -533,7 +533,7 @@ public class UILevelModeState : AbsPanelState
 
 			SetVisible (true);
 			
-			level.text = "Lv." + bean.Order;
+			lbLevel.text = "Lv." + bean.Order;
 
 			// Entrances are reused across pages. A Map other than these three leaves the previous
 			// page's picture.
@@ -702,9 +702,9 @@ public class UILevelModeState : AbsPanelState
 			//显示升级按钮。
 
 			//是否Power不足.
-			bool a=powerStatus==RED;
+			bool isPowerLow=powerStatus==RED;
 			//大关卡开始前
-			bool showUpgrade=a && levelBean.LevelID<=1;
+			bool showUpgrade=isPowerLow && levelBean.LevelID<=1;
 			// The upgrade button replaces Start only for red power on LevelID 1 or below.
 			// Elsewhere red still shows Start, which leads to the warning dialog.
 			gpUpgrade.gameObject.SetActiveRecursively(showUpgrade);
