@@ -158,12 +158,12 @@ public class UISpinState : AbsPanelState {
 
     private void SetCurrenStar(int num){
         for(int i=0;i<3;i++){
-            Transform t1 = currentStars[i].Find("spin_star_empty");
-            Transform t2 = currentStars[i].Find("spin_star_filled");
+            Transform emptyStar = currentStars[i].Find("spin_star_empty");
+            Transform filledStar = currentStars[i].Find("spin_star_filled");
             // Stars with index below num are filled: num 2 fills the first two; 3 or more fills
             // all.
-            t2.gameObject.active = (i < num);
-            t1.gameObject.active = !(i < num);
+            filledStar.gameObject.active = (i < num);
+            emptyStar.gameObject.active = !(i < num);
         }
     }
 
@@ -210,12 +210,12 @@ public class UISpinState : AbsPanelState {
 		for(int i=0;i<3;i++){
 			
             SpinBean star = PMConfigReader.Instance.spin.GetBean("Spin_1_" + (i + 1));
-			LevelBean lb = PMConfigReader.Instance.level.GetBean(BFModel.UnlockLevelNum);
+			LevelBean levelBean = PMConfigReader.Instance.level.GetBean(BFModel.UnlockLevelNum);
 			int min = star.MinAmount;
 			
 			// Star labels show the level-scaled amount: MinAmount 100 at ratio 1.5 shows 150,
 			// while the current-star label shows the raw 100.
-			lbStarRewards[i].text = ((int)(min * lb.CashRewardRatio)).ToString();
+			lbStarRewards[i].text = ((int)(min * levelBean.CashRewardRatio)).ToString();
 			if(i == num){
 				lbCurrentStarNum.text = min.ToString();
 			}
@@ -259,11 +259,11 @@ public class UISpinState : AbsPanelState {
 				spinRewards[i - 1] = new SpinReward(spinPanel.Find("spin_reward/spin_reward_" + i));
 			}
 			Transform gp = root.Find("drag_spin");
-			UIEventListener even = UIEventListener.Get(gp.gameObject);
-			even.onDrag = DragSpinPanel;
-			even.onDragStart = spinRotation.DragStart;
-			even.onDragOut = spinRotation.DragOut;
-			even.onPress = OnSpinPanelPress;
+			UIEventListener listener = UIEventListener.Get(gp.gameObject);
+			listener.onDrag = DragSpinPanel;
+			listener.onDragStart = spinRotation.DragStart;
+			listener.onDragOut = spinRotation.DragOut;
+			listener.onPress = OnSpinPanelPress;
 		}
 
 		/// <summary>
@@ -291,16 +291,16 @@ public class UISpinState : AbsPanelState {
 			SpinBean bean = spin.GetBean("Spin_8_1");
 			string[] items = bean.ItemID.Split(',');
             string[] weights = bean.Probability.Split(',');
-			bool flag = false;
+			bool hasUnownedWeapon = false;
 			for(int i = 0; i < items.Length; i++){
 				string wpId = items[i].Trim();
 				if(!BFController.Instance.model.Weapon.IsBought(wpId)){
-					flag = true;
+					hasUnownedWeapon = true;
 					spinRewards[5].SetWeapon(wpId, bean, int.Parse(weights[i]));
 					break;
 				}
 			}
-			if(!flag){
+			if(!hasUnownedWeapon){
 				spinRewards[5].SetGold(spin.GetBean("Spin_8_2"));
 			}
 		}
@@ -468,11 +468,11 @@ public class UISpinState : AbsPanelState {
 			rewardNum = Random.Range(bean.MinAmount, bean.MaxAmount);
 			if(bean.IsInflation == 1){
 				PMConfigReader reader = PMConfigReader.Instance;
-				LevelBean lb = reader.level.GetBean(BFModel.UnlockLevelNum);
-				if(lb == null){
+				LevelBean levelBean = reader.level.GetBean(BFModel.UnlockLevelNum);
+				if(levelBean == null){
 					jalriNor.Devs.Logger.D("null level order: " + BFModel.UnlockLevelNum);
 				}
-				rewardNum = (int)(rewardNum * lb.CashRewardRatio);
+				rewardNum = (int)(rewardNum * levelBean.CashRewardRatio);
 			}
 			string pre = string.Empty;
 			if(bean.Type == "2_Energy"){
@@ -494,9 +494,9 @@ public class UISpinState : AbsPanelState {
 			this.weaponID = weaponID;
 			icon.gameObject.active = false;
 			lbNum.gameObject.active = false;
-			UISprite up = gp.FindComponent<UISprite>("spin_reward_weapon");
-			up.spriteName = weaponID;
-			up.gameObject.active = true;
+			UISprite weaponIcon = gp.FindComponent<UISprite>("spin_reward_weapon");
+			weaponIcon.spriteName = weaponID;
+			weaponIcon.gameObject.active = true;
 		}
 		
 		public void SetGold(SpinBean bean){
@@ -505,8 +505,8 @@ public class UISpinState : AbsPanelState {
 			icon.gameObject.active = true;
 			lbNum.gameObject.active = true;
 			
-			UISprite up = gp.FindComponent<UISprite>("spin_reward_weapon");
-			up.gameObject.active = false;
+			UISprite weaponIcon = gp.FindComponent<UISprite>("spin_reward_weapon");
+			weaponIcon.gameObject.active = false;
 			
 			SetCommonReward(bean);
 		}
