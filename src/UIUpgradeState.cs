@@ -86,10 +86,10 @@ public class UIUpgradeState : AbsPanelState
         lbNumGold = transform.Find("upgrade_gems_buy/upgrade_bucks_num").GetComponent<UILabel>();
         lbNumCash = transform.Find("upgrade_bucks_buy/upgrade_bucks_num").GetComponent<UILabel>();
 
-        Transform uc = transform.Find("upgrade_bucks_buy/upgrade_buy_back");
-        Transform up = transform.Find("upgrade_gems_buy/upgrade_buy_back");
-        GameObjectHelper.AddButtonScript(uc.gameObject, BtnUpgradeUseCash,GameObjectHelper.BtnType.Normal);
-        GameObjectHelper.AddButtonScript(up.gameObject, BtnUpgradeUseGold,GameObjectHelper.BtnType.Normal);
+        Transform tfCashBuy = transform.Find("upgrade_bucks_buy/upgrade_buy_back");
+        Transform tfGoldBuy = transform.Find("upgrade_gems_buy/upgrade_buy_back");
+        GameObjectHelper.AddButtonScript(tfCashBuy.gameObject, BtnUpgradeUseCash,GameObjectHelper.BtnType.Normal);
+        GameObjectHelper.AddButtonScript(tfGoldBuy.gameObject, BtnUpgradeUseGold,GameObjectHelper.BtnType.Normal);
 
         Transform gun = transform.Find("DragGun");
         var drag = UIEventListener.Get(gun.gameObject);
