@@ -736,12 +736,12 @@ public class UIWinLoseState : AbsPanelState {
 
 
         if(isWin) {
-            GameObject tf = isTrain? titleTrain.gameObject : titleWin;
-            tf.active = true;
+            GameObject title = isTrain? titleTrain.gameObject : titleWin;
+            title.active = true;
 
             // AddMissingComponent reuses one tween across showings. tweenFactor and
             // ResetToBeginning restart it from the offset set above.
-            TweenAnchor tween                   = NGUITools.AddMissingComponent<TweenAnchor>(tf);
+            TweenAnchor tween                   = NGUITools.AddMissingComponent<TweenAnchor>(title);
             tween.from                          = isTrain? anchorTitleTrain.relativeOffset : anchorTitleWin.relativeOffset;
             tween.to                            = isTrain? trainAnchorPos : titleWinAnchorPos;
 
