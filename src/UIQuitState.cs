@@ -68,11 +68,11 @@ public class UIQuitState : AbsDialogState {
     public override void Reset(jalriNor.UI.IUIState state, params object[] messages) {
         // The ad layout is used only when ads are not removed and the network is up. Exactly one
         // of the two layouts ends up active.
-        bool flag = BFModel.IsAdFree || !DoodlePlatform.IsNetworkOk();
-        ad.gameObject.SetActiveRecursively(!flag);
-        if (!flag) {
+        bool isNoAdLayout = BFModel.IsAdFree || !DoodlePlatform.IsNetworkOk();
+        ad.gameObject.SetActiveRecursively(!isNoAdLayout);
+        if (!isNoAdLayout) {
             DoodlePlatform.ShowExitAds();
         }
-        noAd.gameObject.SetActiveRecursively(flag);
+        noAd.gameObject.SetActiveRecursively(isNoAdLayout);
     }
 }
