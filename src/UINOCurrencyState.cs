@@ -29,9 +29,9 @@ public class UINOCurrencyState : AbsDialogState {
         lbYouNeedMore = transform.Find("nocurrency_no_currency_desc1").GetComponent<UILabel>();
         Transform btnClose = transform.Find("nocurrency_closepanel/nocurrency_closebutton");
         Transform btnBuy = transform.Find("nocurrency_buy/nocurrency_buy_d0");
-        UIButton uIButton = GameObjectHelper.AddButtonScript(btnClose.gameObject, new EventDelegate.Callback(this.Close), GameObjectHelper.BtnType.Back);
+        UIButton closeButton = GameObjectHelper.AddButtonScript(btnClose.gameObject, new EventDelegate.Callback(this.Close), GameObjectHelper.BtnType.Back);
         // The close button keeps its default color when pressed, hovered or disabled.
-        uIButton.disabledColor = uIButton.pressed = uIButton.hover = uIButton.defaultColor;
+        closeButton.disabledColor = closeButton.pressed = closeButton.hover = closeButton.defaultColor;
         GameObjectHelper.AddButtonScript(btnBuy.gameObject, new EventDelegate.Callback(this.BtnBuy), GameObjectHelper.BtnType.Normal);
     }
 
