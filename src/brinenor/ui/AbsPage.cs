@@ -121,10 +121,10 @@ namespace brinenor.ui {
             return null;
         }
 
-        protected void RegisterWidget(IWidget i) {
+        protected void RegisterWidget(IWidget widget) {
             // Keyed by runtime type name. Dictionary.Add throws on a duplicate, so a page holds
             // one widget per type.
-            this.widgets.Add(i.GetType().ToString(), i);
+            this.widgets.Add(widget.GetType().ToString(), widget);
         }
 
         public T GetWidget<T>() where T : IWidget{
