@@ -48,7 +48,7 @@ public class UIPlayingState : AbsPanelState
     private GameObject gpTrainScore;
     private HudWidget healthKit;
 
-    private bool fistReset = true;
+    private bool firstReset = true;
 
     public UIPlayingState(string key, bool hasTopBar)
         : base(key, hasTopBar)
@@ -405,9 +405,9 @@ public class UIPlayingState : AbsPanelState
 
         // Only the first Reset of this panel shows the level-start tip; every later Reset hides
         // it.
-        if (fistReset)
+        if (firstReset)
         {
-            fistReset = false;
+            firstReset = false;
             levelHelper.ShowStart();
             // Only levels with Order 4 or less do this, passing Order minus one, so Order 3 gives
             // 2.
