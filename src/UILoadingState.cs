@@ -180,9 +180,9 @@ public class UILoadingState: AbsPanelState
 	/// 显示红点。
 	/// </summary>
 	private void Refresh() {
-		BFDailyBonus d = BFController.Instance.model.DailyBonus;
+		BFDailyBonus dailyBonus = BFController.Instance.model.DailyBonus;
 		if(this.dailyGiftRedDot != null)
-		dailyGiftRedDot.gameObject.active = d.HasUnClaimed();
+		dailyGiftRedDot.gameObject.active = dailyBonus.HasUnClaimed();
 
 		if(this.moreGameRedDot!=null)
 		{
