@@ -42,9 +42,9 @@ namespace UI.MyUIState.Main
             this.lbTimeLeft = this.transform.FindComponent<UILabel>("lb_time_left");
             // These slots must match the reward type values used as indices in SetCompleted and
             // SetUnComplete.
-            this.iconReward[1] = this.iconCash;
-            this.iconReward[0] = this.iconGold;
-            this.iconReward[2] = this.iconEnergy;
+            this.iconReward[(int)Database.EventRewardType.CASH] = this.iconCash;
+            this.iconReward[(int)Database.EventRewardType.GOLD] = this.iconGold;
+            this.iconReward[(int)Database.EventRewardType.ENERGY] = this.iconEnergy;
             this.lbRewardNum = this.transform.FindComponent<UILabel>("lb_reward_num");
         }
 
