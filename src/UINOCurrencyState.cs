@@ -29,9 +29,9 @@ public class UINOCurrencyState : AbsDialogState {
         lbYouNeedMore = transform.Find("nocurrency_no_currency_desc1").GetComponent<UILabel>();
         Transform btnClose = transform.Find("nocurrency_closepanel/nocurrency_closebutton");
         Transform btnBuy = transform.Find("nocurrency_buy/nocurrency_buy_d0");
-        UIButton uIButton = GameObjectHelper.AddButtonScript(btnClose.gameObject, new EventDelegate.Callback(this.Close), GameObjectHelper.BtnType.Back);
+        UIButton closeButton = GameObjectHelper.AddButtonScript(btnClose.gameObject, new EventDelegate.Callback(this.Close), GameObjectHelper.BtnType.Back);
         // The close button keeps its default color when pressed, hovered or disabled.
-        uIButton.disabledColor = uIButton.pressed = uIButton.hover = uIButton.defaultColor;
+        closeButton.disabledColor = closeButton.pressed = closeButton.hover = closeButton.defaultColor;
         GameObjectHelper.AddButtonScript(btnBuy.gameObject, new EventDelegate.Callback(this.BtnBuy), GameObjectHelper.BtnType.Normal);
     }
 
@@ -43,7 +43,7 @@ public class UINOCurrencyState : AbsDialogState {
             jalriNor.Unity.SingletonScript<PlayingUIManager>.Instance.Last(null, new object[] { });
             jalriNor.Unity.SingletonScript<PlayingUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, new object[] { isNeedCash ? "cash" : "gold" });
         } else {
-            SingletonScript<MainUIManager>.Instance.Last((string)null, new object[0]);
+            SingletonScript<MainUIManager>.Instance.Last(null, new object[0]);
             SingletonScript<MainUIManager>.Instance.Next(MainUIManager.UI_CURRENCY, new object[]{
         isNeedCash ? "cash" : "gold"
       });
@@ -54,7 +54,7 @@ public class UINOCurrencyState : AbsDialogState {
         if (jalriNor.Cs.Singleton<jalriNor.Unity.Scenes.SceneManager>.Instance.IsPlayingScene()) {
             jalriNor.Unity.SingletonScript<PlayingUIManager>.Instance.Last(null, new object[] { });
         } else {
-            SingletonScript<MainUIManager>.Instance.Last((string)null, new object[0]);
+            SingletonScript<MainUIManager>.Instance.Last(null, new object[0]);
         }
     }
 

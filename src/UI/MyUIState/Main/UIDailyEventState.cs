@@ -42,9 +42,9 @@ namespace UI.MyUIState.Main
             this.lbTimeLeft = this.transform.FindComponent<UILabel>("lb_time_left");
             // These slots must match the reward type values used as indices in SetCompleted and
             // SetUnComplete.
-            this.iconReward[1] = this.iconCash;
-            this.iconReward[0] = this.iconGold;
-            this.iconReward[2] = this.iconEnergy;
+            this.iconReward[(int)Database.EventRewardType.CASH] = this.iconCash;
+            this.iconReward[(int)Database.EventRewardType.GOLD] = this.iconGold;
+            this.iconReward[(int)Database.EventRewardType.ENERGY] = this.iconEnergy;
             this.lbRewardNum = this.transform.FindComponent<UILabel>("lb_reward_num");
         }
 
@@ -60,7 +60,7 @@ namespace UI.MyUIState.Main
                 // The scene parameter is set inside the transition callback so it is in place
                 // before the Loading scene is entered.
                 SingletonMonoBehaviour<TransitionManager>.Instance.Transition(() => {
-                    Singleton<SceneManager>.Instance.SetSceneParam("Loading", new Manager.MySceneParm(11111111, false));
+                    Singleton<SceneManager>.Instance.SetSceneParam("Loading", new Manager.MySceneParm(Level.DailyEventLevelID, false));
                     Singleton<FlurryLogger>.Instance.PlayDailyEvent();
                     SingletonScript<SceneSwitcher>.Instance.EnterScene("Loading");
                 }, true);
@@ -110,10 +110,9 @@ namespace UI.MyUIState.Main
         public void RefreshUI()
         {
             // All reward icons are hidden first so only the one chosen below stays visible.
-            bool flag = false;
-            this.iconGold.active = flag;
-            this.iconEnergy.active = flag;
-            this.iconCash.active = flag;
+            this.iconGold.active = false;
+            this.iconEnergy.active = false;
+            this.iconCash.active = false;
             if (Database.BFDailyEvent.IsTodayCompleted())
             {
                 this.SetCompleted();
