@@ -20,7 +20,7 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
                 if (parm != null)
                 {
                     //难度为特殊关卡
-                    if (parm.levelId == 11111111)
+                    if (parm.levelId == Level.DailyEventLevelID)
                     {
                         levelBean = jalriNor.Unity.SingletonScript<PMConfigReader>.Instance.level.CreateDailyEventBean();
                     }

@@ -176,7 +176,7 @@ public class PlayingTutorialManager : SingletonMonoBehaviour<PlayingTutorialMana
 	}
 	public bool TriggerTutor() {
 		LevelBean currentLevel = LevelLoader.Instance.LevelBean;
-		if (currentLevel.LevelID == 11111111) {
+		if (currentLevel.LevelID == Level.DailyEventLevelID) {
 			return false;
 		}
 		// On level orders 6 and 7 with no stars on the previous level, only the switch-gun blink
