@@ -75,21 +75,21 @@ public class HitWarnManager : SingletonMonoBehaviour<HitWarnManager> {
 		float diffTotal = 10f;
 		float diff = 10f;
 		if ((y >= 360-diffTotal/2 && y <= 360) || (y>=0 && y <= diffTotal/2)) {
-			return 0;
+			return HIT_DIR_UP;
 		}else if (y >= 180-diffTotal/2 && y <= 180 + diffTotal/2) {
-			return 4;
+			return HIT_DIR_DOWN;
 		}else if (y >= diffTotal/2 && y <= diffTotal/2 + diff) {
-			return 1;
+			return HIT_DIR_RIGHT_UP;
 		}else if (y >= diffTotal/2+diff && y <= 180-diffTotal/2 -diff) {
-			return 2;
+			return HIT_DIR_RIGHT;
 		}else if (y >= 180-diffTotal/2-diff && y <= 180-diffTotal/2) {
-			return 3;
+			return HIT_DIR_RIGHT_DOWN;
 		}else if (y >= 180+diffTotal/2 && y <= 180+diffTotal/2 + diff) {
-			return 5;
+			return HIT_DIR_LEFT_DOWN;
 		}else if (y >= 180+ diffTotal/2+diff && y <= 360-diffTotal/2 -diff) {
-			return 6;
+			return HIT_DIR_LEFT;
 		}else {
-			return 7;
+			return HIT_DIR_LEFT_UP;
 		}
 	}
 	
