@@ -119,8 +119,7 @@ public class HostageAI : CharactorEventAI
         float distance = Vector2.Distance(pos, des);
 
         // Arrival means within 0.01 on the ground plane. It is always false without an agent.
-        bool bo = agent != null && distance < 0.01f;
-        return bo;
+        return agent != null && distance < 0.01f;
     }
 
     public override void WalkEnd()

@@ -309,9 +309,7 @@ public class SoldierAI : CharactorEventAI
         Vector2 destination2 = new Vector2(agent.destination.x, agent.destination.z);
         float distance = Vector2.Distance(me, destination2);
 
-        bool bGetDestination = agent != null && distance < 0.01f;
-
-        return bGetDestination;
+        return agent != null && distance < 0.01f;
     }
 
     void Update()
@@ -473,9 +471,7 @@ public class SoldierAI : CharactorEventAI
         Vector2 playerzxMove = new Vector2(PlayerMotor.Instance.transform.position.x, PlayerMotor.Instance.transform.position.z);
         Vector2 enemyzxMove = new Vector2(transform.position.x, transform.position.z);
 
-        float dist = Vector2.Distance(playerzxMove, enemyzxMove);
-
-        return dist;
+        return Vector2.Distance(playerzxMove, enemyzxMove);
     }
 
     public bool IsAttackRange()
@@ -502,9 +498,8 @@ public class SoldierAI : CharactorEventAI
     protected bool IsShootable()
     {
         // Friends and entities without data skip the line-of-sight cast.
-        bool shootable = this.entityJson == null || this.entityJson.type == EntityType.Friend
+        return this.entityJson == null || this.entityJson.type == EntityType.Friend
             || jalriNor.Unity.SingletonScript<BallisticController>.Instance.LineCast(lineCastTest.transform.position, this.transform);
-        return shootable;
     }
 
 
