@@ -136,8 +136,7 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
     {
         JsonLevelManager levelJson = reader.getLevel(no);
         // Without a JSON level, 10 is used as the load count.
-        int num = (levelJson == null) ? 10 : levelJson.entities.Count;
-        return num;
+        return (levelJson == null) ? 10 : levelJson.entities.Count;
     }
 
     public int GetLoadSceneNum(int no)
@@ -590,28 +589,24 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
 
     public brinenor.scene.IProcess LoadSceneMap()
     {
-        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(20, SceneName, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        return new brinenor.scene.ResourcesLoadProcess(20, SceneName, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             UnityEngine.Object.Instantiate(o);
         });
-
-        return load;
     }
     public brinenor.scene.IProcess LoadSceneMap(int idx)
     {
         // The index is appended to the scene name: "Scene_city" with 2 gives "Scene_city2".
-        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(20, SceneName + idx, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        return new brinenor.scene.ResourcesLoadProcess(20, SceneName + idx, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             UnityEngine.Object.Instantiate(o);
         });
-
-        return load;
     }
 
     public brinenor.scene.IProcess LoadLightMap()
     {
         string path = "Scene/LightingMap/" + SceneName;
-        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(10, path, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        return new brinenor.scene.ResourcesLoadProcess(10, path, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             LightmapData data = new LightmapData();
             Texture2D tex = o as Texture2D;
@@ -619,7 +614,6 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
             // Replaces all lightmaps with one entry that holds only the far texture.
             LightmapSettings.lightmaps = new LightmapData[] { data };
         });
-        return load;
     }
 
 
@@ -1021,13 +1015,11 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
                 bodyPath = bodyPath + "_Y";
             }
 
-            GameObject prefab = jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(bodyPath);
-            return prefab;
+            return jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(bodyPath);
         }
         else if (path != null)
         {
-            GameObject prefab = jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(path);
-            return prefab;
+            return jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(path);
         }
 
 
