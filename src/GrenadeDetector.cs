@@ -35,9 +35,7 @@ public class GrenadeDetector : MonoBehaviour
             isMove = false;
             gameObject.SetActiveRecursively(false);
         }
-        Vector3 v = velocity * Time.deltaTime;
-        Vector3 loc = transform.position + v;
-        transform.position = loc;
+        transform.position = transform.position + velocity * Time.deltaTime;
         // Gravity is 5.8 units/s², applied after the move. After 1 s, velocity.y has dropped by
         // 5.8.
         velocity.y -= 5.8f * Time.deltaTime;

@@ -129,8 +129,7 @@ public class PlayerDecor : SingletonMonoBehaviour<PlayerDecor> {
 
         private EquipGunType GetGunType(int idx)
         {
-            var wp = weaponList[idx];
-            switch (wp.StringID)
+            switch (weaponList[idx].StringID)
             {
                 case "Weapon_1":
                 case "Weapon_5":
@@ -406,9 +405,7 @@ public class PlayerDecor : SingletonMonoBehaviour<PlayerDecor> {
             // The GunAimPoint getter ensures setup has run before camZoomIn is read; the depth
             // value is dropped in the Vector2 result.
             GunAimPoint.active = false;
-            Vector3 crossPos = camZoomIn.WorldToScreenPoint(GunAimPoint.transform.position);
-
-            return crossPos;
+            return camZoomIn.WorldToScreenPoint(GunAimPoint.transform.position);
         }
 
         bool IsEquip(int idx)

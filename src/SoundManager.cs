@@ -165,8 +165,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
             return;
         }
 
-        AudioClip audioClip = GetAudio(name);
-        loopPlayer.clip = audioClip;
+        loopPlayer.clip = GetAudio(name);
         loopPlayer.loop = true;
         loopPlayer.Play();
     }
