@@ -45,15 +45,13 @@ public class GunFireEffectManager : SingletonScript<GunFireEffectManager>
 
 		camShake = sceneCamera.AddComponent<CameraFireShake>();
 
-		GameObject buffer_1 = Resources.Load("Texiao/GunFire") as GameObject;
-		fireParticleEffect = Instantiate(buffer_1, Vector3.zero, Quaternion.identity) as GameObject;
+		fireParticleEffect = Instantiate(Resources.Load("Texiao/GunFire") as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
 
 		gunFireParticles = fireParticleEffect.GetComponentsInChildren<ParticleEmitter>();
 		// The muzzle effect is made once and reused. Emission is off until the first shot.
 		ParticleHelper.SetParticleEmit(gunFireParticles, false);
 
-		GameObject buffer_2 = SingletonMonoBehaviour<PlayerDecor>.Instance.GunSmoke;
-		gunSmokeParticle = buffer_2.GetComponent<ParticleSystem>();
+		gunSmokeParticle = SingletonMonoBehaviour<PlayerDecor>.Instance.GunSmoke.GetComponent<ParticleSystem>();
 		gunSmokeParticle.Stop();
 	}
 
@@ -65,11 +63,11 @@ public class GunFireEffectManager : SingletonScript<GunFireEffectManager>
 
 		camShake.StopFire();
 
-		bool parboiled = SingletonMonoBehaviour<FireButtonListener>.Instance.isShooted;
+		bool isShooted = SingletonMonoBehaviour<FireButtonListener>.Instance.isShooted;
 
 		// Smoke starts only when firing ends after a shot has been made, and is not restarted
 		// while it is already playing.
-		if (!gunSmokeParticle.isPlaying && parboiled)
+		if (!gunSmokeParticle.isPlaying && isShooted)
 		{
 			gunSmokeParticle.Play();
 		}
