@@ -187,18 +187,16 @@ public class PlayingTutorialManager : SingletonMonoBehaviour<PlayingTutorialMana
 				return true;
 			}
 		}
-		// This local hides the field and is always false when returned.
-		bool isTutoring = false;
 		if (!HasTutorial() || !DoodlePlatform.isOpenPlayingTutor() || !SceneManager.Instance.IsPlayingScene()) {
 			Hide();
-			return isTutoring;
+			return false;
 		}
 		PlayingTutorBean bean = PMConfigReader.Instance.playingTutor.GetTutorBean(currentLevel.Order, step);
 		// A step is shown only while the UI state it names is the current one. Otherwise the whole
 		// panel is hidden.
 		if (bean == null || bean.Panel != PlayingUIManager.Instance.CurrentStateKey) {
 			Hide();
-			return isTutoring;
+			return false;
 		}
 
 		// Beans for levels 1000 to 1002 share one persisted flag, so this tutorial shows once and
@@ -206,7 +204,7 @@ public class PlayingTutorialManager : SingletonMonoBehaviour<PlayingTutorialMana
 		if (bean != null && bean.Level >= 1000 && bean.Level <= 1002) {
 			if (Database.BFOneShot.IsShowFreeTrainHPTutor)
 			{
-				return isTutoring;
+				return false;
 			}
 			Database.BFOneShot.IsShowFreeTrainHPTutor = true;
 		}
