@@ -105,9 +105,8 @@ public class AimCrossEffect : SingletonMonoBehaviour<AimCrossEffect> {
         tweenWidth.to = (int) Mathf.Min(tweenWidth.from * factor, MaxWidth);
         tweenHeight.to = (int) Mathf.Min(tweenHeight.from * factor, MaxHeight);
 
-        var half = 0.5f;
         // PingPong at half of FireSpeed makes one grow-and-return span one FireSpeed.
-        SetDuration(PlayerDecor.Instance.CurrentGunParm.FireSpeed * half);
+        SetDuration(PlayerDecor.Instance.CurrentGunParm.FireSpeed * 0.5f);
         SetStyleType(UITweener.Style.PingPong);
         
         tweenWidth.value = tweenWidth.from;

@@ -35,9 +35,6 @@ public class AimZoomFovController : jalriNor.Unity.SingletonScript<AimZoomFovCon
 	public void OnValueChange(float value)
 	{
 		targetFov = Ratio2Fov (value);
-
-		EventDelegate.Callback onChange = delegate {
-		};
 	}
 
     public float Ratio2Fov(float value)

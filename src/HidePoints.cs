@@ -32,7 +32,6 @@ public class HidePoints : SingletonMonoBehaviour<HidePoints>
     private Dictionary<Transform, int> cacheIdx = new Dictionary<Transform, int>();
     public Transform GetRandomClosestPoint(Transform soldier)
     {
-        float maxValue = float.MaxValue;
         // Squared distance keeps the same order as real distance without a square root.
         List<System.Tuple<int, float>> cand = new List<System.Tuple<int, float>>();
         for (var idx = 0; idx < points.Length; idx++)
