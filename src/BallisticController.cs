@@ -157,9 +157,9 @@ public class BallisticController : SingletonScript<BallisticController>
             }
             else if (hit.collider.tag == "Helicopter")
             {
-                CommonColliderReceiver recvHer = hit.collider.GetComponent<CommonColliderReceiver>();
+                CommonColliderReceiver vehicleRecv = hit.collider.GetComponent<CommonColliderReceiver>();
 
-                if (recvHer != null)
+                if (vehicleRecv != null)
                 {
                     DoAutoFire();
                 }
@@ -170,9 +170,9 @@ public class BallisticController : SingletonScript<BallisticController>
             }
             else if (hit.collider.tag == "EnemyCar")
             {
-                CommonColliderReceiver recvHer = hit.collider.GetComponent<CommonColliderReceiver>();
+                CommonColliderReceiver vehicleRecv = hit.collider.GetComponent<CommonColliderReceiver>();
 
-                if (recvHer != null)
+                if (vehicleRecv != null)
                 {
                     DoAutoFire();
                 }
@@ -273,27 +273,27 @@ public class BallisticController : SingletonScript<BallisticController>
             }
             else if (hit.collider.tag == "Helicopter")
             {
-                CommonColliderReceiver recvHer = hit.collider.GetComponent<CommonColliderReceiver>();
-                if (recvHer != null)
+                CommonColliderReceiver vehicleRecv = hit.collider.GetComponent<CommonColliderReceiver>();
+                if (vehicleRecv != null)
                 {
                     // The vital hit is counted before Damage is applied.
-                    if (recvHer is VitalDamageReceiver)
+                    if (vehicleRecv is VitalDamageReceiver)
                     {
                         SingletonMonoBehaviour<LevelMissionManager>.Instance.vitalHitNum ++;
                     }
-                    recvHer.Damage(damage, new HitParam(hit));
+                    vehicleRecv.Damage(damage, new HitParam(hit));
                 }
             }
             else if (hit.collider.tag == "EnemyCar")
             {
-                CommonColliderReceiver recvHer = hit.collider.GetComponent<CommonColliderReceiver>();
-                if (recvHer != null)
+                CommonColliderReceiver vehicleRecv = hit.collider.GetComponent<CommonColliderReceiver>();
+                if (vehicleRecv != null)
                 {
-                    if (recvHer is VitalDamageReceiver)
+                    if (vehicleRecv is VitalDamageReceiver)
                     {
                         SingletonMonoBehaviour<LevelMissionManager>.Instance.vitalHitNum ++;
                     }
-                    recvHer.Damage(damage, new HitParam(hit));
+                    vehicleRecv.Damage(damage, new HitParam(hit));
                 }
             }
             else if(hit.collider.tag != "Temp" && hit.collider.tag != "Player" && hit.collider.tag != "EnemySoldier" && !hit.collider.name.StartsWith("Shell") && !hit.collider.name.StartsWith("WFXM_BImpactMetalHoleLit") && hit.collider.tag != "Friend" && hit.collider.tag != "Player"){
