@@ -148,9 +148,9 @@ public class EnemyHelicBehavior : MonoBehaviour
     {
         Vector3 dir = Vector3.Normalize(to - missileFirePoint.transform.position);
         // The rocket model is oriented along -Z, hence the rotation from Vector3.back.
-        Quaternion wh = Quaternion.FromToRotation(Vector3.back, dir);
+        Quaternion rotation = Quaternion.FromToRotation(Vector3.back, dir);
         GameObject prefab = SingletonScript<PrefabManager>.Instance.Get("Texiao/RPGRocket_Plane");
-        GameObject go = GameObjectHelper.Initiate(prefab, missileFirePoint.transform.position, wh, 5);
+        GameObject go = GameObjectHelper.Initiate(prefab, missileFirePoint.transform.position, rotation, 5);
         go.transform.parent = SingletonScript<TempContainer>.Instance.transform;
         Vector3 localScale = go.transform.localScale;
         go.transform.localScale = localScale;
@@ -200,8 +200,8 @@ public class EnemyHelicBehavior : MonoBehaviour
         GameObject prefab = SingletonScript<PrefabManager>.Instance.Get("Prefabs/BulletTrack");
         Vector3 dir = Vector3.Normalize(to.position - from.position);
         // The tracer's +Y axis points from the first fire point toward the second.
-        Quaternion wh = Quaternion.FromToRotation(Vector3.up, dir);
-        GameObject go = GameObjectHelper.Initiate(prefab, from.position, wh, 1);
+        Quaternion rotation = Quaternion.FromToRotation(Vector3.up, dir);
+        GameObject go = GameObjectHelper.Initiate(prefab, from.position, rotation, 1);
         go.transform.parent = SingletonScript<TempContainer>.Instance.transform;
         Vector3 localScale = go.transform.localScale;
         localScale *= 10;
