@@ -350,8 +350,8 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         void WalkAndAttack()
         {
             Animation[] animations = target.GetComponentsInChildren<Animation>();
-            // strRun2 here holds the walk clip name, not a run clip.
-            string strRun2 = target.rolePrefix + target.strWalk;
+            // strWalk here holds the walk clip name, not a run clip.
+            string strWalk = target.rolePrefix + target.strWalk;
             string strCrouchShot = target.rolePrefix + target.strCrouchShot;
             for (int i = 0; i < animations.Length; i++)
             {
@@ -364,11 +364,11 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
 
                 // Same layering as RunAndAttack, except the walk clip plays forward at its normal
                 // speed.
-                if (a.GetClip(strRun2) != null)
+                if (a.GetClip(strWalk) != null)
                 {
-                    a[strRun2].layer = 0;
-                    a[strRun2].wrapMode = WrapMode.Loop;
-                    a.Play(strRun2);
+                    a[strWalk].layer = 0;
+                    a[strWalk].wrapMode = WrapMode.Loop;
+                    a.Play(strWalk);
                 }
 
                 if (a.GetClip(strCrouchShot) != null)
@@ -724,7 +724,7 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
     public void WalkAndAttackEnd()
     {
         Animation[] animations = GetComponentsInChildren<Animation>();
-        string strRun2 = rolePrefix + this.strWalk;
+        string strWalk = rolePrefix + this.strWalk;
         string strCrouchShot = rolePrefix + this.strCrouchShot;
         for (int i = 0; i < animations.Length; i++)
         {
@@ -740,11 +740,11 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }
 
-            if (a.GetClip(strRun2) != null)
+            if (a.GetClip(strWalk) != null)
             {
-                a.Stop(strRun2);
-                a[strRun2].layer = 0;
-                a[strRun2].wrapMode = WrapMode.Default;
+                a.Stop(strWalk);
+                a[strWalk].layer = 0;
+                a[strWalk].wrapMode = WrapMode.Default;
             }
 
         }
