@@ -282,12 +282,12 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
             for (int i = 0; i < animations.Length; i++)
             {
                 var a = animations[i];
-                var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+                var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
                 var rightThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 R Thigh");
                 var leftThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 L Thigh");
                 // Rigs without this bone are skipped and never stopped, because the upper-body mix
                 // needs it.
-                if (other == null) continue;
+                if (spine1 == null) continue;
                 // Stops every clip first, so nothing from the previous state blends under the two
                 // layers.
                 a.Stop();
@@ -307,7 +307,7 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
                 {
                     // Layer 1 is restricted to Spine1 and the bones under it, so the upper body
                     // shoots while layer 0 keeps the legs running.
-                    a[strCrouchShot].AddMixingTransform(other);
+                    a[strCrouchShot].AddMixingTransform(spine1);
                     a[strCrouchShot].layer = 1;
                     a[strCrouchShot].wrapMode = WrapMode.Loop;
                     a.Play(strCrouchShot);
@@ -356,10 +356,10 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
             for (int i = 0; i < animations.Length; i++)
             {
                 var a = animations[i];
-                var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+                var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
                 var rightThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 R Thigh");
                 var leftThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 L Thigh");
-                if (other == null) continue;
+                if (spine1 == null) continue;
                 a.Stop();
 
                 // Same layering as RunAndAttack, except the walk clip plays forward at its normal
@@ -373,7 +373,7 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
 
                 if (a.GetClip(strCrouchShot) != null)
                 {
-                    a[strCrouchShot].AddMixingTransform(other);
+                    a[strCrouchShot].AddMixingTransform(spine1);
                     a[strCrouchShot].layer = 1;
                     a[strCrouchShot].wrapMode = WrapMode.Loop;
                     a.Play(strCrouchShot);
@@ -694,13 +694,13 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         for (int i = 0; i < animations.Length; i++)
         {
             var a = animations[i];
-            var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
-            if (other == null) continue;
+            var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+            if (spine1 == null) continue;
 
             if (a.GetClip(strCrouchShot) != null)
             {
                 a.Stop(strCrouchShot);
-                a[strCrouchShot].RemoveMixingTransform(other);
+                a[strCrouchShot].RemoveMixingTransform(spine1);
                 a[strCrouchShot].layer = 0;
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }
@@ -729,13 +729,13 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         for (int i = 0; i < animations.Length; i++)
         {
             var a = animations[i];
-            var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
-            if (other == null) continue;
+            var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+            if (spine1 == null) continue;
 
             if (a.GetClip(strCrouchShot) != null)
             {
                 a.Stop(strCrouchShot);
-                a[strCrouchShot].RemoveMixingTransform(other);
+                a[strCrouchShot].RemoveMixingTransform(spine1);
                 a[strCrouchShot].layer = 0;
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }
