@@ -447,10 +447,10 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         {
             if (CanTrigger())
             {
-                // b picks whether the current or the last state decides between the crouch and
+                // interrupted picks whether the current or the last state decides between the crouch and
                 // stand shot.
-                var b = machine.CanInterrupt();
-                if ((b && machine.CurrentEnum == EnemyStateEnum.Crouch) || (!b && machine.LastEnum == EnemyStateEnum.Crouch))
+                var interrupted = machine.CanInterrupt();
+                if ((interrupted && machine.CurrentEnum == EnemyStateEnum.Crouch) || (!interrupted && machine.LastEnum == EnemyStateEnum.Crouch))
                 {
                     target.Play(GroupName.CrouchShot);
                 }
