@@ -347,20 +347,20 @@ public class AnimationHelper<TGroupName> : MonoBehaviour
             throw new KeyNotFoundException();
 
         float r = 0f;
-        foreach (AnimFrag fag in animFrags)
+        foreach (AnimFrag frag in animFrags)
         {
             Animation[] animations = this.gameObject.GetComponentsInChildren<Animation>();
             float duration = 0;
             foreach (Animation animation in animations)
             {
                 if (animation == null) { continue; }
-                AnimationClip clip = animation.GetClip(fag.name);
+                AnimationClip clip = animation.GetClip(frag.name);
                 if (clip == null) { continue; }
                 duration = clip.length;
 
             }
 
-            r += fag.useCustomClipLength ? fag.length : duration;
+            r += frag.useCustomClipLength ? frag.length : duration;
         }
 
         return r;
