@@ -147,13 +147,13 @@ public class AimCrossEffect : SingletonMonoBehaviour<AimCrossEffect> {
         tweenHeight.to = MinHeight;
 
         // With FireSpeed 0.1 the shrink takes 0.7s, or 1.4s for a pistol.
-        int tmp = 7;
+        int durationFactor = 7;
         //手枪使用时不断射击，shrink过快，人眼感知不强烈；依据db中FireSpeed*7 = 开火frame部队大小缩小回归的时间
         if(PlayerDecor.Instance.GunType == PlayerDecor.EquipGunType.Pistol) {
-            tmp *= 2;
+            durationFactor *= 2;
         }
 
-        SetDuration(PlayerDecor.Instance.CurrentGunParm.FireSpeed * tmp);
+        SetDuration(PlayerDecor.Instance.CurrentGunParm.FireSpeed * durationFactor);
         // Once, so the crosshair stays at the minimum after shrinking.
         SetStyleType(UITweener.Style.Once);
         
