@@ -222,15 +222,15 @@ public class HandAnimationController : AnimationHelper<AnimGroup>
 
 		float forwardTime = 0.4f;
 
-		float grandSpeed = 0.4f;
+		float firstShotTime = 0.4f;
 
 		float fireSpeed = SingletonMonoBehaviour<PlayerDecor>.Instance.CurrentGunParm.FireSpeed;
 
 		switch (SingletonMonoBehaviour<PlayerDecor>.Instance.GunType)
 		{
 			case PlayerDecor.EquipGunType.AK:
-			   // fireSeq above zero picks forwardTime, otherwise grandSpeed. Both are 0.4.
-			   Play(AnimGroup.ShotAK, fireSeq > 0 ? forwardTime : grandSpeed, fireSpeed, () =>
+			   // fireSeq above zero picks forwardTime, otherwise firstShotTime. Both are 0.4.
+			   Play(AnimGroup.ShotAK, fireSeq > 0 ? forwardTime : firstShotTime, fireSpeed, () =>
 			   {
 				   // isShoting is cleared only by these finish callbacks, and Walk is refused
 				   // while it is set.
@@ -239,13 +239,13 @@ public class HandAnimationController : AnimationHelper<AnimGroup>
 				break;
 			case PlayerDecor.EquipGunType.M4:
 
-				Play(AnimGroup.ShotM4, fireSeq > 0 ? forwardTime : grandSpeed, fireSpeed, () =>
+				Play(AnimGroup.ShotM4, fireSeq > 0 ? forwardTime : firstShotTime, fireSpeed, () =>
 				{
 					isShoting = false;
 				});
 				break;
 			case PlayerDecor.EquipGunType.G28:
-				Play(AnimGroup.ShotG28, fireSeq > 0 ? forwardTime : grandSpeed, fireSpeed, () =>
+				Play(AnimGroup.ShotG28, fireSeq > 0 ? forwardTime : firstShotTime, fireSpeed, () =>
 				{
 					isShoting = false;
 				});
@@ -259,7 +259,7 @@ public class HandAnimationController : AnimationHelper<AnimGroup>
 				break;
 
 			default:
-				Play(AnimGroup.ShotM4, fireSeq > 0 ? forwardTime : grandSpeed, fireSpeed, () =>
+				Play(AnimGroup.ShotM4, fireSeq > 0 ? forwardTime : firstShotTime, fireSpeed, () =>
 				{
 					isShoting = false;
 				});
