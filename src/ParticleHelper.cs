@@ -1,11 +1,11 @@
 using UnityEngine;
 
 public class ParticleHelper {
-	public static void SetParticleEmit(ParticleEmitter[] emmiters, bool emitter){
+	public static void SetParticleEmit(ParticleEmitter[] emmiters, bool emit){
 		
 		foreach(ParticleEmitter tem in emmiters)
 		{
-			tem.emit = emitter;
+			tem.emit = emit;
 		}
 	}
 	static void SetParticleEmit(GameObject obj, bool flag)
