@@ -121,8 +121,8 @@ public class CarAI : CharactorEventAI
 
         // The target is projected to the car's own height so elevation never affects steering. The
         // result is local: x is right, z is forward.
-        Vector3 nd = transform.InverseTransformPoint(new Vector3(targetPoint.position.x, transform.position.y, targetPoint.position.z));
-        inputSteer = nd.x / nd.magnitude;
+        Vector3 relativeTarget = transform.InverseTransformPoint(new Vector3(targetPoint.position.x, transform.position.y, targetPoint.position.z));
+        inputSteer = relativeTarget.x / relativeTarget.magnitude;
 
         // Drive only when the target lies within about 30 degrees of straight ahead or behind.
         // E.g. steer 0.2 with z/mag 0.98 gives torque 0.78. A target behind gives negative torque,
@@ -130,7 +130,7 @@ public class CarAI : CharactorEventAI
         if (Mathf.Abs(inputSteer) < 0.5)
         {
             inputTorque = (
-                nd.z / nd.magnitude -
+                relativeTarget.z / relativeTarget.magnitude -
                 Mathf.Abs(inputSteer)
                 );
         }
@@ -141,7 +141,7 @@ public class CarAI : CharactorEventAI
 
         // Arrival radius is 5 units. The last inputs stay set, but FixedUpdate cuts motor torque
         // once isGetToTarget is true.
-        if (nd.magnitude < 5f)
+        if (relativeTarget.magnitude < 5f)
         {
             targetPoint = null;
             isGetToTarget = true;
