@@ -30,7 +30,7 @@ public class BarrelHealth : Health
             EnemyColliderReceiver recv = c.GetComponent<EnemyColliderReceiver>();
             if (recv != null)
             {
-                recv.ExploreDamage();
+                recv.ExplodeDamage();
             }
         }
 

@@ -56,7 +56,7 @@ public class EnemyColliderReceiver : MonoBehaviour
 
     }
 
-    public void ExploreDamage()
+    public void ExplodeDamage()
     {
         // A dead enemy gets no second text or damage; as in Damage, no health component means the
         // blast is ignored.

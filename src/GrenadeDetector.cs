@@ -114,7 +114,7 @@ public class GrenadeDetector : MonoBehaviour
 
     void ExplodeEnemy()
     {
-        // ExploreDamage is applied per collider, so an enemy with several colliders in range
+        // ExplodeDamage is applied per collider, so an enemy with several colliders in range
         // receives it once per collider.
         Collider[] cs = Physics.OverlapSphere(transform.position, PrefabSingleton<GlobalConfig>.Instance.GrenadeRadius);
 
@@ -124,7 +124,7 @@ public class GrenadeDetector : MonoBehaviour
 
             if (recv != null)
             {
-                recv.ExploreDamage();
+                recv.ExplodeDamage();
             }
         }
     }
