@@ -15,7 +15,7 @@ public class HelicopterHealth : Health
 
     private int injuredNum = 0;
     private int smogNum = 0;
-    private int exploreNum = 0;
+    private int explodeNum = 0;
 
     // Use this for initialization
     void Start()
@@ -174,9 +174,9 @@ public class HelicopterHealth : Health
         }
 
         // At half health or below, an extra explosion fires on every fourth hit, at most twice.
-        if (CurrentHealth <= totalHealth / 2 && exploreNum < 2 && injuredNum % 4 == 0)
+        if (CurrentHealth <= totalHealth / 2 && explodeNum < 2 && injuredNum % 4 == 0)
         {
-            exploreNum++;
+            explodeNum++;
             GameObject eff = GameObjectHelper.Initiate("Texiao/paodan_explosion", 30);
             effects.Add(eff);
             eff.transform.parent = container;
