@@ -9,14 +9,14 @@ public class GrenadeDetector : MonoBehaviour
     Vector3 velocity;
     private bool isMove = false;
 
-    private float t; // 存在时间
+    private float aliveTime; // 存在时间
 
     public void Move(Vector3 velocity)
     {
         this.velocity = velocity;
         isMove = true;
         // Resets the lifetime so a reused grenade gets the full 4 s.
-        t = 0;
+        aliveTime = 0;
     }
 
     void Update()
@@ -27,10 +27,10 @@ public class GrenadeDetector : MonoBehaviour
 
         }
 
-        t += Time.deltaTime;
+        aliveTime += Time.deltaTime;
 
         // After 4 s it deactivates without exploding, though this frame's move still runs.
-        if (t >= 4)
+        if (aliveTime >= 4)
         {
             isMove = false;
             gameObject.SetActiveRecursively(false);
