@@ -43,13 +43,13 @@ public class EnemyColliderReceiver : MonoBehaviour
         {
             return;
         }
-        var last = enemyHealth.IsDead();
+        var wasDead = enemyHealth.IsDead();
         // Damage is scaled per organ, then truncated toward zero. For example, 25 × 0.5 = 12.5
         // gives 12.
         enemyHealth.Damage((int)(damage * PrefabSingleton<GlobalConfig>.Instance.damageFactor.GetFactor(this.organ)),parm);
         // && binds tighter than ||, so the popup shows for the killing hit or for any head hit,
         // even on a dead enemy.
-        if (!last && enemyHealth.IsDead() || organ == GlobalConfig.BodyOrgan.Head)
+        if (!wasDead && enemyHealth.IsDead() || organ == GlobalConfig.BodyOrgan.Head)
         {
             SingletonMonoBehaviour<UIManager>.Instance.PopEnemyDamage(transform, organ);
         }
