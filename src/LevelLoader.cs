@@ -437,16 +437,14 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
         List<int> posInt = new List<int>();
         for (int i = 0; i < poss.Length; i++)
         {
-            int p = int.Parse(poss[i].Trim());
-            posInt.Add(p);
+            posInt.Add(int.Parse(poss[i].Trim()));
         }
         // Random positions are dropped until exactly num remain; the survivors keep their listed
         // order. For "3" and "1,4,7,9,12", two random entries go and three stay. num larger than
         // the list count makes posInt[i] below throw.
         while (posInt.Count > num)
         {
-            int w = UnityEngine.Random.Range(0, posInt.Count);
-            posInt.RemoveAt(w);
+            posInt.RemoveAt(UnityEngine.Random.Range(0, posInt.Count));
         }
 
         List<JsonLevelEntity> enemyList = new List<JsonLevelEntity>();
