@@ -16,6 +16,6 @@ public class FriendAI : SoldierAI {
     {
         base.Dead();
         // Killing an ally fails the mission with the same reason as a hostage.
-        SingletonMonoBehaviour<LevelMissionManager>.Instance.MissionFail(new FailParm(FailedText.HostageBeenKilled));
+        SingletonMonoBehaviour<LevelMissionManager>.Instance.MissionFail(new FailParm("HostageBeenKilled"));
     }
 }

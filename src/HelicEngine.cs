@@ -171,7 +171,7 @@ public class HelicEngine : VehicleEngine
         if (!SingletonMonoBehaviour<LevelMissionManager>.Instance.IsSucceed() && !SingletonMonoBehaviour<LevelMissionManager>.Instance.IsFail())
         {
             PlayerHealth.Instance.DeadAnimation();
-            SingletonMonoBehaviour<LevelMissionManager>.Instance.MissionFail(new FailParm(FailedText.PlayerDead));
+            SingletonMonoBehaviour<LevelMissionManager>.Instance.MissionFail(new FailParm("PlayerDead"));
         }
     }
 }

@@ -93,7 +93,7 @@ public class HostageAI : CharactorEventAI
     {
         base.Dead();
         animController.Dead();
-        SingletonMonoBehaviour<LevelMissionManager>.Instance.MissionFail(new FailParm(FailedText.HostageBeenKilled));
+        SingletonMonoBehaviour<LevelMissionManager>.Instance.MissionFail(new FailParm("HostageBeenKilled"));
     }
 
     public override void Crouch(Assets.Scripts.LevelEditor.BfEvent ent)
