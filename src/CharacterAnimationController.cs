@@ -282,12 +282,12 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
             for (int i = 0; i < animations.Length; i++)
             {
                 var a = animations[i];
-                var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+                var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
                 var rightThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 R Thigh");
                 var leftThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 L Thigh");
                 // Rigs without this bone are skipped and never stopped, because the upper-body mix
                 // needs it.
-                if (other == null) continue;
+                if (spine1 == null) continue;
                 // Stops every clip first, so nothing from the previous state blends under the two
                 // layers.
                 a.Stop();
@@ -307,7 +307,7 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
                 {
                     // Layer 1 is restricted to Spine1 and the bones under it, so the upper body
                     // shoots while layer 0 keeps the legs running.
-                    a[strCrouchShot].AddMixingTransform(other);
+                    a[strCrouchShot].AddMixingTransform(spine1);
                     a[strCrouchShot].layer = 1;
                     a[strCrouchShot].wrapMode = WrapMode.Loop;
                     a.Play(strCrouchShot);
@@ -350,30 +350,30 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         void WalkAndAttack()
         {
             Animation[] animations = target.GetComponentsInChildren<Animation>();
-            // strRun2 here holds the walk clip name, not a run clip.
-            string strRun2 = target.rolePrefix + target.strWalk;
+            // strWalk here holds the walk clip name, not a run clip.
+            string strWalk = target.rolePrefix + target.strWalk;
             string strCrouchShot = target.rolePrefix + target.strCrouchShot;
             for (int i = 0; i < animations.Length; i++)
             {
                 var a = animations[i];
-                var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+                var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
                 var rightThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 R Thigh");
                 var leftThight = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 L Thigh");
-                if (other == null) continue;
+                if (spine1 == null) continue;
                 a.Stop();
 
                 // Same layering as RunAndAttack, except the walk clip plays forward at its normal
                 // speed.
-                if (a.GetClip(strRun2) != null)
+                if (a.GetClip(strWalk) != null)
                 {
-                    a[strRun2].layer = 0;
-                    a[strRun2].wrapMode = WrapMode.Loop;
-                    a.Play(strRun2);
+                    a[strWalk].layer = 0;
+                    a[strWalk].wrapMode = WrapMode.Loop;
+                    a.Play(strWalk);
                 }
 
                 if (a.GetClip(strCrouchShot) != null)
                 {
-                    a[strCrouchShot].AddMixingTransform(other);
+                    a[strCrouchShot].AddMixingTransform(spine1);
                     a[strCrouchShot].layer = 1;
                     a[strCrouchShot].wrapMode = WrapMode.Loop;
                     a.Play(strCrouchShot);
@@ -447,10 +447,10 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         {
             if (CanTrigger())
             {
-                // b picks whether the current or the last state decides between the crouch and
+                // interrupted picks whether the current or the last state decides between the crouch and
                 // stand shot.
-                var b = machine.CanInterrupt();
-                if ((b && machine.CurrentEnum == EnemyStateEnum.Crouch) || (!b && machine.LastEnum == EnemyStateEnum.Crouch))
+                var interrupted = machine.CanInterrupt();
+                if ((interrupted && machine.CurrentEnum == EnemyStateEnum.Crouch) || (!interrupted && machine.LastEnum == EnemyStateEnum.Crouch))
                 {
                     target.Play(GroupName.CrouchShot);
                 }
@@ -694,13 +694,13 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         for (int i = 0; i < animations.Length; i++)
         {
             var a = animations[i];
-            var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
-            if (other == null) continue;
+            var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+            if (spine1 == null) continue;
 
             if (a.GetClip(strCrouchShot) != null)
             {
                 a.Stop(strCrouchShot);
-                a[strCrouchShot].RemoveMixingTransform(other);
+                a[strCrouchShot].RemoveMixingTransform(spine1);
                 a[strCrouchShot].layer = 0;
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }
@@ -724,27 +724,27 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
     public void WalkAndAttackEnd()
     {
         Animation[] animations = GetComponentsInChildren<Animation>();
-        string strRun2 = rolePrefix + this.strWalk;
+        string strWalk = rolePrefix + this.strWalk;
         string strCrouchShot = rolePrefix + this.strCrouchShot;
         for (int i = 0; i < animations.Length; i++)
         {
             var a = animations[i];
-            var other = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
-            if (other == null) continue;
+            var spine1 = a.gameObject.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+            if (spine1 == null) continue;
 
             if (a.GetClip(strCrouchShot) != null)
             {
                 a.Stop(strCrouchShot);
-                a[strCrouchShot].RemoveMixingTransform(other);
+                a[strCrouchShot].RemoveMixingTransform(spine1);
                 a[strCrouchShot].layer = 0;
                 a[strCrouchShot].wrapMode = WrapMode.Default;
             }
 
-            if (a.GetClip(strRun2) != null)
+            if (a.GetClip(strWalk) != null)
             {
-                a.Stop(strRun2);
-                a[strRun2].layer = 0;
-                a[strRun2].wrapMode = WrapMode.Default;
+                a.Stop(strWalk);
+                a[strWalk].layer = 0;
+                a[strWalk].wrapMode = WrapMode.Default;
             }
 
         }

@@ -9,14 +9,14 @@ public class GrenadeDetector : MonoBehaviour
     Vector3 velocity;
     private bool isMove = false;
 
-    private float t; // 存在时间
+    private float aliveTime; // 存在时间
 
     public void Move(Vector3 velocity)
     {
         this.velocity = velocity;
         isMove = true;
         // Resets the lifetime so a reused grenade gets the full 4 s.
-        t = 0;
+        aliveTime = 0;
     }
 
     void Update()
@@ -27,17 +27,15 @@ public class GrenadeDetector : MonoBehaviour
 
         }
 
-        t += Time.deltaTime;
+        aliveTime += Time.deltaTime;
 
         // After 4 s it deactivates without exploding, though this frame's move still runs.
-        if (t >= 4)
+        if (aliveTime >= 4)
         {
             isMove = false;
             gameObject.SetActiveRecursively(false);
         }
-        Vector3 v = velocity * Time.deltaTime;
-        Vector3 loc = transform.position + v;
-        transform.position = loc;
+        transform.position = transform.position + velocity * Time.deltaTime;
         // Gravity is 5.8 units/s², applied after the move. After 1 s, velocity.y has dropped by
         // 5.8.
         velocity.y -= 5.8f * Time.deltaTime;
@@ -116,7 +114,7 @@ public class GrenadeDetector : MonoBehaviour
 
     void ExplodeEnemy()
     {
-        // ExploreDamage is applied per collider, so an enemy with several colliders in range
+        // ExplodeDamage is applied per collider, so an enemy with several colliders in range
         // receives it once per collider.
         Collider[] cs = Physics.OverlapSphere(transform.position, PrefabSingleton<GlobalConfig>.Instance.GrenadeRadius);
 
@@ -126,7 +124,7 @@ public class GrenadeDetector : MonoBehaviour
 
             if (recv != null)
             {
-                recv.ExploreDamage();
+                recv.ExplodeDamage();
             }
         }
     }

@@ -20,7 +20,7 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
                 if (parm != null)
                 {
                     //难度为特殊关卡
-                    if (parm.levelId == 11111111)
+                    if (parm.levelId == Level.DailyEventLevelID)
                     {
                         levelBean = jalriNor.Unity.SingletonScript<PMConfigReader>.Instance.level.CreateDailyEventBean();
                     }
@@ -136,8 +136,7 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
     {
         JsonLevelManager levelJson = reader.getLevel(no);
         // Without a JSON level, 10 is used as the load count.
-        int num = (levelJson == null) ? 10 : levelJson.entities.Count;
-        return num;
+        return (levelJson == null) ? 10 : levelJson.entities.Count;
     }
 
     public int GetLoadSceneNum(int no)
@@ -438,16 +437,14 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
         List<int> posInt = new List<int>();
         for (int i = 0; i < poss.Length; i++)
         {
-            int p = int.Parse(poss[i].Trim());
-            posInt.Add(p);
+            posInt.Add(int.Parse(poss[i].Trim()));
         }
         // Random positions are dropped until exactly num remain; the survivors keep their listed
         // order. For "3" and "1,4,7,9,12", two random entries go and three stay. num larger than
         // the list count makes posInt[i] below throw.
         while (posInt.Count > num)
         {
-            int w = UnityEngine.Random.Range(0, posInt.Count);
-            posInt.RemoveAt(w);
+            posInt.RemoveAt(UnityEngine.Random.Range(0, posInt.Count));
         }
 
         List<JsonLevelEntity> enemyList = new List<JsonLevelEntity>();
@@ -590,28 +587,24 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
 
     public brinenor.scene.IProcess LoadSceneMap()
     {
-        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(20, SceneName, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        return new brinenor.scene.ResourcesLoadProcess(20, SceneName, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             UnityEngine.Object.Instantiate(o);
         });
-
-        return load;
     }
     public brinenor.scene.IProcess LoadSceneMap(int idx)
     {
         // The index is appended to the scene name: "Scene_city" with 2 gives "Scene_city2".
-        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(20, SceneName + idx, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        return new brinenor.scene.ResourcesLoadProcess(20, SceneName + idx, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             UnityEngine.Object.Instantiate(o);
         });
-
-        return load;
     }
 
     public brinenor.scene.IProcess LoadLightMap()
     {
         string path = "Scene/LightingMap/" + SceneName;
-        brinenor.scene.ResourcesLoadProcess load = new brinenor.scene.ResourcesLoadProcess(10, path, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
+        return new brinenor.scene.ResourcesLoadProcess(10, path, Vector3.zero, (UnityEngine.Object o, Vector3 position) =>
         {
             LightmapData data = new LightmapData();
             Texture2D tex = o as Texture2D;
@@ -619,7 +612,6 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
             // Replaces all lightmaps with one entry that holds only the far texture.
             LightmapSettings.lightmaps = new LightmapData[] { data };
         });
-        return load;
     }
 
 
@@ -1021,13 +1013,11 @@ public class LevelLoader : jalriNor.Unity.SingletonScript<LevelLoader>
                 bodyPath = bodyPath + "_Y";
             }
 
-            GameObject prefab = jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(bodyPath);
-            return prefab;
+            return jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(bodyPath);
         }
         else if (path != null)
         {
-            GameObject prefab = jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(path);
-            return prefab;
+            return jalriNor.Unity.SingletonScript<PrefabManager>.Instance.Get(path);
         }
 
 
