@@ -350,7 +350,6 @@ public class CharacterAnimationController : AnimationHelper<GroupName>
         void WalkAndAttack()
         {
             Animation[] animations = target.GetComponentsInChildren<Animation>();
-            // strWalk here holds the walk clip name, not a run clip.
             string strWalk = target.rolePrefix + target.strWalk;
             string strCrouchShot = target.rolePrefix + target.strCrouchShot;
             for (int i = 0; i < animations.Length; i++)
